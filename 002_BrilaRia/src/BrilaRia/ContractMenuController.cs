@@ -180,7 +180,7 @@ namespace BrilaRia
 
         public void InsertDeliveryContract1()
         {
-            Contract contract = new Contract("DeliveryContract1");
+            Contract contract = new Contract("DeliveryContract1", string.Empty);
             contract.ContractDetails = "Launch a satellite to Venus in order to observe its atmosphere.";
             contract.ContractType = Enumerations.ContractType.Transportation;
             contract.Requirements.Add(Enumerations.RequirementType.Launch, "Jason2");

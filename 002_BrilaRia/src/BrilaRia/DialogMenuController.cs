@@ -2,7 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Enumerations;
+using EventType = BrilaRia.Enumerations.EventType;
+using SpaceObjectType = BrilaRia.Enumerations.SpaceObjectType;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -2475,7 +2476,7 @@ namespace BrilaRia
                             // the move, so the unlock is kept.
                             MenuController.BuyMenu.GetComponent<BuyMenuController>().UnlockItem("Zenit");
                             MenuController.BuyMenu.GetComponent<BuyMenuController>().UnlockItem("Jason2");
-                            MenuController.BuyMenu.GetComponent<BuyMenuController>().DeterminePosition();
+                            MenuController.BuyMenu.GetComponent<BuyMenuController>().DeterminePosition(false);
                             IOController.SavePlayer();
                             EventFinished(EventType.BuyExplanation);
                             break;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Utilities;
+using BrilaRia;
 
 namespace BrilaRia
 {
@@ -31,7 +31,7 @@ namespace BrilaRia
 			// Cleared first so repeated clicks do not append the history twice.
 			DialogSubMenuDetails.text = string.Empty;
 
-			foreach (Utilities.Enumerations.EventType lEvent in IOController.Player.PreviousEvents)
+			foreach (BrilaRia.Enumerations.EventType lEvent in IOController.Player.PreviousEvents)
 			{
 				DialogSubMenuDetails.text += lEvent + "\n";
 			}

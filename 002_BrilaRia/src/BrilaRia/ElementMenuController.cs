@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Utilities;
-using EventController;
+using BrilaRia;
 
 namespace BrilaRia
 {

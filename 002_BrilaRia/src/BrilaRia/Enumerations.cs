@@ -16,7 +16,7 @@ namespace BrilaRia{
 		/// finer-grained list and is kept alongside it.
 		/// </summary>
 		public enum Action {
-			InventoryWait, InventoryIdle, InOrbitIdle, Mission, Launch, Landing, Delivering, Transport
+			InventoryWait, InventoryIdle, InOrbitIdle, Mission, Launch, Landing, Delivering, Transport, None, Mining
 		}
 
 		public enum ActionTypeOld {
@@ -146,7 +146,7 @@ namespace BrilaRia{
 		/// </summary>
 		public enum InventoryType
 		{
-			Facility, RocketShip, Robot, Product
+			Facility, RocketShip, Robot, Product, Mineral
 		}
 
 		public enum InvestmentType {

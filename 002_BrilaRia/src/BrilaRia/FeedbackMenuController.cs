@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utilities;
-using EventController;
+using BrilaRia;
 
 namespace BrilaRia
 {

@@ -1,4 +1,4 @@
-using Utilities;
+using BrilaRia;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

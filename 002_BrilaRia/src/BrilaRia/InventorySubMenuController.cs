@@ -390,7 +390,7 @@ namespace BrilaRia
 
             lText += "Type: " + spaceObject.InventoryType + "\n";
             
-            lText += "Cost: " + spaceObject.Cost.TruncLargeNum() + "\n";
+            lText += "Cost: " + TruncMethods.TruncLargeNum(spaceObject.Cost) + "\n";
                      
             
             if (spaceObject.InventoryType == Enumerations.InventoryType.Mineral)
@@ -398,7 +398,7 @@ namespace BrilaRia
             }
             else
             {
-                lText += "Mass: " + spaceObject.Mass.TruncMeasurement(" kg") + "\n";
+                lText += "Mass: " + TruncMethods.TruncMeasurement(spaceObject.Mass, " kg") + "\n";
             }
             lText += ("\nDimensions\n");
             lText += ("Height: " + spaceObject.Height + "m\n");
@@ -410,8 +410,8 @@ namespace BrilaRia
             // object is not in orbit, so a coordinate of exactly 0 hides both lines.
             if (spaceObject.Coordinates[0] != 0 && spaceObject.Coordinates[1] != 0 && !spaceObject.InOrbit)
             {
-                lText += ("\nLatitude: " + spaceObject.Coordinates[0].NumberToLatitude() + "\n");
-                lText += ("Longitude: " + spaceObject.Coordinates[1].NumberToLongitude() + "\n");
+                lText += ("\nLatitude: " + TruncMethods.NumberToLatitude(spaceObject.Coordinates[0]) + "\n");
+                lText += ("Longitude: " + TruncMethods.NumberToLongitude(spaceObject.Coordinates[1]) + "\n");
             }
 
             transform.Find("InventorySubMenuInformationPanel/InventorySubMenuInformation").GetComponent<UILabel>().text = lText;

@@ -114,7 +114,7 @@ namespace BrilaRia
                                 grid.repositionNow = true;
                             }
 
-                            else if (sObj.LastAction == Enumerations.LastAction.Mining)
+                            else if (sObj.LastAction == Enumerations.Action.Mining)
                             {
                                 // An item whose last action was Mining is refused until that
                                 // action changes.

@@ -397,15 +397,15 @@ namespace BrilaRia
                     // rocket on top of MoveRocket in the same frame.
                     var lVelocity = Mathf.Clamp(Acceleration * (Time.time - _TakeOffTime), -600f, 600);
                     var lVelocityVector = UseForward ?  transform.forward * lVelocity : transform.up * lVelocity;
-                    transform.Translate(lVelocityVector * Time.deltaTime, BrilaRia);
+                    transform.Translate(lVelocityVector * Time.deltaTime, Space.World);
 
                     // Aims at the rocket's mid-height, from half the object's Height scaled by the
                     // rocket's y scale.
-                    Camera.main.transform.rotation = Quaternion.LookRotation(transform.position + new Vector3(0, GetComponent<SpaceObjectComponent>().SpaceObjectXML.Height / 2f, 0)
+                    Camera.main.transform.rotation = Quaternion.LookRotation(transform.position + new Vector3(0, (float)GetComponent<SpaceObjectComponent>().SpaceObjectXML.Height / 2f, 0)
                            * transform.localScale.y - Camera.main.transform.position);
                     break;
                 default:
-                    Camera.main.transform.rotation = Quaternion.LookRotation(transform.position + new Vector3(0, GetComponent<SpaceObjectComponent>().SpaceObjectXML.Height / 2f, 0)
+                    Camera.main.transform.rotation = Quaternion.LookRotation(transform.position + new Vector3(0, (float)GetComponent<SpaceObjectComponent>().SpaceObjectXML.Height / 2f, 0)
                         * transform.localScale.y - Camera.main.transform.position);
                     break;
             }
@@ -421,7 +421,7 @@ namespace BrilaRia
             var lVelocity = Mathf.Clamp(Acceleration*(Time.time - _TakeOffTime), -MaxVelocity, MaxVelocity);
             var lVelocityVector = UseForward ? transform.forward * lVelocity : transform.up * lVelocity;
             lVelocityVector *= Time.deltaTime;
-            transform.Translate(lVelocityVector, BrilaRia);
+            transform.Translate(lVelocityVector, Space.World);
             // Sinking below y = 0 counts as a crash.
             if (transform.position.y < 0)
                 RocketStatus = RocketStatusEnum.Exploding;

@@ -247,7 +247,7 @@ namespace BrilaRia
 					SpaceObjectComponent lMoonScript = orbitLine [lPlanetCounter].GetComponent<SpaceObjectComponent> ();
 
 					// Any other body must carry a SpaceObjectComponent, otherwise this throws.
-					lAtmosphereRadius = lMoonScript.SpaceObjectXML.Length / 2f;
+					lAtmosphereRadius = (float)lMoonScript.SpaceObjectXML.Length / 2f;
 					}
 
 				int lSegmentLimit = 120;

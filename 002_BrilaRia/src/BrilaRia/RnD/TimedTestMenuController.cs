@@ -435,7 +435,7 @@ namespace BrilaRia.RnD
                 else {
                     correctAmount++;
 
-                    IOController.AddEquationToDatabase("Multiplication", question.Question, question.UserAnswer);
+                    IOController.AddEquationToDatabase("Multiplication", question.Question, question.UserAnswer, true);
                 }
             }
 

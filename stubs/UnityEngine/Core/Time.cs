@@ -1,0 +1,99 @@
+// Stand-in for Unity's Time: frame and game clocks advanced by the runner's frames.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static float s_fixedDeltaTime = 0.02f;
+        private static float s_frameDelta;
+        private static bool s_inFixed;
+
+        /// <summary>Seconds of the last frame, scaled (fixedDeltaTime inside FixedUpdate).</summary>
+        public static float deltaTime
+        {
+            get { return s_inFixed ? s_fixedDeltaTime : s_frameDelta; }
+        }
+
+        public static float unscaledDeltaTime { get; private set; }
+
+        public static float time { get; private set; }
+
+        public static float unscaledTime { get; private set; }
+
+        public static float fixedTime { get; private set; }
+
+        public static float realtimeSinceStartup { get; private set; }
+
+        public static float timeSinceLevelLoad
+        {
+            get { return time - s_levelLoadTime; }
+        }
+
+        private static float s_levelLoadTime;
+
+        public static int frameCount { get; private set; }
+
+        public static float timeScale { get; set; } = 1f;
+
+        public static float fixedDeltaTime
+        {
+            get { return s_fixedDeltaTime; }
+            set { s_fixedDeltaTime = value > 0f ? value : s_fixedDeltaTime; }
+        }
+
+        public static bool inFixedTimeStep
+        {
+            get { return s_inFixed; }
+        }
+
+        internal static void BeginFrame(float unscaled)
+        {
+            frameCount++;
+            unscaledDeltaTime = unscaled;
+            s_frameDelta = unscaled * timeScale;
+            time += s_frameDelta;
+            unscaledTime += unscaled;
+            realtimeSinceStartup += unscaled;
+        }
+
+        /// <summary>Whether scaled time has reached another physics step (and takes it).</summary>
+        internal static bool NextFixedStep()
+        {
+            if (fixedTime + s_fixedDeltaTime <= time + 1e-5f)
+            {
+                fixedTime += s_fixedDeltaTime;
+                return true;
+            }
+            return false;
+        }
+
+        internal static void EnterFixed()
+        {
+            s_inFixed = true;
+        }
+
+        internal static void ExitFixed()
+        {
+            s_inFixed = false;
+        }
+
+        internal static void LevelLoaded()
+        {
+            s_levelLoadTime = time;
+        }
+
+        internal static void Reset()
+        {
+            s_fixedDeltaTime = 0.02f;
+            s_frameDelta = 0f;
+            s_inFixed = false;
+            unscaledDeltaTime = 0f;
+            time = 0f;
+            unscaledTime = 0f;
+            fixedTime = 0f;
+            realtimeSinceStartup = 0f;
+            s_levelLoadTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+}
