@@ -17,7 +17,8 @@ namespace BrilaRia
     /// </summary>
     public class DatabaseController : MonoBehaviour
     {
-        private const string WEBSERVICELOCATION = "https://www.gameservice.example/service/api/Players";
+        // The service address: a setting (the start sets it from BRILARIA_SERVICE_URL).
+        public static string WEBSERVICELOCATION = "https://www.gameservice.example/service/api/Players";
         private const char DatabaseQuote = '\u001C';
         private const string DatabaseToken = "\\u001c";
 
@@ -758,6 +759,7 @@ namespace BrilaRia
                         {
                             requestHandler.NotFound(0, "no guests");
                         }
+                        QueriesRunning--;
                         yield return null;
                         yield break;
                     }

@@ -145,7 +145,7 @@ public class LoginMenuController : MonoBehaviour
         }
 
         // If enter, or space is pressed while login button is selected
-        if ((Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return)) && UICamera.selectedObject == LoginHoverAnimation) {
+        if ((Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return)) && UICamera.selectedObject == LoginHoverAnimation.gameObject) {
             PerformAuthentication();
         }
     }

@@ -347,7 +347,13 @@ public class EventDelegate
             return true;
         }
         Type target = Nullable.GetUnderlyingType(type) ?? type;
-        return value is IConvertible && (target.IsPrimitive || target.IsEnum || target == typeof(decimal) || target == typeof(string));
+        bool toSimple = target.IsPrimitive || target.IsEnum || target == typeof(decimal);
+        if (strict)
+        {
+            // A number for another number type (or an enum), as C# would convert it.
+            return toSimple && (value.GetType().IsPrimitive || value is decimal);
+        }
+        return value is IConvertible && (toSimple || target == typeof(string));
     }
 
     static object[] BuildArguments(MethodInfo method, object[] values)

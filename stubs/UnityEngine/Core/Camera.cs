@@ -63,16 +63,6 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth
-        {
-            get { return (int)pixelRect.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return (int)pixelRect.height; }
-        }
-
         public float aspect
         {
             get
@@ -115,13 +105,13 @@ namespace UnityEngine
             return transform.position + transform.rotation * ViewportToCamera(position);
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 position)
+        private Vector3 ScreenToViewportPoint(Vector3 position)
         {
             Rect r = pixelRect;
             return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
         }
 
-        public Vector3 ViewportToScreenPoint(Vector3 position)
+        private Vector3 ViewportToScreenPoint(Vector3 position)
         {
             Rect r = pixelRect;
             return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
@@ -143,7 +133,7 @@ namespace UnityEngine
             return ViewportPointToRay(ScreenToViewportPoint(position));
         }
 
-        public Ray ViewportPointToRay(Vector3 position)
+        private Ray ViewportPointToRay(Vector3 position)
         {
             Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             Vector3 direction = orthographic

@@ -42,32 +42,27 @@ namespace UnityEngine
             }
 
             Transform t = copy.transform;
+            if (placed)
+            {
+                t.localPosition = position;
+                t.localRotation = rotation;
+            }
+            else if (parent is null || instantiateInWorldSpace)
+            {
+                t.localPosition = source.transform.position;
+                t.localRotation = source.transform.rotation;
+            }
             if (!(parent is null))
             {
-                if (!placed && instantiateInWorldSpace)
-                {
-                    t.position = source.transform.position;
-                    t.rotation = source.transform.rotation;
-                }
                 t.SetParent(parent, placed || instantiateInWorldSpace);
             }
             else
             {
-                if (!placed)
-                {
-                    t.localPosition = source.transform.position;
-                    t.localRotation = source.transform.rotation;
-                }
                 copy.MoveToScene(SceneManager.ActiveHandle);
                 if (copy.live)
                 {
                     Engine.Activate(copy);
                 }
-            }
-            if (placed)
-            {
-                t.position = position;
-                t.rotation = rotation;
             }
             return map[original];
         }

@@ -8,6 +8,11 @@ namespace UnityEngine
         /// <summary>Runner API: every logged line also goes here (e.g. for tests), after being printed.</summary>
         public static event Action<LogType, string> Logged;
 
+        internal static void Reset()
+        {
+            Logged = null;
+        }
+
         private static void Write(LogType type, string text)
         {
             string prefix = type == LogType.Warning ? "Warning: "
@@ -53,11 +58,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context)
         {
             Write(LogType.Warning, Text(message));
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args));
         }
 
         public static void LogError(object message)

@@ -51,6 +51,7 @@ namespace UnityEngine
                     Time.ExitFixed();
                 }
 
+                MouseOver();
                 foreach (MonoBehaviour mb in Running())
                 {
                     if (mb.started)
@@ -67,6 +68,7 @@ namespace UnityEngine
                         Send(mb, "LateUpdate");
                     }
                 }
+                Render();
                 Coroutines.Tick(Coroutines.Phase.EndOfFrame);
                 RunDestroys();
             }
@@ -115,7 +117,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object and clears time, input, scenes, invokes and registries.</summary>
+        /// <summary>
+        /// Destroys every object (OnDisable/OnDestroy sent) and clears time, input, scenes,
+        /// invokes, registries and the runner's event handlers (PhysicsStep, sceneLoaded, Logged).
+        /// </summary>
         public static void Reset()
         {
             foreach (GameObject root in s_roots.ToArray())
@@ -125,6 +130,7 @@ namespace UnityEngine
             s_roots.Clear();
             s_pendingDestroys.Clear();
             s_buildDepth = 0;
+            s_mouseOver = null;
             PhysicsStep = null;
             Coroutines.Clear();
             Invokes.Clear();
@@ -137,6 +143,7 @@ namespace UnityEngine
             Screen.Reset();
             Cursor.Reset();
             LayerMask.Reset();
+            Debug.Reset();
         }
 
         // ---- Registry ----
@@ -388,6 +395,69 @@ namespace UnityEngine
             }
         }
 
+        // ---- Mouse and rendering messages ----
+
+        private static GameObject s_mouseOver;
+
+        /// <summary>
+        /// OnMouseEnter/OnMouseExit: the object whose collider is under the mouse, as the main
+        /// camera's ray through the mouse position finds it.
+        /// </summary>
+        private static void MouseOver()
+        {
+            GameObject over = null;
+            Camera camera = Camera.main;
+            if (camera != null)
+            {
+                Ray ray = camera.ScreenPointToRay(Input.mousePosition);
+                if (Physics.Raycast(ray, out RaycastHit hit, camera.farClipPlane, camera.cullingMask & Physics.DefaultRaycastLayers))
+                {
+                    over = hit.collider.gameObject;
+                }
+            }
+            if (ReferenceEquals(over, s_mouseOver))
+            {
+                return;
+            }
+            GameObject left = s_mouseOver;
+            s_mouseOver = over;
+            if (left)
+            {
+                Messages.Send(left, "OnMouseExit", null, true);
+            }
+            if (over)
+            {
+                Messages.Send(over, "OnMouseEnter", null, true);
+            }
+        }
+
+        /// <summary>What follows rendering: OnPostRender on each enabled camera's scripts (by depth), then OnGUI.</summary>
+        private static void Render()
+        {
+            List<Camera> cameras = new List<Camera>(Camera.allCameras);
+            cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+            foreach (Camera camera in cameras)
+            {
+                if (camera)
+                {
+                    foreach (Component c in camera.gameObject.components.ToArray())
+                    {
+                        if (c is MonoBehaviour mb && mb.enabled && mb.started && !mb.destroyed)
+                        {
+                            Send(mb, "OnPostRender");
+                        }
+                    }
+                }
+            }
+            foreach (MonoBehaviour mb in Running())
+            {
+                if (mb.started)
+                {
+                    Send(mb, "OnGUI");
+                }
+            }
+        }
+
         // ---- Destroy ----
 
         internal static void ScheduleDestroy(Object target, float delay)
@@ -439,7 +509,7 @@ namespace UnityEngine
             }
             else if (target is Component c)
             {
-                DestroyComponent(c, true);
+                DestroyComponent(c);
             }
             else
             {
@@ -492,7 +562,7 @@ namespace UnityEngine
             }
         }
 
-        private static void DestroyComponent(Component c, bool sendMessages)
+        private static void DestroyComponent(Component c)
         {
             if (c is MonoBehaviour mb)
             {

@@ -158,6 +158,17 @@ namespace UnityEngine
             {
                 return _transform;
             }
+            // As in the editor, a [RequireComponent] type brings the components it needs first.
+            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type needed in require.Types)
+                {
+                    if (needed != null && GetComponent(needed) == null)
+                    {
+                        AddComponent(needed);
+                    }
+                }
+            }
             Component c = CreateComponent(componentType);
             components.Add(c);
             if (c is MonoBehaviour mb && live)

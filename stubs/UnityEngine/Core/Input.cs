@@ -142,16 +142,6 @@ namespace UnityEngine
             return GetKeyUp(KeyFromName(name));
         }
 
-        public static bool anyKey
-        {
-            get { return s_held.Count > 0 || s_buttonsHeld.Count > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return s_down.Count > 0 || s_buttonsDown.Count > 0; }
-        }
-
         // ---- Mouse ----
 
         public static Vector3 mousePosition
@@ -298,20 +288,5 @@ namespace UnityEngine
         public int fingerId { get; set; }
 
         public Vector2 position { get; set; }
-
-        public Vector2 deltaPosition { get; set; }
-
-        public TouchPhase phase { get; set; }
-
-        public int tapCount { get; set; }
-    }
-
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
     }
 }

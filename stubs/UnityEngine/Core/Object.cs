@@ -13,7 +13,7 @@ namespace UnityEngine
         internal bool destroyed;
 
         private static int s_nextId = 1;
-        private readonly int _instanceId = s_nextId++;
+        private int _instanceId = s_nextId++;
 
         public string name
         {
@@ -34,11 +34,6 @@ namespace UnityEngine
                 }
                 _name = value ?? "";
             }
-        }
-
-        public int GetInstanceID()
-        {
-            return _instanceId;
         }
 
         public override string ToString()
@@ -90,6 +85,7 @@ namespace UnityEngine
         internal Object ShallowClone()
         {
             Object copy = (Object)MemberwiseClone();
+            copy._instanceId = s_nextId++;
             return copy;
         }
 

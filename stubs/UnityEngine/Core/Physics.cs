@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-        public static bool queriesHitTriggers { get; set; } = true;
-
         // ---- Raycast ----
 
         public static bool Raycast(Vector3 origin, Vector3 direction)
@@ -143,8 +141,8 @@ namespace UnityEngine
 
         private static IEnumerable<Collider> Colliders(int layerMask, QueryTriggerInteraction triggers)
         {
-            bool hitTriggers = triggers == QueryTriggerInteraction.Collide
-                || (triggers == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            // Unity's default (queries hit triggers) applies to UseGlobal.
+            bool hitTriggers = triggers != QueryTriggerInteraction.Ignore;
             foreach (Object o in Engine.FindAll(typeof(Collider), false))
             {
                 Collider c = (Collider)o;

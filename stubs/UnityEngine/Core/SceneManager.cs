@@ -20,19 +20,9 @@ namespace UnityEngine.SceneManagement
             _handle = handle;
         }
 
-        public int handle
-        {
-            get { return _handle; }
-        }
-
         public string name
         {
             get { return SceneManager.Info(_handle)?.name; }
-        }
-
-        public string path
-        {
-            get { return name == null ? null : "Assets/Scenes/" + name + ".unity"; }
         }
 
         public int buildIndex
@@ -43,11 +33,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded
         {
             get { return SceneManager.Info(_handle)?.loaded ?? false; }
-        }
-
-        public int rootCount
-        {
-            get { return GetRootGameObjects().Length; }
         }
 
         public bool IsValid()
@@ -156,24 +141,9 @@ namespace UnityEngine.SceneManagement
             get { return s_loaded.Count; }
         }
 
-        public static int sceneCountInBuildSettings
-        {
-            get { return s_buildOrder.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(s_active);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                return false;
-            }
-            s_active = scene.handle;
-            return true;
         }
 
         public static Scene GetSceneAt(int index)
@@ -181,26 +151,9 @@ namespace UnityEngine.SceneManagement
             return new Scene(s_loaded[index]);
         }
 
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (int handle in s_loaded)
-            {
-                if (s_scenes[handle].name == name)
-                {
-                    return new Scene(handle);
-                }
-            }
-            return new Scene(int.MinValue);
-        }
-
         public static void LoadScene(string sceneName)
         {
             LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         }
 
         /// <summary>Loads at the end of the running frame, or at once between frames.</summary>
@@ -225,11 +178,6 @@ namespace UnityEngine.SceneManagement
             return LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        }
-
         /// <summary>Loads at the end of the next frame (held at progress 0.9 while allowSceneActivation is false).</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -240,11 +188,6 @@ namespace UnityEngine.SceneManagement
             SceneLoad op = new SceneLoad { name = sceneName, mode = mode, askedFrame = Time.frameCount };
             s_pending.Add(op);
             return op;
-        }
-
-        private static string NameOf(int buildIndex)
-        {
-            return buildIndex >= 0 && buildIndex < s_buildOrder.Count ? s_buildOrder[buildIndex] : "#" + buildIndex;
         }
 
         private static bool Check(string sceneName)
@@ -307,7 +250,6 @@ namespace UnityEngine.SceneManagement
             s_loaded.Add(newHandle);
             int previousActive = s_active;
             s_active = newHandle;
-            Time.LevelLoaded();
             try
             {
                 Engine.Build(s_builders[sceneName]);

@@ -5,6 +5,7 @@ namespace UnityEngine
     {
         private static float s_fixedDeltaTime = 0.02f;
         private static float s_frameDelta;
+        private static float s_fixedTime;
         private static bool s_inFixed;
 
         /// <summary>Seconds of the last frame, scaled (fixedDeltaTime inside FixedUpdate).</summary>
@@ -15,20 +16,11 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; }
 
+        /// <summary>Scaled seconds since the start.</summary>
         public static float time { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
-        public static float fixedTime { get; private set; }
-
+        /// <summary>Unscaled seconds since the start (frames run, not the wall clock).</summary>
         public static float realtimeSinceStartup { get; private set; }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return time - s_levelLoadTime; }
-        }
-
-        private static float s_levelLoadTime;
 
         public static int frameCount { get; private set; }
 
@@ -40,27 +32,21 @@ namespace UnityEngine
             set { s_fixedDeltaTime = value > 0f ? value : s_fixedDeltaTime; }
         }
 
-        public static bool inFixedTimeStep
-        {
-            get { return s_inFixed; }
-        }
-
         internal static void BeginFrame(float unscaled)
         {
             frameCount++;
             unscaledDeltaTime = unscaled;
             s_frameDelta = unscaled * timeScale;
             time += s_frameDelta;
-            unscaledTime += unscaled;
             realtimeSinceStartup += unscaled;
         }
 
         /// <summary>Whether scaled time has reached another physics step (and takes it).</summary>
         internal static bool NextFixedStep()
         {
-            if (fixedTime + s_fixedDeltaTime <= time + 1e-5f)
+            if (s_fixedTime + s_fixedDeltaTime <= time + 1e-5f)
             {
-                fixedTime += s_fixedDeltaTime;
+                s_fixedTime += s_fixedDeltaTime;
                 return true;
             }
             return false;
@@ -76,22 +62,15 @@ namespace UnityEngine
             s_inFixed = false;
         }
 
-        internal static void LevelLoaded()
-        {
-            s_levelLoadTime = time;
-        }
-
         internal static void Reset()
         {
             s_fixedDeltaTime = 0.02f;
             s_frameDelta = 0f;
+            s_fixedTime = 0f;
             s_inFixed = false;
             unscaledDeltaTime = 0f;
             time = 0f;
-            unscaledTime = 0f;
-            fixedTime = 0f;
             realtimeSinceStartup = 0f;
-            s_levelLoadTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

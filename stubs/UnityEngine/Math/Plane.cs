@@ -48,6 +48,32 @@ namespace UnityEngine
 
     public static class GeometryUtility
     {
+        /// <summary>The six inward-facing planes of what the camera sees (perspective or orthographic).</summary>
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            Transform t = camera.transform;
+            if (camera.orthographic)
+            {
+                return CalculateOrthographicPlanes(t.position, t.rotation, camera.orthographicSize, camera.aspect, camera.nearClipPlane, camera.farClipPlane);
+            }
+            return CalculateFrustumPlanes(t.position, t.rotation, camera.fieldOfView, camera.aspect, camera.nearClipPlane, camera.farClipPlane);
+        }
+
+        /// <summary>The six inward-facing planes of an orthographic view box of half height 'size'.</summary>
+        public static Plane[] CalculateOrthographicPlanes(Vector3 position, Quaternion rotation, float size, float aspect, float nearClipPlane, float farClipPlane)
+        {
+            Vector3 right = rotation * Vector3.right, up = rotation * Vector3.up, forward = rotation * Vector3.forward;
+            float halfW = size * aspect;
+            var planes = new Plane[6];
+            planes[0] = new Plane(right, position - right * halfW);
+            planes[1] = new Plane(-right, position + right * halfW);
+            planes[2] = new Plane(up, position - up * size);
+            planes[3] = new Plane(-up, position + up * size);
+            planes[4] = new Plane(forward, position + forward * nearClipPlane);
+            planes[5] = new Plane(-forward, position + forward * farClipPlane);
+            return planes;
+        }
+
         /// <summary>
         /// The six planes (left, right, bottom, top, near, far) of a perspective view frustum whose normals point
         /// inwards, for a camera at 'position' looking along rotation * forward, with a vertical field of view in degrees.

@@ -1,0 +1,338 @@
+// The start's typed commands (shared/DESIGN.md): what the player and Unity's physics and NGUI's camera would do.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace BrilaRia.Start
+{
+    public class Runner
+    {
+        private readonly TextWriter _Output;
+        private readonly List<(GameObject a, GameObject b, bool trigger)> _Contacts = new List<(GameObject, GameObject, bool)>();
+
+        public Runner(TextWriter output)
+        {
+            _Output = output;
+            SceneManager.sceneLoaded += (scene, mode) => _Output.WriteLine("[scene] " + scene.name);
+            Engine.PhysicsStep += SendStays;
+        }
+
+        /// <summary>Runs one command line; false on quit.</summary>
+        public bool Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                return true;
+            }
+            string[] words = line.Split(' ', 2);
+            string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+            try
+            {
+                switch (words[0])
+                {
+                    case "quit":
+                        return false;
+                    case "load":
+                        SceneManager.LoadScene(rest);
+                        Engine.Step();
+                        break;
+                    case "wait":
+                        Engine.Run(Number(rest));
+                        break;
+                    case "click":
+                        Pointer(rest, go => UICamera.Click(go));
+                        break;
+                    case "hover":
+                        Pointer(rest, go => UICamera.Hover(go, true));
+                        break;
+                    case "unhover":
+                        Pointer(rest, go => UICamera.Hover(go, false));
+                        break;
+                    case "press":
+                        Pointer(rest, go => UICamera.Press(go, true));
+                        break;
+                    case "release":
+                        Pointer(rest, go => UICamera.Press(go, false));
+                        break;
+                    case "drag":
+                        (string item, string onto) = Two(rest);
+                        UICamera.Drag(Find(item), Find(onto));
+                        Engine.Step();
+                        break;
+                    case "slide":
+                        (string bar, string value) = Last(rest);
+                        Find(bar).GetComponent<UIProgressBar>().value = Number(value);
+                        Engine.Step();
+                        break;
+                    case "type":
+                        (string field, string text) = Two(rest);
+                        Find(field).GetComponent<UIInput>().value = text;
+                        Engine.Step();
+                        break;
+                    case "key":
+                        Key(rest);
+                        break;
+                    case "point":
+                        Input.SetMousePosition(Camera.main.WorldToScreenPoint(Find(rest).transform.position));
+                        Engine.Step();
+                        break;
+                    case "mouse":
+                        (string x, string y) = Two(rest);
+                        Input.SetMousePosition(new Vector3(Number(x), Number(y), 0f));
+                        Engine.Step();
+                        break;
+                    case "collide":
+                    case "trigger":
+                        Touch(rest, words[0] == "trigger");
+                        break;
+                    case "separate":
+                        Separate(rest);
+                        break;
+                    case "show":
+                        Show(Find(rest));
+                        break;
+                    case "tree":
+                        foreach (GameObject root in rest.Length > 0 ? new[] { Find(rest) } : Roots())
+                        {
+                            Tree(root.transform, 0);
+                        }
+                        break;
+                    default:
+                        _Output.WriteLine("Unknown command: " + words[0]);
+                        break;
+                }
+            }
+            catch (Exception e) when (e is ArgumentException || e is NullReferenceException || e is FormatException || e is InvalidOperationException)
+            {
+                _Output.WriteLine("Cannot " + line + ": " + e.Message);
+            }
+            return true;
+        }
+
+        /// <summary>An object by its path, inactive ones too: the first name is a root of a loaded scene.</summary>
+        public static GameObject Find(string path)
+        {
+            GameObject found = GameObject.Find(path);
+            if (found != null)
+            {
+                return found;
+            }
+            string[] parts = path.TrimStart('/').Split('/', 2);
+            foreach (GameObject root in Roots())
+            {
+                if (root.name != parts[0])
+                {
+                    continue;
+                }
+                Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+                if (t != null)
+                {
+                    return t.gameObject;
+                }
+            }
+            throw new ArgumentException("no object at " + path);
+        }
+
+        private static IEnumerable<GameObject> Roots()
+        {
+            for (int i = 0; i < SceneManager.sceneCount; i++)
+            {
+                foreach (GameObject root in SceneManager.GetSceneAt(i).GetRootGameObjects())
+                {
+                    yield return root;
+                }
+            }
+        }
+
+        private void Pointer(string path, Action<GameObject> send)
+        {
+            send(Find(path));
+            Engine.Step();
+        }
+
+        private static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A path and the rest: the path is the longest prefix naming an object.</summary>
+        private static (string, string) Two(string text)
+        {
+            int space = text.IndexOf(' ');
+            while (space > 0)
+            {
+                string head = text.Substring(0, space);
+                if (Exists(head))
+                {
+                    return (head, text.Substring(space + 1));
+                }
+                space = text.IndexOf(' ', space + 1);
+            }
+            space = text.IndexOf(' ');
+            return space < 0 ? (text, string.Empty) : (text.Substring(0, space), text.Substring(space + 1));
+        }
+
+        /// <summary>A path (which may hold spaces) and the last word.</summary>
+        private static (string, string) Last(string text)
+        {
+            int space = text.LastIndexOf(' ');
+            return (text.Substring(0, space), text.Substring(space + 1));
+        }
+
+        private static bool Exists(string path)
+        {
+            try
+            {
+                return Find(path) != null;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+        }
+
+        private void Key(string text)
+        {
+            string[] parts = text.Split(' ');
+            float seconds = parts.Length > 1 ? Number(parts[1]) : 0f;
+            string name = parts[0];
+            bool isKey = Enum.TryParse(name, out KeyCode key);
+            Set(name, key, isKey, true);
+            Engine.Step();
+            if (seconds > Engine.FrameTime)
+            {
+                Engine.Run(seconds - Engine.FrameTime);
+            }
+            Set(name, key, isKey, false);
+            Engine.Step();
+        }
+
+        private static void Set(string name, KeyCode key, bool isKey, bool down)
+        {
+            if (isKey)
+            {
+                Input.SetKey(key, down);
+            }
+            else if (name == "Horizontal" || name == "Vertical" || name.StartsWith("Mouse "))
+            {
+                Input.SetAxis(name, down ? 1f : float.NaN);
+            }
+            else
+            {
+                Input.SetButton(name, down);
+            }
+        }
+
+        private void Touch(string text, bool trigger)
+        {
+            (string first, string second) = Two(text);
+            GameObject a = Find(first), b = Find(second);
+            Send(a, b, trigger, "Enter");
+            Send(b, a, trigger, "Enter");
+            _Contacts.Add((a, b, trigger));
+            Engine.Step();
+        }
+
+        private void Separate(string text)
+        {
+            (string first, string second) = Two(text);
+            GameObject a = Find(first), b = Find(second);
+            foreach ((GameObject x, GameObject y, bool trigger) in _Contacts.ToArray())
+            {
+                if ((x == a && y == b) || (x == b && y == a))
+                {
+                    _Contacts.Remove((x, y, trigger));
+                    Send(a, b, trigger, "Exit");
+                    Send(b, a, trigger, "Exit");
+                }
+            }
+            Engine.Step();
+        }
+
+        private void SendStays()
+        {
+            _Contacts.RemoveAll(c => c.a == null || c.b == null);
+            foreach ((GameObject a, GameObject b, bool trigger) in _Contacts.ToArray())
+            {
+                Send(a, b, trigger, "Stay");
+                Send(b, a, trigger, "Stay");
+            }
+        }
+
+        /// <summary>What Unity's physics sends to self about other: OnCollisionX(Collision) or OnTriggerX(Collider).</summary>
+        private static void Send(GameObject self, GameObject other, bool trigger, string phase)
+        {
+            if (self == null || other == null)
+            {
+                return;
+            }
+            Collider mine = self.GetComponent<Collider>(), theirs = other.GetComponent<Collider>();
+            if (trigger)
+            {
+                self.SendMessage("OnTrigger" + phase, theirs, SendMessageOptions.DontRequireReceiver);
+            }
+            else
+            {
+                self.SendMessage("OnCollision" + phase, new Collision(mine, theirs), SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        private void Show(GameObject go)
+        {
+            Transform t = go.transform;
+            _Output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} active={1} position={2} rotation={3}",
+                Path(t), go.activeInHierarchy, t.position, t.eulerAngles));
+            foreach (Transform child in new[] { t }.Concat(t.GetComponentsInChildren<Transform>(true)).Distinct())
+            {
+                string text = Texts(child.gameObject);
+                if (text.Length > 0)
+                {
+                    _Output.WriteLine("  " + Path(child) + (child.gameObject.activeInHierarchy ? "" : " (inactive)") + ": " + text);
+                }
+            }
+        }
+
+        private static string Texts(GameObject go)
+        {
+            StringBuilder text = new StringBuilder();
+            UILabel label = go.GetComponent<UILabel>();
+            if (label != null && label.text != null)
+            {
+                text.Append('"').Append(label.text.Replace("\n", "\\n")).Append('"');
+                if (!label.enabled)
+                {
+                    text.Append(" (disabled)");
+                }
+            }
+            UIInput input = go.GetComponent<UIInput>();
+            if (input != null)
+            {
+                text.Append(" input=\"").Append(input.value).Append('"');
+            }
+            return text.ToString().Trim();
+        }
+
+        private static string Path(Transform t)
+        {
+            return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+        }
+
+        private void Tree(Transform t, int depth)
+        {
+            string components = string.Join(",", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+            string text = Texts(t.gameObject);
+            _Output.WriteLine(new string(' ', depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (inactive)")
+                + (components.Length > 0 ? " [" + components + "]" : "") + (text.Length > 0 ? " " + text : ""));
+            for (int i = 0; i < t.childCount; i++)
+            {
+                Tree(t.GetChild(i), depth + 1);
+            }
+        }
+    }
+}
