@@ -26,7 +26,12 @@ namespace BrilaRia.Start
         public bool Execute(string line)
         {
             line = line.Trim();
-            if (line.Length == 0 || line.StartsWith("#"))
+            if (line.Length == 0)
+            {
+                return true;
+            }
+            _Output.WriteLine("> " + line);
+            if (line.StartsWith("#"))
             {
                 return true;
             }

@@ -5,11 +5,13 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     /// <summary>One argument of a call by name: a value, or an object (and optionally one of its fields).</summary>
+    [System.Serializable]
     public class Parameter
     {
         // The names of UIEventTrigger's lists, as callers pass them to UIEventTrigger.Add.

@@ -163,8 +163,10 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The value for the copy: engine objects remapped into the copy, arrays and lists copied,
-        /// saved [Serializable] classes copied deeply; unsaved other objects keep the copy's own value.
+        /// The value for the copy (false: keep the copy's own value). Engine objects are remapped
+        /// into the copy, arrays and lists copied, saved [Serializable] classes copied deeply;
+        /// other objects are not saved by Unity, so a field keeps the copy's own value (a list
+        /// element is shared).
         /// </summary>
         private static bool CopyValue(object value, bool serialized, Dictionary<Object, Object> map,
             Dictionary<object, object> copied, int depth, out object result)
@@ -198,7 +200,7 @@ namespace UnityEngine
                 copied[value] = copy;
                 for (int i = 0; i < array.Length; i++)
                 {
-                    CopyValue(array.GetValue(i), serialized, map, copied, depth + 1, out object element);
+                    CopyValue(array.GetValue(i), true, map, copied, depth + 1, out object element);
                     copy.SetValue(element, i);
                 }
                 result = copy;
@@ -217,7 +219,7 @@ namespace UnityEngine
                 copied[value] = list;
                 foreach (object item in (IList)value)
                 {
-                    CopyValue(item, serialized, map, copied, depth + 1, out object element);
+                    CopyValue(item, true, map, copied, depth + 1, out object element);
                     list.Add(element);
                 }
                 result = list;
@@ -225,13 +227,19 @@ namespace UnityEngine
             }
             if (serialized && IsDataClass(type))
             {
-                object copy = RuntimeHelpers.GetUninitializedObject(type);
+                object copy = type.GetConstructor(Fields & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(type, true)
+                    : RuntimeHelpers.GetUninitializedObject(type);
                 copied[value] = copy;
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 {
                     foreach (FieldInfo field in t.GetFields(Fields))
                     {
-                        if (CopyValue(field.GetValue(value), Serialized(field), map, copied, depth + 1, out object v))
+                        if (!Serialized(field))
+                        {
+                            continue;
+                        }
+                        if (CopyValue(field.GetValue(value), true, map, copied, depth + 1, out object v))
                         {
                             field.SetValue(copy, v);
                         }
@@ -240,8 +248,7 @@ namespace UnityEngine
                 result = copy;
                 return true;
             }
-            // An element of a list or array is shared; a field Unity would not save keeps the copy's own value.
-            return depth > 0;
+            return depth > 0 && serialized;
         }
     }
 }

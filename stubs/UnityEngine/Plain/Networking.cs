@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking (UnityWebRequest and its handlers): real HTTP over HttpClient, sent in the background and finished on the game's thread.
+// Stand-in for Unity's UnityEngine.Networking (UnityWebRequest and its handlers): real HTTP over HttpClient, awaited when sent and finished on the game's thread.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -111,6 +111,9 @@ namespace UnityEngine.Networking
             KeyValuePair<string, string>[] headers = _headers.ToArray();
             CancellationToken token = _cancel.Token;
             _sending = Task.Run(() => Send(requestUrl, requestMethod, body, uploadType, headers, token));
+            // The runner's frames run faster than real time, so the answer is awaited here: requests
+            // reach the server in the order the game sends them, and each is done on the next frame.
+            ((IAsyncResult)_sending).AsyncWaitHandle.WaitOne();
             return _operation;
         }
 

@@ -1,0 +1,178 @@
+// Test helpers: the game started as the README starts it (a process reading typed commands), and
+// the game-service stand-in as a process of its own.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BrilaRia.Tests
+{
+    /// <summary>A process whose output lines are collected as they come.</summary>
+    public class Child : IDisposable
+    {
+        private readonly Process _Process;
+        private readonly List<string> _Lines = new List<string>();
+
+        public Child(string dll, string arguments, IDictionary<string, string> environment)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, dll) + "\" " + arguments)
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false
+            };
+            foreach (KeyValuePair<string, string> pair in environment)
+            {
+                info.Environment[pair.Key] = pair.Value;
+            }
+            _Process = Process.Start(info);
+            _Process.OutputDataReceived += (s, e) => Add(e.Data);
+            _Process.ErrorDataReceived += (s, e) => Add(e.Data);
+            _Process.BeginOutputReadLine();
+            _Process.BeginErrorReadLine();
+        }
+
+        public StreamWriter Input => _Process.StandardInput;
+
+        /// <summary>Every line so far.</summary>
+        public string Output
+        {
+            get
+            {
+                lock (_Lines)
+                {
+                    return string.Join("\n", _Lines);
+                }
+            }
+        }
+
+        private void Add(string line)
+        {
+            if (line != null)
+            {
+                lock (_Lines)
+                {
+                    _Lines.Add(line);
+                    Monitor.PulseAll(_Lines);
+                }
+            }
+        }
+
+        /// <summary>Waits for a line matching pattern after line index from; returns its index.</summary>
+        public int WaitFor(string pattern, int from = 0, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            lock (_Lines)
+            {
+                while (true)
+                {
+                    for (int i = from; i < _Lines.Count; i++)
+                    {
+                        if (Regex.IsMatch(_Lines[i], pattern))
+                        {
+                            return i;
+                        }
+                    }
+                    if (DateTime.Now > end || _Process.HasExited && !Monitor.Wait(_Lines, 200))
+                    {
+                        throw new TimeoutException("no line /" + pattern + "/ in:\n" + string.Join("\n", _Lines));
+                    }
+                    Monitor.Wait(_Lines, 200);
+                }
+            }
+        }
+
+        public string[] Lines(int from, int to)
+        {
+            lock (_Lines)
+            {
+                return _Lines.Skip(from).Take(to - from).ToArray();
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!_Process.HasExited)
+            {
+                _Process.Kill(true);
+            }
+            _Process.WaitForExit();
+        }
+    }
+
+    /// <summary>The game-service stand-in on a free port of this machine.</summary>
+    public class Service : Child
+    {
+        public Service() : this(FreePort())
+        {
+        }
+
+        private Service(int port) : base("GameService.dll", "--port " + port, new Dictionary<string, string>())
+        {
+            Url = "http://127.0.0.1:" + port;
+            WaitFor("listening on");
+        }
+
+        public string Url { get; }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+
+    /// <summary>The game, started at LoginScreen, with its data folder and the service's address.</summary>
+    public class Game : Child
+    {
+        private int _Sync;
+
+        public Game(string serviceUrl, string dataPath = null)
+            : this(serviceUrl ?? "http://127.0.0.1:9", dataPath ?? Directory.CreateTempSubdirectory("brilaria").FullName, 0)
+        {
+        }
+
+        private Game(string serviceUrl, string dataPath, int unused)
+            : base("BrilaRia.Start.dll", string.Empty, new Dictionary<string, string>
+            {
+                ["BRILARIA_SERVICE_URL"] = serviceUrl,
+                ["BRILARIA_DATA_PATH"] = dataPath
+            })
+        {
+            DataPath = dataPath;
+        }
+
+        public string DataPath { get; }
+
+        /// <summary>Runs typed commands; returns what they printed.</summary>
+        public string Do(params string[] commands)
+        {
+            string marker = "# done " + (++_Sync);
+            foreach (string command in commands)
+            {
+                Input.WriteLine(command);
+            }
+            Input.WriteLine(marker);
+            Input.Flush();
+            int end = WaitFor("^> " + Regex.Escape(marker) + "$");
+            int start = end;
+            while (start > 0 && Lines(start - 1, start)[0] != "> " + commands[0])
+            {
+                start--;
+            }
+            return string.Join("\n", Lines(start, end));
+        }
+    }
+}
