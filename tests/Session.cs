@@ -112,11 +112,13 @@ namespace BrilaRia.Tests
     /// <summary>The game-service stand-in on a free port of this machine.</summary>
     public class Service : Child
     {
-        public Service() : this(FreePort())
+        /// <summary>Starts the service; each account is "ID:PASSWORD:EMAIL".</summary>
+        public Service(params string[] accounts) : this(FreePort(), accounts)
         {
         }
 
-        private Service(int port) : base("GameService.dll", "--port " + port, new Dictionary<string, string>())
+        private Service(int port, string[] accounts)
+            : base("GameService.dll", "--port " + port + string.Concat(accounts.Select(a => " --account " + a)), new Dictionary<string, string>())
         {
             Url = "http://127.0.0.1:" + port;
             WaitFor("listening on");
@@ -155,6 +157,14 @@ namespace BrilaRia.Tests
         }
 
         public string DataPath { get; }
+
+        /// <summary>Logs in at LoginScreen as a player would, and waits for the next scene.</summary>
+        public string LogIn(string id, string password)
+        {
+            const string menu = "UI Root/MenuController/LoginMenu";
+            return Do("wait 0.5", "type " + menu + "/UserName " + id, "type " + menu + "/Password " + password,
+                "click " + menu + "/LoginButton", "wait 12");
+        }
 
         /// <summary>Runs typed commands; returns what they printed.</summary>
         public string Do(params string[] commands)
