@@ -29,8 +29,9 @@ namespace BrilaRia.Tests
                 shown = again.Do("wait 1", "show " + Login);
                 Assert.Contains("UserName: input=\"bob\"", shown);
                 Assert.Contains("Password: input=\"secret1\"", shown);
-                again.Do("click " + Login + "/LoginButton", "wait 3");
-                Assert.Contains("POST /GetPlayerScores -> 200", service.Output);
+                // Space on the focused log-in button logs in too.
+                again.Do("press " + Login + "/LoginButton", "key Space", "wait 3");
+                Assert.Equal(2, Regex.Matches(service.Output, "POST /GetPlayerScores -> 200").Count);
             }
         }
 
