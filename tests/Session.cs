@@ -91,6 +91,18 @@ namespace BrilaRia.Tests
             }
         }
 
+        /// <summary>How many lines have come so far.</summary>
+        public int Count
+        {
+            get
+            {
+                lock (_Lines)
+                {
+                    return _Lines.Count;
+                }
+            }
+        }
+
         public string[] Lines(int from, int to)
         {
             lock (_Lines)
@@ -170,18 +182,14 @@ namespace BrilaRia.Tests
         public string Do(params string[] commands)
         {
             string marker = "# done " + (++_Sync);
+            int start = Count;
             foreach (string command in commands)
             {
                 Input.WriteLine(command);
             }
             Input.WriteLine(marker);
             Input.Flush();
-            int end = WaitFor("^> " + Regex.Escape(marker) + "$");
-            int start = end;
-            while (start > 0 && Lines(start - 1, start)[0] != "> " + commands[0])
-            {
-                start--;
-            }
+            int end = WaitFor("^> " + Regex.Escape(marker) + "$", start);
             return string.Join("\n", Lines(start, end));
         }
     }
