@@ -84,8 +84,6 @@ namespace BrilaRia.Start
         }
 
         /// <summary>Scenes the log-in lands in, filled by their own issues.</summary>
-        [Scene("CreateUsername")]
-        [Scene("PasswordSelect")]
         [Scene("SpaceBallStadium")]
         public static void Empty()
         {
