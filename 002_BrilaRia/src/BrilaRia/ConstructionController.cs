@@ -54,6 +54,15 @@ namespace BrilaRia
         // keys, then later frames apply motion.
         if(_Selected)
         {
+          // Keys pressed this frame go to the vehicle's own actions (dig, dump, scoop, forks).
+          foreach(KeyCode lKey in Enum.GetValues(typeof(KeyCode)))
+          {
+            if(Input.GetKeyDown(lKey))
+            {
+              ExtraInput(lKey);
+            }
+          }
+
           // Euler angles lie in 0..360, so a tilt of -10 degrees reads as 350; with a limit of 60,
           // x must be above 300 or below 60.
           if(transform.localEulerAngles.x > 360 - MovementLimitAngle || transform.localEulerAngles.x < MovementLimitAngle)

@@ -122,6 +122,9 @@ namespace BrilaRia
 
         private void FixedUpdate()
         {
+            if (MenuController.InSolarSystem || MenuController.InDeepSpace)
+                return;
+
             // While cargo is held, the holder carries the cargo's copied Rigidbody. Pushing
             // against gravity each physics step keeps that body from falling.
             if (_PickupInfoHolder.transform.GetComponent<Rigidbody>() != null && _PickupInfoHolder.transform.GetComponent<Rigidbody>().useGravity)

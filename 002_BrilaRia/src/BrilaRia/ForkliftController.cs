@@ -103,13 +103,13 @@ public class ForkliftController : ConstructionController
 
     public override void Turn(GameObject button)
     {
-        if (button.name.Contains("Left"))
+        if (_Selected && button.name.Contains("Left"))
         {
             // _ButtonsPressed[0] is left and [1] is right; each press flips its state, so pressing
             // both gives a turn rate of 0.
             _ButtonsPressed[0] = !_ButtonsPressed[0];
         }
-        else
+        else if (_Selected)
         {
             _ButtonsPressed[1] = !_ButtonsPressed[1];
         }

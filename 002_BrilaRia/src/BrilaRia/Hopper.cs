@@ -70,6 +70,8 @@ public class Hopper : MonoBehaviour
 
     void Update()
     {
+        // The hopper the camera follows is the active one.
+        Active = Camera.main.GetComponent<CameraController>().Target == transform;
         mGrounded = CheckIfVehicleIsGrounded();
 
         GravitationalForce();

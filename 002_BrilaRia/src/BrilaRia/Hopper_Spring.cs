@@ -66,6 +66,8 @@ public class Hopper_Spring : MonoBehaviour
 
     void Update()
     {
+        // The hopper the camera follows is the active one.
+        Active = Camera.main.GetComponent<CameraController>().Target == transform;
         mGrounded = CheckIfVehicleIsGrounded();
         GravitationalForce();
         CommunicationStrength = CheckCommunicationStrength();

@@ -380,6 +380,9 @@ namespace BrilaRia
             else if (InSolarSystem)
                 Debug.LogError("Missing menu: CountrySubMenu");
 
+            if (transform.Find("CraneMenu") != null)
+                CraneMenu = transform.Find("CraneMenu").gameObject;
+
             if (transform.Find("DestinationMenu") != null)
             {
                 DestinationMenu = transform.Find("DestinationMenu").gameObject;
@@ -403,6 +406,9 @@ namespace BrilaRia
             }
             else
                 Debug.LogWarning("Missing menu: DialogSubMenu");
+
+            if (transform.Find("ElementMenu") != null)
+                ElementMenu = transform.Find("ElementMenu").gameObject;
 
             if (transform.Find("FeedbackMenu") != null)
             {

@@ -52,6 +52,10 @@ namespace BrilaRia
         /// Space in percentages which compound is inside the target, must be 100.
         /// </summary>
         private float[] mCompounds;
+        /// <summary>
+        /// The finished analysis, "compound;percent%|" per compound.
+        /// </summary>
+        private string mAnalysisText;
         private float mEnergy;
         #endregion
 
@@ -197,6 +201,7 @@ namespace BrilaRia
             {
                 if (mVehicleState == VehicleState.Analysis)
                 {
+                    TargetAnalysis();
                     if (mAnalysisPercent < 1.0f)
                     {
                         // The grid is cleared only when the title does not yet read "Analyzing",
@@ -211,24 +216,12 @@ namespace BrilaRia
                     if (mAnalysisPercent >= 1.0f)
                     {
                         MenuController.ElementMenu.transform.Find("AnalysisPopUp/AnalysisResultsTitle").GetComponent<UILabel>().text = "Analysis";
-                        string lText = string.Empty;
+                        mAnalysisText = string.Empty;
                         for (int i = 0; i < mCompounds.Length; i++)
                         {
-                            lText += ((Compound)i) + ";" + mCompounds[i] + "%|";
+                            mAnalysisText += ((Compound)i) + ";" + mCompounds[i] + "%|";
                         }
-						MenuController.ElementMenu.GetComponent<ElementMenuController>().DisplayAnalysis(lText, true);
-                        GUILayout.Label(lText);
-                        GUILayout.BeginHorizontal("box");
-                        if (GUILayout.Button("Collect"))
-                        {
-                            StopAnalysis(true);
-                        }
-                        if (GUILayout.Button("Don't collect"))
-                        {
-                            StopAnalysis(false);
-                        }
-                        GUILayout.EndHorizontal();
-                        GUILayout.EndVertical();
+						MenuController.ElementMenu.GetComponent<ElementMenuController>().DisplayAnalysis(mAnalysisText.TrimEnd('|'), true);
                     }
                 }
             }
@@ -322,7 +315,7 @@ namespace BrilaRia
             int lColliderIsGrounded = 0;
             for (int i = 0; i < mWheelColliderAll.Count; i++)
             {
-                if ((bool)mWheelColliderAll[i])
+                if (mWheelColliderAll[i].isGrounded)
                 {
                     lColliderIsGrounded++;
                 }
@@ -356,6 +349,20 @@ namespace BrilaRia
 
         private void OnGUI()
         {
+            if (mVehicleState == VehicleState.Analysis && mAnalysisPercent >= 1.0f)
+            {
+                GUILayout.Label(mAnalysisText);
+                GUILayout.BeginHorizontal("box");
+                if (GUILayout.Button("Collect"))
+                {
+                    StopAnalysis(true);
+                }
+                if (GUILayout.Button("Don't collect"))
+                {
+                    StopAnalysis(false);
+                }
+                GUILayout.EndHorizontal();
+            }
         }
         #endregion
 

@@ -45,7 +45,8 @@ namespace UnityEngine
         /// <summary>
         /// In the body's local space. Until set, it is worked out from the colliders: the centre of
         /// the box around the bounds of the enabled colliders of the object and its children (the
-        /// object's origin if it has none).
+        /// object's origin if it has none); a child's collider under a body of its own is not this
+        /// body's.
         /// </summary>
         public Vector3 centerOfMass
         {
@@ -77,7 +78,7 @@ namespace UnityEngine
             Bounds box = default;
             foreach (Collider c in GetComponentsInChildren<Collider>())
             {
-                if (!c.enabled)
+                if (!c.enabled || c.GetComponentInParent<Rigidbody>() != this)
                 {
                     continue;
                 }
