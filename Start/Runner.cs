@@ -270,7 +270,7 @@ namespace BrilaRia.Start
             }
         }
 
-        /// <summary>What Unity's physics sends to self about other: OnCollisionX(Collision) or OnTriggerX(Collider).</summary>
+        /// <summary>What Unity's physics sends to self about other: OnCollisionX(Collision) or OnTriggerX(Collider), or their 2D forms.</summary>
         private static void Send(GameObject self, GameObject other, bool trigger, string phase)
         {
             if (self == null || other == null)
@@ -278,6 +278,20 @@ namespace BrilaRia.Start
                 return;
             }
             Collider mine = self.GetComponent<Collider>(), theirs = other.GetComponent<Collider>();
+            Collider2D mine2D = self.GetComponent<Collider2D>(), theirs2D = other.GetComponent<Collider2D>();
+            if (mine == null && mine2D != null)
+            {
+                // 2D physics: OnCollisionX2D(Collision2D) / OnTriggerX2D(Collider2D).
+                if (trigger)
+                {
+                    self.SendMessage("OnTrigger" + phase + "2D", theirs2D, SendMessageOptions.DontRequireReceiver);
+                }
+                else
+                {
+                    self.SendMessage("OnCollision" + phase + "2D", new Collision2D(theirs2D), SendMessageOptions.DontRequireReceiver);
+                }
+                return;
+            }
             if (trigger)
             {
                 self.SendMessage("OnTrigger" + phase, theirs, SendMessageOptions.DontRequireReceiver);
@@ -319,6 +333,16 @@ namespace BrilaRia.Start
             if (input != null)
             {
                 text.Append(" input=\"").Append(input.value).Append('"');
+            }
+            UISprite sprite = go.GetComponent<UISprite>();
+            if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+            {
+                text.Append(" sprite=\"").Append(sprite.spriteName).Append('"');
+            }
+            Renderer renderer = go.GetComponent<Renderer>();
+            if (renderer != null && renderer.materials.Length > 0 && !string.IsNullOrEmpty(renderer.materials[0].name))
+            {
+                text.Append(" material=\"").Append(renderer.materials[0].name).Append('"');
             }
             return text.ToString().Trim();
         }

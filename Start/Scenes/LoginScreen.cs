@@ -82,13 +82,5 @@ namespace BrilaRia.Start
             Set(loading, "_LoadingBarFill", Make<UISprite>("LoadingBarFill", loading.transform));
             Set(loading, "_LoadingBarText", Label("LoadingBarText", loading.transform));
         }
-
-        /// <summary>Scenes the log-in lands in, filled by their own issues.</summary>
-        [Scene("SpaceBallStadium")]
-        public static void Empty()
-        {
-            MainCamera(new Vector3(0f, 0f, -10f));
-            Database();
-        }
     }
 }

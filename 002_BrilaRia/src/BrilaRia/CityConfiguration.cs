@@ -12,12 +12,12 @@ namespace BrilaRia{
 		/// Resources.Load path is relative to a Resources folder; Unity expects it without the file
 		/// extension.
 		/// </summary>
-		private const string _Resource = "XML/CityConfiguration.xml";
+		private const string _Resource = "XML/CityConfiguration";
 
 		//utilized singleton
 		private static CityConfiguration mEarthCities;
 		[XmlArrayItem(Type=typeof(City))]
-		public List<City> CityList { get; private set;}
+		public List<City> CityList { get; set;}
     
 		/// <summary>
 		/// Lazily loads the bundled city list on first call; the setter overload can replace it

@@ -60,8 +60,8 @@ namespace BrilaRia
             string lCountryInfo = "Capital: " + country.Capital + "\nContinent: " + country.Continent + "\nPopulation: " + TruncMethods.AddCommas(country.Population) + "\n"
                                   + string.Format("Top: {0:F2}°{1}\n", Mathf.Abs(lNorth), lNorth < 0 ? "S" : "N")
                                   + string.Format("Bottom: {0:F2}°{1}\n", Mathf.Abs(lSouth), lSouth < 0 ? "S" : "N")
-                                  + string.Format("Left: {0:F2}°{1}\n", Mathf.Abs(lEast), lEast < 0 ? "W" : "E")
-                                  + string.Format("Right: {0:F2}°{1}\n", Mathf.Abs(lWest), lWest < 0 ? "W" : "E")
+                                  + string.Format("Left: {0:F2}°{1}\n", Mathf.Abs(lWest), lWest < 0 ? "W" : "E")
+                                  + string.Format("Right: {0:F2}°{1}\n", Mathf.Abs(lEast), lEast < 0 ? "W" : "E")
                                   + "Area: " + TruncMethods.AddCommas(TruncMethods.TruncString(country.AreaInSqKm, 3)) + " km^2" ;
             
 

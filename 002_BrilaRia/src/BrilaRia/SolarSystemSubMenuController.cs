@@ -40,7 +40,7 @@ namespace BrilaRia
             {
                 return;
             }
-            if (MenuController.CurrentPopUpMenu == MenuController.DestinationMenu)
+            if (MenuController.CurrentPopUpMenu != null && MenuController.CurrentPopUpMenu == MenuController.DestinationMenu)
             {
                 return;
             }

@@ -1,12 +1,25 @@
 // Stand-in for PlayMaker's variables (FsmVariables, FsmBool, FsmString): named values that hold what is set.
+// Only the global set exists here; each value set is logged, as PlayMaker's Globals window would show it.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace HutongGames.PlayMaker
 {
     public class FsmBool
     {
+        private bool _Value;
+
         public string Name { get; }
-        public bool Value;
+
+        public bool Value
+        {
+            get { return _Value; }
+            set
+            {
+                _Value = value;
+                Debug.Log("PlayMaker global " + Name + " = " + value);
+            }
+        }
 
         public FsmBool(string name)
         {
@@ -16,8 +29,19 @@ namespace HutongGames.PlayMaker
 
     public class FsmString
     {
+        private string _Value;
+
         public string Name { get; }
-        public string Value;
+
+        public string Value
+        {
+            get { return _Value; }
+            set
+            {
+                _Value = value;
+                Debug.Log("PlayMaker global " + Name + " = " + value);
+            }
+        }
 
         public FsmString(string name)
         {

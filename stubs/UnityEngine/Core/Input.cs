@@ -57,9 +57,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Moves the mouse (screen pixels); the move shows in the "Mouse X"/"Mouse Y" axes this frame.</summary>
+        /// <summary>Moves the mouse (screen pixels, z always 0); the move shows in the "Mouse X"/"Mouse Y" axes this frame.</summary>
         public static void SetMousePosition(Vector3 position)
         {
+            position.z = 0f;
             s_mouseDelta += position - s_mousePosition;
             s_mousePosition = position;
         }
