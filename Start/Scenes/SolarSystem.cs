@@ -2,7 +2,7 @@
 // asteroid belt and the moons from the planet and moon data; the main camera flies between them.
 // MenuController's menus: the HUD (MainMenu), the navigation bar, the planet icons (SolarSystemMenu)
 // and the hover panel (SolarSystemSubMenu), the moon and country menus, the history panel
-// (DialogSubMenu) and the yes/no pop-up. A later menu is one more builder call in SolarSystem().
+// (DialogSubMenu) and the yes/no pop-up. The later jobs' menus come through the partial hooks below.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Video;
@@ -17,6 +17,14 @@ namespace BrilaRia.Start
 
         /// <summary>The planets with an icon in the solar system menu.</summary>
         private static readonly string[] SolarSystemIconPlanets = { "Mercury", "Venus", "Earth", "Mars", "Jupiter", "Saturn", "Uranus", "Neptune" };
+
+        // The menus of the later jobs, each built in its own file (a hook not written yet does nothing).
+        static partial void SolarSystemContracts(Transform menus);
+        static partial void SolarSystemMissions(Transform menus);
+        static partial void SolarSystemDialog(Transform menus);
+        static partial void SolarSystemHighscores(Transform menus);
+        static partial void SolarSystemLaunch(Transform menus);
+        static partial void SolarSystemRnD(Transform menus);
 
         [Scene("SolarSystem")]
         public static void SolarSystem()
@@ -41,6 +49,12 @@ namespace BrilaRia.Start
             SolarSystemYesNoMenu(menus);
             SolarSystemInventoryMenu(menus);
             SolarSystemBuyMenu(menus);
+            SolarSystemContracts(menus);
+            SolarSystemMissions(menus);
+            SolarSystemDialog(menus);
+            SolarSystemHighscores(menus);
+            SolarSystemLaunch(menus);
+            SolarSystemRnD(menus);
 
             // The player's objects are placed under Inventory (SolarSystemController, orbit scaling).
             menuController.Inventory = Make("Inventory").transform;
