@@ -299,6 +299,12 @@ namespace BrilaRia.Start
             else
             {
                 self.SendMessage("OnCollision" + phase, new Collision(mine, theirs), SendMessageOptions.DontRequireReceiver);
+                // A child's collider reports to the body it belongs to as well (a compound collider).
+                Rigidbody body = self.GetComponentInParent<Rigidbody>();
+                if (body != null && body.gameObject != self)
+                {
+                    body.gameObject.SendMessage("OnCollision" + phase, new Collision(mine, theirs), SendMessageOptions.DontRequireReceiver);
+                }
             }
         }
 
@@ -338,6 +344,10 @@ namespace BrilaRia.Start
             if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
             {
                 text.Append(" sprite=\"").Append(sprite.spriteName).Append('"');
+            }
+            if (sprite != null && sprite.fillAmount < 1f)
+            {
+                text.Append(" fill=").Append(sprite.fillAmount.ToString("0.####", CultureInfo.InvariantCulture));
             }
             Renderer renderer = go.GetComponent<Renderer>();
             if (renderer != null && renderer.materials.Length > 0 && !string.IsNullOrEmpty(renderer.materials[0].name))

@@ -216,7 +216,6 @@ namespace BrilaRia
             _OrigCameraRotation.Add(SecondaryCamera.rotation);
             _OrigCameraPosOffset.Add(_MainCamera.position - transform.position);
             _OrigCameraRotation.Add(_MainCamera.rotation);
-            SetStartingPosition();
             // Half the pad collider's height above the pad's position, used as the pad top.
             _LandingPadTop = LandingMenuController.LandingTarget.GetComponent<Collider>().bounds.extents.y + LandingMenuController.LandingTarget.position.y;
             MenuController.Instance.DisableColliders(MenuController.MainMenu);
@@ -247,7 +246,7 @@ namespace BrilaRia
                 // Speed comes from the difficulty values, because ReentryVelocity was set to 0
                 // while the dialog held the rocket.
                 RB.velocity = -Vector3.up * _DiffValues.ReentrySpeed;
-                Invoke("MoveLandingInstructions", 15f);
+                LandingMenuController.Invoke("MoveLandingInstructions", 15f);
             }
 
 
@@ -603,7 +602,7 @@ namespace BrilaRia
             {
                 ReentryVelocity = _DiffValues.ReentrySpeed;
                 // Called by name, so renaming that method must be matched here and at 234.
-                Invoke("MoveLandingInstructions", 6f);
+                LandingMenuController.Invoke("MoveLandingInstructions", 6f);
             }
             FuelPercentOnReentry = _DiffValues.FuelPercent;
             float lHorizontalOffset = 1;

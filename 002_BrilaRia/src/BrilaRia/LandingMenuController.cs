@@ -74,14 +74,14 @@ public class LandingMenuController : MonoBehaviour
 					Error ("No " + typeof(LandingController).Name + " on landing rocket prefab '" + path + "'");
 					return;
 				}
-				// Links the rocket back to this controller before enabling it.
-				Rocket.LandingMenuController = this;
-				Rocket.enabled = true;
 			} else {
 				Error ("No landing rocket found!");
 				return;
 			}
 		}
+		// Links the rocket, loaded or set in the scene, back to this controller before enabling it.
+		Rocket.LandingMenuController = this;
+		Rocket.enabled = true;
 
 	}
 
@@ -133,7 +133,7 @@ public class LandingMenuController : MonoBehaviour
 			VelocityReadout.effectColor = Color.black;
 		}
 
-		NavBallSphere.localRotation = transform.rotation * Quaternion.Euler (0, 90, 0);
+		NavBallSphere.localRotation = Rocket.transform.rotation * Quaternion.Euler (0, 90, 0);
 
 	}
 

@@ -58,7 +58,7 @@ namespace BrilaRia
 			// Possibly have to wait a couple frames
 			if (lRocket == null)
 				{
-				lRocket = IOController.SpaceObjectList.Find (x => x.SpaceObjectType.Equals (lRocket.SpaceObjectType));
+				lRocket = IOController.SpaceObjectList.Find (x => x.ObjectId == IOController.Player.RocketId);
 				}
 
 			if (lRocket != null)

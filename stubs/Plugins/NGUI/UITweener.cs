@@ -17,6 +17,7 @@ public abstract class UITweener : MonoBehaviour
 
     bool mForward = true;
     bool mPlayed;
+    float mFactor;
 
     public void PlayForward()
     {
@@ -37,10 +38,10 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
 
-    /// <summary>Plays in the direction opposite to the last one.</summary>
+    /// <summary>Plays back towards the start once moved from it, else forward.</summary>
     public void Toggle()
     {
-        Play(!mForward);
+        Play(!(mFactor > 0f));
     }
 
     /// <summary>Applies the start value of the current direction (from, or to in reverse).</summary>
@@ -52,7 +53,8 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>Applies the value at factor (0 = from, 1 = to).</summary>
     public void Sample(float factor)
     {
-        OnUpdate(Mathf.Clamp01(factor));
+        mFactor = Mathf.Clamp01(factor);
+        OnUpdate(mFactor);
     }
 
     protected abstract void OnUpdate(float factor);
