@@ -71,7 +71,7 @@ namespace BrilaRia.Start
         private static GameObject SolarSystemBodies(Vector3 home)
         {
             GameObject system = Make("SolarSystem");
-            system.AddComponent<SolarSystemController>();
+            system.AddComponent<SolarSystemController>().SpaceObjectMarkerPrefab = InventoryMarkerPrefab();
             SolarSystemLoader loader = system.AddComponent<SolarSystemLoader>();
             loader.PlanetXmlFile = Text("XML/PlanetConfiguration");
             loader.MoonXmlFile = Text("XML/MoonConfiguration");
@@ -340,7 +340,7 @@ namespace BrilaRia.Start
         /// <summary>The menu the navigation's inventory button opens; its contents come with the inventory.</summary>
         private static void SolarSystemInventoryMenu(Transform menus)
         {
-            Menu("InventoryMenu", menus);
+            InventoryMenus(menus);
         }
 
         /// <summary>The menu the navigation's buy button opens; its contents come with the catalogue.</summary>

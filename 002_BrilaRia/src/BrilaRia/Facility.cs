@@ -49,6 +49,9 @@ namespace BrilaRia {
             Length = p.Length;
             Width = p.Width;
             Height = p.Height;
+            Mass = p.Mass;
+            QuickAction1 = p.QuickAction1;
+            QuickAction2 = p.QuickAction2;
 
             // Every facility built from a type starts centred on Earth at the zero coordinates.
             CenterOfGravity = "Earth";

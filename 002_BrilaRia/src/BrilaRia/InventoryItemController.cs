@@ -100,12 +100,12 @@ namespace BrilaRia
 					ProgressBar.gameObject.SetActive(false);
 					if (ButtonsActive)
 					{
-						string lCurrentButtonLabel = ItemActionButton1.GetComponentInChildren<UILabel>().text;
+						string lCurrentButtonLabel = ItemActionButton1.GetComponentInChildren<UILabel>(true).text;
 						// Buttons only come back if they carry a label text, so unused buttons
 						// stay hidden.
 						ItemActionButton1.gameObject.SetActive(!string.IsNullOrEmpty(lCurrentButtonLabel));
 
-						string lCurrentButtonLabel2 = ItemActionButton2.GetComponentInChildren<UILabel>().text;
+						string lCurrentButtonLabel2 = ItemActionButton2.GetComponentInChildren<UILabel>(true).text;
 						ItemActionButton2.gameObject.SetActive(!string.IsNullOrEmpty(lCurrentButtonLabel2));
 					}
 					// Resetting to idle and saving stops the finished action from being restored

@@ -152,7 +152,7 @@ namespace BrilaRia
             try
             {
                 GameObject lIconObject = NGUITools.AddChild(InventoryMenuGrid, InventoryItemPrefab);
-                lIconObject.transform.name = spaceObject.SpaceObjectType + " " + spaceObject.ObjectId;
+                lIconObject.transform.name = "MenuItem " + spaceObject.SpaceObjectType + " " + spaceObject.ObjectId;
 
                 InventoryItemController lController = lIconObject.GetComponent<InventoryItemController>();
                 lController.InternalSpaceObject = spaceObject;

@@ -583,7 +583,7 @@ namespace BrilaRia
             }
 
             //Check whether it is assigned to a probe.
-            if (lItemSpaceObject.AssignedTo == null || string.IsNullOrEmpty(lItemSpaceObject.AssignedTo.Trim()))
+            if (lItemSpaceObject.AssignedTo != null && !string.IsNullOrEmpty(lItemSpaceObject.AssignedTo.Trim()))
             {
                 string lAssignedTo = "something";
                 string lAssignedID = item.GetComponent<InventoryItemController>().InternalSpaceObject.AssignedTo;

@@ -151,7 +151,7 @@ namespace BrilaRia
 
                                 // When the sub-menu object's LastAction is not "Mission", clicking
                                 // the item opens the YesNo menu initialised with this item.
-                                if (!MenuController.InventorySubMenuController.SubMenuSpaceObject.LastAction.Equals("Mission"))
+                                if (!MenuController.InventorySubMenuController.SubMenuSpaceObject.LastAction.Equals(Enumerations.Action.Mission))
                                 {
                                     GetComponent<UIEventTrigger>().Add("onClick", MenuController.Instance, "OpenPopUpMenu", MenuController.YesNoMenu);
                                     GetComponent<UIEventTrigger>().Add("onClick", MenuController.YesNoMenu.GetComponent<YesNoMenuController>(), "InitializeYesNoMenu", GetComponent<InventoryItemController>());

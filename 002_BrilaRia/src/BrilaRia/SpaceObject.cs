@@ -155,8 +155,8 @@ namespace BrilaRia
             // {0, -160, 1} prints "Orbit" plus CenterOfGravity.
             if (Coordinates[0] != 0 && Coordinates[1] != 0 && InOrbit == false)
             {
-                sb.AppendLine($"Latitude: {TruncMethods.NumberToLatitude(Coordinates[0])}°");
-                sb.AppendLine($"Longitude: {TruncMethods.NumberToLongitude(Coordinates[1])}°");
+                sb.AppendLine($"Latitude: {TruncMethods.NumberToLatitude(Coordinates[0])}");
+                sb.AppendLine($"Longitude: {TruncMethods.NumberToLongitude(Coordinates[1])}");
             }
             else
             {

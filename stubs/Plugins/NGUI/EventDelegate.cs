@@ -87,10 +87,11 @@ public class EventDelegate
         }
     }
 
-    MonoBehaviour mTarget;
-    string mMethodName;
+    // Saved with the object (a copy of a prefab keeps its calls); a callback is not.
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
     Callback mCallback;
-    Parameter[] mParameters;
+    [SerializeField] Parameter[] mParameters;
 
     /// <summary>When set, the delegate is taken off its list after it has run once from Execute(list).</summary>
     public bool oneShot;

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// A text field: its value shows on its label (the default text when empty and not selected);
-/// setting the value runs onChange and Submit runs onSubmit, with UIInput.current set. The runner
-/// types with Type(text).
+/// setting the value runs onChange and Submit (or Enter while it is selected) runs onSubmit, with
+/// UIInput.current set. The runner types with Type(text).
 /// </summary>
 public class UIInput : MonoBehaviour
 {
@@ -110,6 +110,15 @@ public class UIInput : MonoBehaviour
             mDefaultText = label.text;
         }
         UpdateLabel();
+    }
+
+    /// <summary>Enter on the selected input submits it.</summary>
+    protected virtual void Update()
+    {
+        if (isSelected && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
+        {
+            Submit();
+        }
     }
 
     public void OnSelect(bool selected)
