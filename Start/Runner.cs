@@ -120,7 +120,10 @@ namespace BrilaRia.Start
             return true;
         }
 
-        /// <summary>An object by its path, inactive ones too: the first name is a root of a loaded scene.</summary>
+        /// <summary>
+        /// An object by its path, inactive ones too: the first name is a root of a loaded scene. An
+        /// empty name (a trailing "/") is a child whose name is empty.
+        /// </summary>
         public static GameObject Find(string path)
         {
             GameObject found = GameObject.Find(path);
@@ -128,20 +131,32 @@ namespace BrilaRia.Start
             {
                 return found;
             }
-            string[] parts = path.TrimStart('/').Split('/', 2);
+            string[] parts = path.TrimStart('/').Split('/');
             foreach (GameObject root in Roots())
             {
-                if (root.name != parts[0])
+                Transform t = root.name == parts[0] ? root.transform : null;
+                for (int i = 1; t != null && i < parts.Length; i++)
                 {
-                    continue;
+                    t = Child(t, parts[i]);
                 }
-                Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
                 if (t != null)
                 {
                     return t.gameObject;
                 }
             }
             throw new ArgumentException("no object at " + path);
+        }
+
+        private static Transform Child(Transform parent, string name)
+        {
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                if (parent.GetChild(i).name == name)
+                {
+                    return parent.GetChild(i);
+                }
+            }
+            return null;
         }
 
         private static IEnumerable<GameObject> Roots()

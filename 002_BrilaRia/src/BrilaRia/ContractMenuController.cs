@@ -681,12 +681,15 @@ namespace BrilaRia
                 yield return (object)null;
             }
             // The contract is removed from storage and from the list only if it is still Available
-            // when the fade ends. If its status changed during the fade, the entry stays.
+            // when the fade ends. If its status changed during the fade (it was completed), it stays
+            // in the list and the Available view is rebuilt without it.
             if (isExpiring && ((Component)contractReference).GetComponent<ContractItemController>().InternalContract.Status == Enumerations.ContractStatus.Available)
             {
                 IOController.RemoveContract(((Component)contractReference).GetComponent<ContractItemController>().InternalContract.ContractId);
                 this.RemoveFromList(((Component)contractReference).GetComponent<ContractItemController>().InternalContract);
             }
+            else if (isExpiring)
+                this.StartCoroutine(this.RefreshShownContracts(Enumerations.ContractStatus.Available));
         }
 
         private IEnumerator RefreshShownContracts(Enumerations.ContractStatus contractStatus)
