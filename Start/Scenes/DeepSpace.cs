@@ -95,6 +95,7 @@ namespace BrilaRia.Start
             {
                 navigation.transform.GetChild(i).localPosition = new Vector3(i, 0f, 0f);
             }
+            BuyMenus(menus);
             InventoryMenus(menus);
 
             DeepSpaceUILayer(menus.parent);

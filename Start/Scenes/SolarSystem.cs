@@ -346,7 +346,7 @@ namespace BrilaRia.Start
         /// <summary>The menu the navigation's buy button opens; its contents come with the catalogue.</summary>
         private static void SolarSystemBuyMenu(Transform menus)
         {
-            Menu("BuyMenu", menus);
+            BuyMenus(menus);
         }
     }
 }

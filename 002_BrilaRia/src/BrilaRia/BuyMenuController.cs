@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace BrilaRia
@@ -336,9 +337,10 @@ namespace BrilaRia
         {
             if (!filteredItems)
             {
-                //Place each item in a position
+                //Place each item not yet on the grid in a position
                 foreach (Transform child in BuyMenuScrollView)
-                    FindOpenPosition(child, _BuyMenuItems, _TakenSpots);
+                    if (!_BuyMenuItems.Cast<GameObject>().Contains(child.gameObject))
+                        FindOpenPosition(child, _BuyMenuItems, _TakenSpots);
             }
             else
             {
@@ -401,6 +403,9 @@ namespace BrilaRia
             // path and the object name.
             if (!IOController.Player.UnlockedObjects.Contains(unlockItem.Trim()))
                 IOController.Player.UnlockedObjects.Add(unlockItem.Trim());
+            // A name already in the catalogue keeps its one icon.
+            if (BuyMenuScrollView.Find(unlockItem) != null)
+                return;
 
             GameObject unlockedItem = Instantiate(BuyMenuItemPrefab, transform.position, Quaternion.identity);
             TextAsset xml = Resources.Load<TextAsset>("XML/" + unlockItem);

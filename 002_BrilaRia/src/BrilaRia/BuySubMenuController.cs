@@ -218,7 +218,7 @@ namespace BrilaRia
             // Duplicate names get a number: with one "Soyuz" already owned, the new one becomes
             // "Soyuz 2".
             string lProductName = _CurrentSpaceObject.Name;
-            int lSpaceObjectCount = SpaceObjectController.Instance.SpaceObjectCount(lProductName);
+            int lSpaceObjectCount = IOController.SpaceObjectList.FindAll(x => x.Name == lProductName).Count;
             _CurrentSpaceObject.Name = lSpaceObjectCount >= 1 ? lProductName + " " + (lSpaceObjectCount + 1) : lProductName;
 
             // The object is saved before credits are taken and icons are built, so those steps use
