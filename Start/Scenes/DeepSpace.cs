@@ -95,6 +95,9 @@ namespace BrilaRia.Start
             {
                 navigation.transform.GetChild(i).localPosition = new Vector3(i, 0f, 0f);
             }
+            // A purchase names the object through SpaceObjectController and pays on the HUD.
+            SolarSystemMainMenu(menus);
+            Make<SpaceObjectController>("SpaceObjectController");
             BuyMenus(menus);
             InventoryMenus(menus);
 
