@@ -73,7 +73,8 @@ namespace BrilaRia.Tests
 
             string player = StoredPlayer(service.Url, "bob", "secret1");
             Assert.Contains("<EventType>CampaignSelect</EventType>", player);
-            Assert.Contains("<CurrentDialog>Introduction</CurrentDialog>", player);
+            // SolarSystem's tutorial hands Introduction on to the walk-through as soon as it runs.
+            Assert.Matches("<CurrentDialog>(Introduction|NavigationWalkThrough)</CurrentDialog>", player);
         }
 
         [Fact]

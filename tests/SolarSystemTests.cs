@@ -112,7 +112,7 @@ namespace BrilaRia.Tests
         public void HudShowsThePlayersValuesToolTipsARunningClockAndTheHistory()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            Player player = new Player("bob") { Credits = 1234567, RnD = 2500, Reputation = 75, CurrentDialog = Enumerations.EventType.Introduction };
+            Player player = new Player("bob") { Credits = 1234567, RnD = 2500, Reputation = 75, CurrentDialog = Enumerations.EventType.None };
             player.PreviousEvents.AddRange(new[] { Enumerations.EventType.UsernameLanguageSelect, Enumerations.EventType.PasswordSelect, Enumerations.EventType.CampaignSelect });
             SavePlayer(service, "secret1", player);
             using Game game = new Game(service.Url);

@@ -95,6 +95,7 @@ namespace BrilaRia.Start
             {
                 navigation.transform.GetChild(i).localPosition = new Vector3(i, 0f, 0f);
             }
+            TutorialDialogMenu(menus);
             // A purchase names the object through SpaceObjectController and pays on the HUD.
             SolarSystemMainMenu(menus);
             Make<SpaceObjectController>("SpaceObjectController");

@@ -199,6 +199,8 @@ namespace BrilaRia.Start
             marker.AddComponent<SpaceObjectMarker>();
             marker.AddComponent<SpaceObjectComponent>();
             marker.AddComponent<SphereCollider>().radius = 0.01f;
+            // A launching rocket hides the marker at its site through its renderer.
+            marker.AddComponent<MeshRenderer>();
             return marker;
         }
     }

@@ -56,7 +56,7 @@ namespace BrilaRia.Start
             landing.DefaultRocketType = newShepard ? "NewShepard" : "Falcon9";
             LandingMainMenu(menus);
             LandingYesNoMenu(menus);
-            LandingDialogMenu(menus);
+            TutorialDialogMenu(menus);
             LandingSpaceNews(menus);
             // LandingController finds this label by name and moves it under the MenuController.
             Label("FalconGameLabel", root.transform);
@@ -186,23 +186,6 @@ namespace BrilaRia.Start
             yesNo.NoButton.gameObject.AddComponent<UIButton>();
             Label("NoButtonLabel", yesNo.NoButton.transform, "No");
             yesNo.YesNoInputLabel = Label("YesNoInputLabel", t).gameObject;
-        }
-
-        /// <summary>The tutorial box (DialogMenuController): the first landing explains the controls.</summary>
-        private static void LandingDialogMenu(Transform menus)
-        {
-            DialogMenuController dialog = Make<DialogMenuController>("DialogMenu", menus);
-            dialog.gameObject.AddComponent<BoxCollider>().enabled = false;
-            dialog.gameObject.AddComponent<AudioSource>();
-            Transform t = dialog.transform;
-            dialog.DialogBox = Make("DialogBox", t);
-            Transform box = dialog.DialogBox.transform;
-            dialog.DialogBackground = Make<UISprite>("DialogBackground", box).gameObject;
-            dialog.DialogBorder = Make<UISprite>("DialogBorder", box).gameObject;
-            dialog.DialogLabel = Label("DialogLabel", box).gameObject;
-            dialog.DialogNextButton = Trigger("DialogNextButton", box).gameObject;
-            dialog.DialogCharacter = Make<UISprite>("DialogCharacter", box);
-            dialog.DialogArrow = Make<UISprite>("DialogArrow", t).gameObject;
         }
 
         /// <summary>The space news page shown after a landing, under SpaceNewsCanvas as MenuController finds it.</summary>

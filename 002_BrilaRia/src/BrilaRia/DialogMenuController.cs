@@ -153,6 +153,7 @@ namespace BrilaRia
             // Copies the saved step into the inspector mirror.
             _DialogLocation = DialogLocation;
             _AudioSource = GetComponent<AudioSource>();
+            ConstructDialogAudioDictionary();
             // This list holds every object DisableDialogBox and EnableDialogBox toggle together.
             // DialogBackground and DialogBorder are not in it, so they keep whatever active state
             // they had.
@@ -737,6 +738,7 @@ namespace BrilaRia
 
                             EnableDeepSpacePopup();
                             EnableInputController();
+                            SolarSystemController.AllowSetTarget = true;
 
                             // While launching, menus stay as the launch flow set them.
                             if (!IOController.Player.IsLaunching)
@@ -771,6 +773,9 @@ namespace BrilaRia
 
                     switch (DialogLocation)
                     {
+                        case 0:
+                            EventFinished(EventType.NavigationWalkThrough);
+                            break;
                         case 2:
                             DialogCharacter.GetComponent<UISprite>().enabled = false;
                             EnableDialogBox(Size.Large, true, null, "Dialog");
@@ -2430,7 +2435,7 @@ namespace BrilaRia
                             // and advances. With several such barges, the step advances once per
                             // barge in the same frame.
                             foreach (var barge in barges2)
-                                if (barge.LastAction.Equals("Transport"))
+                                if (barge.LastAction == Enumerations.Action.Transport)
                                 {
                                     Camera.main.GetComponent<CameraController>().SetTarget(SolarSystemController.GetPlanet("Earth"));
                                     ShowNextDialog();

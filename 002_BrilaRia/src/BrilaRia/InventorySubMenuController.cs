@@ -462,8 +462,8 @@ namespace BrilaRia
                     // cast.
                     if (lTransportTransform && (SubMenuSpaceObject as Robot).CurrentCity != "Unknown")
                     {
-                        lTransportTransform.GetComponentInChildren<UILabel>().text = "Cancel";
                         lTransportTransform.gameObject.SetActive(true);
+                        lTransportTransform.GetComponentInChildren<UILabel>().text = "Cancel";
                         // All previous handlers are cleared so that a click only opens the cancel
                         // prompt and no longer starts the action.
                         lTransportTransform.GetComponent<UIEventTrigger>().onClick.Clear();

@@ -290,6 +290,7 @@ namespace BrilaRia
             if (MenuController.InSolarSystem)
             {
                 RocketInSpace.RocketStatus = RocketSolarSystemController.RocketStatusEnum.Success;
+                RocketInSpace.SwitchSubStage(true);
             }
             else
             {

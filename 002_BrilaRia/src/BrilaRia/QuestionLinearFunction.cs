@@ -21,14 +21,14 @@ namespace BrilaRia
             _ConstantRange = new Vector2(Mathf.Floor(_ConstantRange.x), Mathf.Floor(_ConstantRange.y));
             _FakeVariance = new Vector2(Mathf.Floor(_FakeVariance.x), Mathf.Floor(_FakeVariance.y));
             // Difficulty
-            if (IOController.Player.LandingDifficulty < 10)
+            if (IOController.Player.LaunchDifficulty < 10)
             {
                 _CoefficientRange = new Vector2(-3, 3);
                 _ConstantRange = new Vector2(-3, 3);
                 _AnswerButtonCount = 4;
                 AnswerTime = 60;
             }
-            else if (IOController.Player.LandingDifficulty < 20)
+            else if (IOController.Player.LaunchDifficulty < 20)
             {
                 AnswerTime = 50;
                 _TotalChancesPerQuestion = 1;

@@ -491,11 +491,7 @@ namespace BrilaRia
                 lChild.enabled = false;
             }
 
-            // Two explosions result: the prefab copy at its own position, and a clone of that copy
-            // at the rocket.
-            var lExplosion = Instantiate(RocketCrashExplosionPrefab);
-
-            Instantiate(lExplosion, transform.position, Quaternion.identity);
+            Instantiate(RocketCrashExplosionPrefab, transform.position, Quaternion.identity);
 
             var lSpaceObjectToDelete = GetComponent<SpaceObjectComponent>().SpaceObjectXML;
 

@@ -575,6 +575,8 @@ namespace BrilaRia
                             {
                                 Debug.LogError(transform.name + " Error!");
                             }
+                            // Saving moved it to the end of the list, where this loop would meet it again.
+                            break;
                         }
                     }
                 }

@@ -159,7 +159,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads at the end of the running frame, or at once between frames.</summary>
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            if (!Check(sceneName))
+            if (!Check(ref sceneName))
             {
                 return;
             }
@@ -181,7 +181,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads at the end of the next frame (held at progress 0.9 while allowSceneActivation is false).</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            if (!Check(sceneName))
+            if (!Check(ref sceneName))
             {
                 return null;
             }
@@ -190,10 +190,15 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        private static bool Check(string sceneName)
+        /// <summary>Scene names match regardless of case, as in Unity; sceneName becomes the scene's own name.</summary>
+        private static bool Check(ref string sceneName)
         {
-            if (sceneName != null && s_builders.ContainsKey(sceneName))
+            string asked = sceneName;
+            string name = asked == null || s_builders.ContainsKey(asked) ? asked
+                : s_buildOrder.Find(n => string.Equals(n, asked, StringComparison.OrdinalIgnoreCase));
+            if (name != null)
             {
+                sceneName = name;
                 return true;
             }
             Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");

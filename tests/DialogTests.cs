@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using System.Xml.Serialization;
+using Xunit;
+
+namespace BrilaRia.Tests
+{
+    public class DialogTests
+    {
+        private const string Menus = "UI Root/MenuController";
+        private const string Box = Menus + "/DialogMenu/DialogBox";
+        private const string Label = Box + "/DialogLabel";
+
+        /// <summary>A player stored with the service at that tutorial step, logged in and brought to SolarSystem.</summary>
+        private static Game AtStep(Service service, Enumerations.EventType dialog, int location = 0)
+        {
+            Player player = new Player("bob") { CurrentDialog = dialog, DialogLocation = location };
+            player.PreviousEvents.AddRange(new[] { Enumerations.EventType.UsernameLanguageSelect, Enumerations.EventType.PasswordSelect, Enumerations.EventType.CampaignSelect });
+            Post(service.Url, "UpdateNewPlayer", new Dictionary<string, string> { ["Player"] = Xml(player) });
+            Game game = new Game(service.Url);
+            game.LogIn("bob", "secret1");
+            game.Do("load SolarSystem", "wait 1");
+            return game;
+        }
+
+        [Fact]
+        public void APlayerFreshFromCampaignSelectIsWalkedThroughTheOpeningDialogAndToEarth()
+        {
+            using Service service = new Service("bob:secret1:bob@x.com");
+            using Game game = AtStep(service, Enumerations.EventType.Introduction);
+            Assert.Contains("DialogLabel: \"My name is Astronaut Mae and this is BrilaRia. Let me start by showing you how to navigate the Solar System Menu.\"",
+                game.Do("show " + Label));
+
+            // Next shows the step that asks for Earth; it has no Next, so Enter does not pass it.
+            string asked = game.Do("click " + Box + "/DialogNextButton", "key Return", "wait 1", "show " + Label, "show " + Box + "/DialogNextButton");
+            Assert.Contains("DialogLabel: \"Let's start by going to Earth.\"", asked);
+            Assert.Contains(Box + "/DialogNextButton active=False", asked);
+
+            // The Earth icon flies the camera there; the satellites line follows, and Enter passes it.
+            string earth = game.Do("click " + Menus + "/SolarSystemMenu/EarthIcon", "wait 8", "show " + Label);
+            Assert.Contains("DialogLabel: \"Wow! Look at all of those satellites flying around Earth! You can also click on the country menu to rotate to a specific location.\"", earth);
+            Assert.Contains("DialogLabel: \"Click here to go back to the Sun.\"", game.Do("key Return", "wait 1", "show " + Label));
+
+            string stored = StoredPlayer(service.Url);
+            Assert.Contains("<CurrentDialog>NavigationWalkThrough</CurrentDialog>", stored);
+            Assert.Contains("<DialogLocation>3</DialogLocation>", stored);
+            Assert.Contains("<EventType>Introduction</EventType>", stored);
+        }
+
+        [Fact]
+        public void SkipAsksAndYesEndsTheTutorialRecordingItAndGivingTheMenusBack()
+        {
+            using Service service = new Service("bob:secret1:bob@x.com");
+            using Game game = AtStep(service, Enumerations.EventType.Introduction);
+            string asked = game.Do("click " + Box + "/SkipButton", "show " + Menus + "/YesNoMenu");
+            Assert.Contains(Menus + "/YesNoMenu active=True", asked);
+            Assert.Contains("YesNoMenuLabel: \"Are you sure you want to skip the tutorial?\"", asked);
+            string kept = game.Do("click " + Menus + "/YesNoMenu/NoButton", "show " + Menus + "/YesNoMenu", "show " + Label);
+            Assert.Contains(Menus + "/YesNoMenu active=False", kept);
+            Assert.Contains("DialogLabel: \"My name is Astronaut Mae", kept);
+
+            string skipped = game.Do("click " + Box + "/SkipButton", "click " + Menus + "/YesNoMenu/YesButton", "wait 0.5", "show " + Box,
+                "click " + Menus + "/MainMenu/TimeLabel", "show " + Menus + "/DialogSubMenu");
+            Assert.Contains(Box + " active=False", skipped);
+            Assert.Contains("DialogSubMenuDetails: \"UsernameLanguageSelect\\nPasswordSelect\\nCampaignSelect\\nIntroduction\\nNavigationWalkThrough\\n\"", skipped);
+            Assert.Contains("<CurrentDialog>None</CurrentDialog>", StoredPlayer(service.Url));
+
+            // Clicking a planet flies to it again (the walk-through had locked that).
+            string picked = game.Do("click " + Menus + "/DialogSubMenu/ExitButton", "point SolarSystem/Jupiter", "key Mouse0", "wait 8",
+                "show Main Camera", "show SolarSystem/Jupiter");
+            Assert.InRange(Distance(picked, "Main Camera", "SolarSystem/Jupiter"), 0f, 400f);
+        }
+
+        [Fact]
+        public void StepsThatSpeakFindTheirClipsAndATransportingBargeMovesItsStepOn()
+        {
+            using (Service service = new Service("bob:secret1:bob@x.com"))
+            using (Game game = AtStep(service, Enumerations.EventType.ContractMenu))
+            {
+                string kelly = game.Do("wait 0.5", "show " + Label);
+                Assert.Contains("DialogLabel: \"Hi, I'm Kelly and I'll be your financial advisor.", kelly);
+                Assert.DoesNotContain("KeyNotFoundException", game.Output);
+            }
+
+            // The transport step waits for a barge whose last action is Transport, then shows Earth.
+            using (Service service = new Service("bob:secret1:bob@x.com"))
+            {
+                Post(service.Url, "InsertSpaceObject", new Dictionary<string, string>
+                {
+                    ["ObjectId"] = "barge1",
+                    ["Xml"] = "<?xml version=\"1.0\"?><SpaceObject><SpaceObjectType>BargeSmall</SpaceObjectType><Name>Barge</Name>"
+                        + "<ObjectId>barge1</ObjectId><LastAction>Transport</LastAction></SpaceObject>"
+                });
+                using Game game = AtStep(service, Enumerations.EventType.TransportContractExplanation, 6);
+                string moved = game.Do("wait 8", "show " + Label, "show Main Camera", "show SolarSystem/Earth");
+                Assert.Contains("DialogLabel: \"You can hover the mouse over the Samll Barge in your inventory to see how long it has left to complete.\\n\"", moved);
+                Assert.InRange(Distance(moved, "Main Camera", "SolarSystem/Earth"), 0f, 100f);
+            }
+        }
+
+        // ---- helpers ----
+
+        private static string Xml(Player player)
+        {
+            MemoryStream xml = new MemoryStream();
+            new XmlSerializer(typeof(Player)).Serialize(xml, player);
+            return Encoding.UTF8.GetString(xml.ToArray());
+        }
+
+        private static string StoredPlayer(string url)
+        {
+            return Post(url, "GetNewPlayer", new Dictionary<string, string>());
+        }
+
+        /// <summary>Calls the service in a session of its own for bob, as the game does.</summary>
+        private static string Post(string url, string endpoint, Dictionary<string, string> fields)
+        {
+            using HttpClient http = new HttpClient();
+            string session = Send(http, url, "ValidateNewPlayer", new Dictionary<string, string>
+            {
+                ["PlayerId"] = "bob",
+                ["Password"] = UtilityMethods.WeakEncryption("secret1"),
+                ["Version"] = LoginMenuController.VERSION
+            }).Trim('"');
+            fields["PlayerId"] = "bob";
+            fields["ExistingSession"] = session;
+            return Send(http, url, endpoint, fields);
+        }
+
+        private static string Send(HttpClient http, string url, string endpoint, Dictionary<string, string> fields)
+        {
+            StringContent body = new StringContent(JsonSerializer.Serialize(fields), Encoding.UTF8, "application/json");
+            HttpResponseMessage reply = http.PostAsync(url + "/" + endpoint, body).Result;
+            string text = reply.Content.ReadAsStringAsync().Result;
+            Assert.True(reply.IsSuccessStatusCode, endpoint + ": " + text);
+            return text;
+        }
+
+        private static float Distance(string shown, string a, string b)
+        {
+            float[] p = Position(shown, a), q = Position(shown, b);
+            return MathF.Sqrt((p[0] - q[0]) * (p[0] - q[0]) + (p[1] - q[1]) * (p[1] - q[1]) + (p[2] - q[2]) * (p[2] - q[2]));
+        }
+
+        private static float[] Position(string shown, string path)
+        {
+            Match m = Regex.Match(shown, Regex.Escape(path) + @" active=\w+ position=\(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+            Assert.True(m.Success, "no position of " + path + " in:\n" + shown);
+            return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+        }
+    }
+}
