@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using Xunit;
+using static BrilaRia.Tests.ServiceData;
 
 namespace BrilaRia.Tests
 {
@@ -257,50 +258,6 @@ namespace BrilaRia.Tests
                 QuickAction1 = "Transport",
                 Upgrades = new List<Upgrade>()
             };
-        }
-
-        /// <summary>Stores a space object of bob's with the service, as the game does when it adds one.</summary>
-        private static void Store(Service service, SpaceObject spaceObject)
-        {
-            MemoryStream xml = new MemoryStream();
-            new XmlSerializer(typeof(SpaceObject)).Serialize(xml, spaceObject);
-            Post(service, "InsertSpaceObject", new Dictionary<string, string>
-            {
-                ["ObjectId"] = spaceObject.ObjectId,
-                ["PlayerId"] = "bob",
-                ["Xml"] = Encoding.UTF8.GetString(xml.ToArray()),
-                ["ExistingSession"] = Session(service)
-            });
-        }
-
-        /// <summary>bob's space objects as the service keeps them (a new session, so the game's ends).</summary>
-        private static string Stored(Service service)
-        {
-            return Post(service, "GetSpaceObjects", new Dictionary<string, string>
-            {
-                ["PlayerId"] = "bob",
-                ["ExistingSession"] = Session(service)
-            }).Replace("\\u001c", "\"").Replace("\\r", string.Empty).Replace("\\n", "\n");
-        }
-
-        private static string Session(Service service)
-        {
-            return Post(service, "ValidateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = "bob",
-                ["Password"] = UtilityMethods.WeakEncryption("secret1"),
-                ["Version"] = LoginMenuController.VERSION
-            }).Trim('"');
-        }
-
-        private static string Post(Service service, string endpoint, Dictionary<string, string> fields)
-        {
-            using HttpClient http = new HttpClient();
-            StringContent body = new StringContent(JsonSerializer.Serialize(fields), Encoding.UTF8, "application/json");
-            HttpResponseMessage reply = http.PostAsync(service.Url + "/" + endpoint, body).Result;
-            string text = reply.Content.ReadAsStringAsync().Result;
-            Assert.True(reply.IsSuccessStatusCode, endpoint + ": " + text);
-            return text;
         }
     }
 }
