@@ -149,7 +149,7 @@ namespace BrilaRia.Start
             return button;
         }
 
-        /// <summary>The HUD of player values (MainMenuController) the landing raises reputation on.</summary>
+        /// <summary>The HUD of player values (MainMenuController) the landing and the launch change.</summary>
         private static void LandingMainMenu(Transform menus)
         {
             MainMenuController main = Make<MainMenuController>("MainMenu", menus);

@@ -59,7 +59,7 @@ namespace BrilaRia.Start
             Transform menus = menuController.transform;
             LaunchCursor(menus);
             LaunchMenu(menus);
-            LaunchMainMenu(menus);
+            LandingMainMenu(menus);
             // The launch turns off the colliders of the navigation icons.
             Make("NavigationMenu", menus);
         }
@@ -233,29 +233,6 @@ namespace BrilaRia.Start
                 Label("Label", button.transform, key);
             }
             return pads;
-        }
-
-        /// <summary>The HUD of player values: the launch pays its credits and moves the launch difficulty here.</summary>
-        private static void LaunchMainMenu(Transform menus)
-        {
-            MainMenuController main = Make<MainMenuController>("MainMenu", menus);
-            Transform t = main.transform;
-            main.TimeRatio = 1f;
-            main.CreditsLabel = Label("CreditsLabel", t);
-            main.RnDLabel = Label("RnDLabel", t);
-            main.ReputationLabel = Label("ReputationLabel", t);
-            main.TimeLabel = Label("TimeLabel", t);
-            main.ExperienceBar = Make<UISprite>("ExperienceBar", t);
-            foreach (Component c in new Component[] { main.CreditsLabel, main.RnDLabel, main.ReputationLabel, main.TimeLabel, main.ExperienceBar })
-            {
-                c.gameObject.AddComponent<UIEventTrigger>();
-                c.gameObject.AddComponent<BoxCollider>();
-            }
-            main.CreditsButton = Trigger("CreditsButton", t);
-            main.RnDButton = Trigger("RnDButton", t);
-            main.ReputationButton = Trigger("ReputationButton", t);
-            main.Tooltip = Label("Tooltip", t).transform;
-            main.Tooltip.gameObject.SetActive(false);
         }
 
         /// <summary>
