@@ -369,6 +369,17 @@ namespace BrilaRia.Start
             {
                 text.Append(" material=\"").Append(renderer.materials[0].name).Append('"');
             }
+            Animator animator = go.GetComponent<Animator>();
+            if (animator != null && animator.ParameterValues.Count > 0)
+            {
+                text.Append(" animator: ").Append(string.Join(" ", animator.ParameterValues.Select(p =>
+                    p.Key + "=" + (p.Value is float f ? f.ToString("0.####", CultureInfo.InvariantCulture) : p.Value))));
+            }
+            ConstantForce constantForce = go.GetComponent<ConstantForce>();
+            if (constantForce != null && constantForce.relativeForce != Vector3.zero)
+            {
+                text.Append(" relativeForce=").Append(constantForce.relativeForce);
+            }
             return text.ToString().Trim();
         }
 

@@ -1,6 +1,8 @@
+using System;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace BrilaRia.Tests
@@ -48,6 +50,7 @@ namespace BrilaRia.Tests
             Assert.Equal(299f, Pose(game, "DumpTruck")[4], 0.01f);
 
             Assert.Contains("no object at DumpTruck/DumpTrigger/Regolith", game.Do("key D", "show DumpTruck/DumpTrigger/Regolith"));
+            Assert.Contains("animator: Dump=True", game.Do("show DumpTruck"));
         }
 
         [Fact]
@@ -84,6 +87,10 @@ namespace BrilaRia.Tests
             Assert.Contains("AnalysisResultsTitle: \"Analyzing: 0.", stopped);
             Assert.DoesNotContain("Percent", stopped);
 
+            // Sent home (behind it), it drives in reverse until stopped.
+            Assert.Contains("relativeForce=(0.00, -40.00, -200.00)", game.Do("click " + Element + "/ElementMenuReturnButton", "show CollectorBot"));
+            Assert.DoesNotContain("relativeForce", game.Do("click " + Element + "/ElementMenuStopButton", "show CollectorBot"));
+
             string done = game.Do("click " + Element + "/ElementMenuAnalyzeButton", "wait 3", "show " + Element + "/AnalysisPopUp");
             Assert.Contains("AnalysisResultsTitle: \"Analysis\"", done);
             MatchCollection shares = Regex.Matches(done, @"AnalysisGrid/(\w+)Percent: ""([\d.]+)%""");
@@ -97,11 +104,21 @@ namespace BrilaRia.Tests
         {
             using Service service = new Service("bob:secret1:bob@x.com");
             using Game game = Select(service, "Hopper");
-            // The click lands on the tile under the beacon, at (40, 0, 100).
-            game.Do("point Beacon", "key Mouse0", "wait 2");
+            // The click lands on the tile under the beacon, at (40, 0, 100). The hop steps along its
+            // arc every 100 ms of the wall clock, so the frames are run as a player's would be.
+            game.Do("point Beacon", "key Mouse0");
+            float top = 0f;
+            for (int i = 0; i < 40; i++)
+            {
+                game.Do("wait 0.1");
+                top = Math.Max(top, Pose(game, "Hopper")[1]);
+                Thread.Sleep(100);
+            }
+            game.Do("wait 10");
             float[] hop = Pose(game, "Hopper");
-            Assert.True(hop[1] > 1.5f, "the hopper rises on its arc");
-            Assert.True(hop[0] > 30f && hop[2] > 80f, "the hopper heads for the tile");
+            Assert.True(top > 10f, "the hopper rises on its arc");
+            Assert.InRange(hop[0], 39f, 41f);
+            Assert.InRange(hop[2], 98f, 101f);
         }
 
         [Fact]
@@ -140,12 +157,18 @@ namespace BrilaRia.Tests
         }
 
         [Fact]
-        public void SelectedForkliftStaysStillUntilDriven()
+        public void SelectedForkliftStaysStillUntilDrivenAndTheKeysWorkForksAndScoop()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
             using Game game = Select(service, "ForkLift");
             Assert.Equal(new[] { 15f, 0f, 110f, 0f, 0f, 0f }, Pose(game, "ForkLift"));
             Assert.Contains("SpecialAction1/Button2/Label: \"Lower Forks\"", game.Do("show " + Construction));
+            Assert.Contains("animator: ForkHeight=1", game.Do("key F", "show ForkLift"));
+
+            // Forward drives both tracks at the animator's -1; the body turns right while its button is held.
+            game.Do("point Excavator", "key Mouse0", "wait 4", "key S", "press " + Construction + "/SpecialAction1/Button2",
+                "press " + Construction + "/MoveSection/MoveUp");
+            Assert.Contains("animator: MoveLeft=-1 MoveRight=-1 Rotate=-1 Rotating=True Scoop=True", game.Do("show Excavator"));
         }
     }
 }

@@ -51,6 +51,28 @@ namespace UnityEngine
             _bools[name] = true;
         }
 
+        /// <summary>For the runner: each parameter set so far and its value, by name.</summary>
+        public SortedDictionary<string, object> ParameterValues
+        {
+            get
+            {
+                SortedDictionary<string, object> values = new SortedDictionary<string, object>();
+                foreach (KeyValuePair<string, float> pair in _floats)
+                {
+                    values[pair.Key] = pair.Value;
+                }
+                foreach (KeyValuePair<string, int> pair in _ints)
+                {
+                    values[pair.Key] = pair.Value;
+                }
+                foreach (KeyValuePair<string, bool> pair in _bools)
+                {
+                    values[pair.Key] = pair.Value;
+                }
+                return values;
+            }
+        }
+
         /// <summary>Makes the named state current on that layer (-1: the first layer).</summary>
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {

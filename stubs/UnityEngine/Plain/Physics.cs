@@ -116,7 +116,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A vehicle wheel: holds its size, suspension, torques and steering. Without simulation it
-    /// never turns and never touches the ground. For raycasts it is a sphere of its radius.
+    /// never turns; it is grounded when the ground lies under it. For raycasts it is a sphere of its radius.
     /// </summary>
     public class WheelCollider : Collider
     {
@@ -135,9 +135,20 @@ namespace UnityEngine
             get { return 0f; }
         }
 
+        /// <summary>True when another object's collider lies within the wheel's radius and suspension below its centre.</summary>
         public bool isGrounded
         {
-            get { return false; }
+            get
+            {
+                foreach (RaycastHit hit in Physics.RaycastAll(transform.TransformPoint(center), -transform.up, radius + suspensionDistance))
+                {
+                    if (hit.transform.root != transform.root)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
         }
 
         public override Bounds bounds
