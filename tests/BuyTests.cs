@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.IO;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json;
+using System.Linq;
 using System.Text.RegularExpressions;
-using System.Xml.Serialization;
 using BrilaRia.Start;
 using UnityEngine;
 using Xunit;
+using static BrilaRia.Tests.ServiceData;
 
 namespace BrilaRia.Tests
 {
@@ -196,18 +193,13 @@ namespace BrilaRia.Tests
             Contract contract = new Contract("Ocean", "NASA");
             contract.Requirements.Add(Enumerations.RequirementType.RnD, "5");
             contract.Rewards.Add(Enumerations.RewardType.Unlock, "Jason2");
-            using (HttpClient http = new HttpClient())
+            Post(service, "InsertContract", new Dictionary<string, string>
             {
-                MemoryStream xml = new MemoryStream();
-                new XmlSerializer(typeof(Contract)).Serialize(xml, contract);
-                Post(http, service.Url, "InsertContract", new Dictionary<string, string>
-                {
-                    ["ContractId"] = contract.ContractId,
-                    ["PlayerId"] = "bob",
-                    ["Xml"] = Encoding.UTF8.GetString(xml.ToArray()),
-                    ["ExistingSession"] = Session(http, service)
-                });
-            }
+                ["ContractId"] = contract.ContractId,
+                ["PlayerId"] = "bob",
+                ["Xml"] = Xml(contract),
+                ["ExistingSession"] = Session(service)
+            });
             SavePlayer(service, new Player("bob") { RnD = 10 });
             using Game game = new Game(service.Url);
             game.LogIn("bob", "secret1");
@@ -243,50 +235,5 @@ namespace BrilaRia.Tests
             return names.ToArray();
         }
 
-        /// <summary>Stores the player's data with the service, as the game does when it saves a player.</summary>
-        private static void SavePlayer(Service service, Player player)
-        {
-            using HttpClient http = new HttpClient();
-            MemoryStream xml = new MemoryStream();
-            new XmlSerializer(typeof(Player)).Serialize(xml, player);
-            Post(http, service.Url, "UpdateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = player.Id,
-                ["Player"] = Encoding.UTF8.GetString(xml.ToArray()),
-                ["ExistingSession"] = Session(http, service)
-            });
-        }
-
-        /// <summary>What the service answers bob for that endpoint (the XML it keeps, quotes restored).</summary>
-        private static string Query(Service service, string endpoint)
-        {
-            using HttpClient http = new HttpClient();
-            string answer = Post(http, service.Url, endpoint, new Dictionary<string, string>
-            {
-                ["PlayerId"] = "bob",
-                ["ExistingSession"] = Session(http, service)
-            });
-            return answer.Replace("\\u001c", "\"").Replace("\\r", "").Replace("\\n", "\n");
-        }
-
-        /// <summary>A new session of bob's (the game's, if it runs, ends).</summary>
-        private static string Session(HttpClient http, Service service)
-        {
-            return Post(http, service.Url, "ValidateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = "bob",
-                ["Password"] = UtilityMethods.WeakEncryption("secret1"),
-                ["Version"] = LoginMenuController.VERSION
-            }).Trim('"');
-        }
-
-        private static string Post(HttpClient http, string url, string endpoint, Dictionary<string, string> fields)
-        {
-            StringContent body = new StringContent(JsonSerializer.Serialize(fields), Encoding.UTF8, "application/json");
-            HttpResponseMessage reply = http.PostAsync(url + "/" + endpoint, body).Result;
-            string text = reply.Content.ReadAsStringAsync().Result;
-            Assert.True(reply.IsSuccessStatusCode, endpoint + ": " + text);
-            return text;
-        }
     }
 }

@@ -1,8 +1,7 @@
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static BrilaRia.Tests.ServiceData;
 
 namespace BrilaRia.Tests
 {
@@ -71,7 +70,7 @@ namespace BrilaRia.Tests
             Assert.Matches(@"Default \(inactive\) \[MeshRenderer\]\n\s+AlanShepard \[MeshRenderer\]", shown);
             Assert.Matches(@"\[scene\] SolarSystem|Scene 'SolarSystem'", shown);
 
-            string player = StoredPlayer(service.Url, "bob", "secret1");
+            string player = Query(service, "GetNewPlayer");
             Assert.Contains("<EventType>CampaignSelect</EventType>", player);
             // SolarSystem's tutorial hands Introduction on to the walk-through as soon as it runs.
             Assert.Matches("<CurrentDialog>(Introduction|NavigationWalkThrough)</CurrentDialog>", player);
@@ -110,21 +109,5 @@ namespace BrilaRia.Tests
             Assert.Matches(@"\[scene\] SolarSystem|Scene 'SolarSystem'", shown);
         }
 
-        /// <summary>The player XML the service holds, fetched in a session of its own.</summary>
-        private static string StoredPlayer(string url, string id, string password)
-        {
-            using HttpClient http = new HttpClient();
-            // The game sends passwords shifted by 3 code units (UtilityMethods.WeakEncryption).
-            string sent = new string(password.Select(c => (char)(c + 3)).ToArray());
-            string session = Post(http, url + "/ValidateNewPlayer", "{\"PlayerId\":\"" + id + "\",\"Password\":\"" + sent + "\",\"Version\":\"0.8.9\"}").Trim('"');
-            return Post(http, url + "/GetNewPlayer", "{\"PlayerId\":\"" + id + "\",\"ExistingSession\":\"" + session + "\"}");
-        }
-
-        private static string Post(HttpClient http, string url, string json)
-        {
-            HttpResponseMessage reply = http.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-            Assert.True(reply.IsSuccessStatusCode, url + " -> " + (int)reply.StatusCode);
-            return reply.Content.ReadAsStringAsync().Result;
-        }
     }
 }

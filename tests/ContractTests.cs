@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
-using System.Xml.Serialization;
 using BrilaRia.Start;
 using UnityEngine;
 using Xunit;
+using static BrilaRia.Tests.ServiceData;
 
 namespace BrilaRia.Tests
 {
@@ -60,7 +57,7 @@ namespace BrilaRia.Tests
         public void TickingTheRequirementFulfilsTheContractOnlyWithEnoughRnD()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            SavePlayer(service, "secret1", new Player("bob") { RnD = 3 });
+            SavePlayer(service, new Player("bob") { RnD = 3 });
             using (Local game = new Local(service.Url))
             {
                 // At Earth, hovering an entry shows its country.
@@ -88,7 +85,7 @@ namespace BrilaRia.Tests
             }
             Assert.DoesNotContain("UpdateContract", service.Output);
 
-            SavePlayer(service, "secret1", new Player("bob") { RnD = 8 });
+            SavePlayer(service, new Player("bob") { RnD = 8 });
             using (Local game = new Local(service.Url))
             {
                 game.Do(LogIn("bob", "secret1"));
@@ -108,7 +105,7 @@ namespace BrilaRia.Tests
             }
             Assert.Single(Regex.Matches(service.Output, "InsertContract"));
             Assert.Contains("<Status>Complete</Status>", Assert.Single(Contracts(service, "secret1", "bob")));
-            string player = Post(service.Url, "GetNewPlayer", "secret1", "bob");
+            string player = Query(service, "GetNewPlayer");
             Assert.Contains("<Credits>60000000</Credits>", player);
             Assert.Contains("<RnD>3</RnD>", player);
             Assert.Contains("<Reputation>1</Reputation>", player);
@@ -210,53 +207,12 @@ namespace BrilaRia.Tests
             }
         }
 
-        /// <summary>Stores the player's data with the service, as the game does when it saves a player.</summary>
-        private static void SavePlayer(Service service, string password, Player player)
-        {
-            using HttpClient http = new HttpClient();
-            string session = Post(http, service.Url, "ValidateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = player.Id,
-                ["Password"] = UtilityMethods.WeakEncryption(password),
-                ["Version"] = LoginMenuController.VERSION
-            }).Trim('"');
-            MemoryStream xml = new MemoryStream();
-            new XmlSerializer(typeof(Player)).Serialize(xml, player);
-            Post(http, service.Url, "UpdateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = player.Id,
-                ["Player"] = Encoding.UTF8.GetString(xml.ToArray()),
-                ["ExistingSession"] = session
-            });
-        }
-
         /// <summary>The player's contracts as the service keeps them (a new session, as a log-in makes).</summary>
         private static string[] Contracts(Service service, string password, string id)
         {
-            string list = Post(service.Url, "GetContracts", password, id).Trim('"');
+            string list = Query(service, "GetContracts", id, password).Trim('"');
             return list.Split(';', StringSplitOptions.RemoveEmptyEntries);
         }
 
-        /// <summary>An endpoint asked in a new session of the player.</summary>
-        private static string Post(string url, string endpoint, string password, string id)
-        {
-            using HttpClient http = new HttpClient();
-            string session = Post(http, url, "ValidateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = id,
-                ["Password"] = UtilityMethods.WeakEncryption(password),
-                ["Version"] = LoginMenuController.VERSION
-            }).Trim('"');
-            return Post(http, url, endpoint, new Dictionary<string, string> { ["PlayerId"] = id, ["ExistingSession"] = session });
-        }
-
-        private static string Post(HttpClient http, string url, string endpoint, Dictionary<string, string> fields)
-        {
-            StringContent body = new StringContent(JsonSerializer.Serialize(fields), Encoding.UTF8, "application/json");
-            HttpResponseMessage reply = http.PostAsync(url + "/" + endpoint, body).Result;
-            string text = reply.Content.ReadAsStringAsync().Result;
-            Assert.True(reply.IsSuccessStatusCode, endpoint + ": " + text);
-            return text;
-        }
     }
 }

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
-using System.Xml.Serialization;
 using Xunit;
+using static BrilaRia.Tests.ServiceData;
 
 namespace BrilaRia.Tests
 {
@@ -23,7 +19,7 @@ namespace BrilaRia.Tests
         {
             Player player = new Player("bob") { CurrentDialog = dialog, DialogLocation = location };
             player.PreviousEvents.AddRange(new[] { Enumerations.EventType.UsernameLanguageSelect, Enumerations.EventType.PasswordSelect, Enumerations.EventType.CampaignSelect });
-            Post(service.Url, "UpdateNewPlayer", new Dictionary<string, string> { ["Player"] = Xml(player) });
+            SavePlayer(service, player);
             Game game = new Game(service.Url);
             game.LogIn("bob", "secret1");
             game.Do("load SolarSystem", "wait 1");
@@ -48,7 +44,7 @@ namespace BrilaRia.Tests
             Assert.Contains("DialogLabel: \"Wow! Look at all of those satellites flying around Earth! You can also click on the country menu to rotate to a specific location.\"", earth);
             Assert.Contains("DialogLabel: \"Click here to go back to the Sun.\"", game.Do("key Return", "wait 1", "show " + Label));
 
-            string stored = StoredPlayer(service.Url);
+            string stored = Query(service, "GetNewPlayer");
             Assert.Contains("<CurrentDialog>NavigationWalkThrough</CurrentDialog>", stored);
             Assert.Contains("<DialogLocation>3</DialogLocation>", stored);
             Assert.Contains("<EventType>Introduction</EventType>", stored);
@@ -70,7 +66,7 @@ namespace BrilaRia.Tests
                 "click " + Menus + "/MainMenu/TimeLabel", "show " + Menus + "/DialogSubMenu");
             Assert.Contains(Box + " active=False", skipped);
             Assert.Contains("DialogSubMenuDetails: \"UsernameLanguageSelect\\nPasswordSelect\\nCampaignSelect\\nIntroduction\\nNavigationWalkThrough\\n\"", skipped);
-            Assert.Contains("<CurrentDialog>None</CurrentDialog>", StoredPlayer(service.Url));
+            Assert.Contains("<CurrentDialog>None</CurrentDialog>", Query(service, "GetNewPlayer"));
 
             // Clicking a planet flies to it again (the walk-through had locked that).
             string picked = game.Do("click " + Menus + "/DialogSubMenu/ExitButton", "point SolarSystem/Jupiter", "key Mouse0", "wait 8",
@@ -92,9 +88,11 @@ namespace BrilaRia.Tests
             // The transport step waits for a barge whose last action is Transport, then shows Earth.
             using (Service service = new Service("bob:secret1:bob@x.com"))
             {
-                Post(service.Url, "InsertSpaceObject", new Dictionary<string, string>
+                Post(service, "InsertSpaceObject", new Dictionary<string, string>
                 {
                     ["ObjectId"] = "barge1",
+                    ["PlayerId"] = "bob",
+                    ["ExistingSession"] = Session(service),
                     ["Xml"] = "<?xml version=\"1.0\"?><SpaceObject><SpaceObjectType>BargeSmall</SpaceObjectType><Name>Barge</Name>"
                         + "<ObjectId>barge1</ObjectId><LastAction>Transport</LastAction></SpaceObject>"
                 });
@@ -106,42 +104,6 @@ namespace BrilaRia.Tests
         }
 
         // ---- helpers ----
-
-        private static string Xml(Player player)
-        {
-            MemoryStream xml = new MemoryStream();
-            new XmlSerializer(typeof(Player)).Serialize(xml, player);
-            return Encoding.UTF8.GetString(xml.ToArray());
-        }
-
-        private static string StoredPlayer(string url)
-        {
-            return Post(url, "GetNewPlayer", new Dictionary<string, string>());
-        }
-
-        /// <summary>Calls the service in a session of its own for bob, as the game does.</summary>
-        private static string Post(string url, string endpoint, Dictionary<string, string> fields)
-        {
-            using HttpClient http = new HttpClient();
-            string session = Send(http, url, "ValidateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = "bob",
-                ["Password"] = UtilityMethods.WeakEncryption("secret1"),
-                ["Version"] = LoginMenuController.VERSION
-            }).Trim('"');
-            fields["PlayerId"] = "bob";
-            fields["ExistingSession"] = session;
-            return Send(http, url, endpoint, fields);
-        }
-
-        private static string Send(HttpClient http, string url, string endpoint, Dictionary<string, string> fields)
-        {
-            StringContent body = new StringContent(JsonSerializer.Serialize(fields), Encoding.UTF8, "application/json");
-            HttpResponseMessage reply = http.PostAsync(url + "/" + endpoint, body).Result;
-            string text = reply.Content.ReadAsStringAsync().Result;
-            Assert.True(reply.IsSuccessStatusCode, endpoint + ": " + text);
-            return text;
-        }
 
         private static float Distance(string shown, string a, string b)
         {

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json;
-using System.Xml.Serialization;
 using Xunit;
+using static BrilaRia.Tests.ServiceData;
 
 namespace BrilaRia.Tests
 {
@@ -84,43 +80,21 @@ namespace BrilaRia.Tests
         /// <summary>Stores a player's data and mini-game scores with the service, as the game posts them.</summary>
         private static void Save(Service service, string password, Player player, params (string Statistic, string Score)[] scores)
         {
-            using HttpClient http = new HttpClient();
-            string session = Post(http, service.Url, "ValidateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = player.Id,
-                ["Password"] = UtilityMethods.WeakEncryption(password),
-                ["Version"] = LoginMenuController.VERSION
-            }).Trim('"');
             // Past the tutorial, whose dialog would hold the HUD's buttons.
             player.CurrentDialog = Enumerations.EventType.None;
             player.PreviousEvents.AddRange(new[] { Enumerations.EventType.UsernameLanguageSelect, Enumerations.EventType.PasswordSelect, Enumerations.EventType.CampaignSelect });
-            MemoryStream xml = new MemoryStream();
-            new XmlSerializer(typeof(Player)).Serialize(xml, player);
-            Post(http, service.Url, "UpdateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = player.Id,
-                ["Player"] = Encoding.UTF8.GetString(xml.ToArray()),
-                ["ExistingSession"] = session
-            });
+            SavePlayer(service, player, password);
             foreach ((string statistic, string score) in scores)
             {
-                Post(http, service.Url, "InsertHighscoresNew", new Dictionary<string, string>
+                Post(service, "InsertHighscoresNew", new Dictionary<string, string>
                 {
                     ["Statistic"] = statistic,
                     ["PlayerId"] = player.Id,
                     ["Score"] = score,
-                    ["ExistingSession"] = session
+                    ["ExistingSession"] = Session(service, player.Id, password)
                 });
             }
         }
 
-        private static string Post(HttpClient http, string url, string endpoint, Dictionary<string, string> fields)
-        {
-            StringContent body = new StringContent(JsonSerializer.Serialize(fields), Encoding.UTF8, "application/json");
-            HttpResponseMessage reply = http.PostAsync(url + "/" + endpoint, body).Result;
-            string text = reply.Content.ReadAsStringAsync().Result;
-            Assert.True(reply.IsSuccessStatusCode, endpoint + ": " + text);
-            return text;
-        }
     }
 }

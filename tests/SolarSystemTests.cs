@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Xml.Serialization;
 using Xunit;
+using static BrilaRia.Tests.ServiceData;
 
 namespace BrilaRia.Tests
 {
@@ -114,7 +110,7 @@ namespace BrilaRia.Tests
             using Service service = new Service("bob:secret1:bob@x.com");
             Player player = new Player("bob") { Credits = 1234567, RnD = 2500, Reputation = 75, CurrentDialog = Enumerations.EventType.None };
             player.PreviousEvents.AddRange(new[] { Enumerations.EventType.UsernameLanguageSelect, Enumerations.EventType.PasswordSelect, Enumerations.EventType.CampaignSelect });
-            SavePlayer(service, "secret1", player);
+            SavePlayer(service, player);
             using Game game = new Game(service.Url);
             ToSolarSystem(game);
 
@@ -227,33 +223,5 @@ namespace BrilaRia.Tests
             return DateTime.ParseExact(text, "h:mmtt  d MMM yyyy", CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Stores the player's data with the service, as the game does when it saves a player.</summary>
-        private static void SavePlayer(Service service, string password, Player player)
-        {
-            using HttpClient http = new HttpClient();
-            string session = Post(http, service.Url, "ValidateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = player.Id,
-                ["Password"] = UtilityMethods.WeakEncryption(password),
-                ["Version"] = LoginMenuController.VERSION
-            }).Trim('"');
-            MemoryStream xml = new MemoryStream();
-            new XmlSerializer(typeof(Player)).Serialize(xml, player);
-            Post(http, service.Url, "UpdateNewPlayer", new Dictionary<string, string>
-            {
-                ["PlayerId"] = player.Id,
-                ["Player"] = Encoding.UTF8.GetString(xml.ToArray()),
-                ["ExistingSession"] = session
-            });
-        }
-
-        private static string Post(HttpClient http, string url, string endpoint, Dictionary<string, string> fields)
-        {
-            StringContent body = new StringContent(JsonSerializer.Serialize(fields), Encoding.UTF8, "application/json");
-            HttpResponseMessage reply = http.PostAsync(url + "/" + endpoint, body).Result;
-            string text = reply.Content.ReadAsStringAsync().Result;
-            Assert.True(reply.IsSuccessStatusCode, endpoint + ": " + text);
-            return text;
-        }
     }
 }
