@@ -8,9 +8,6 @@ namespace BrilaRia.Start
 {
     public static partial class Scenes
     {
-        /// <summary>The filters: each button is named after the inventory type it keeps (the name is matched in InventoryType), and All.</summary>
-        private static readonly string[] BuyFilters = { "Facility", "RocketShip", "Robot", "Product" };
-
         /// <summary>The catalogue, the item panel and the name pop-up, children of the MenuController.</summary>
         private static void BuyMenus(Transform menus)
         {
@@ -37,13 +34,7 @@ namespace BrilaRia.Start
             controller.BuyMenuCloseButton = Trigger("BuyMenuCloseButton", t);
             controller.BuyMenuCloseButton.transform.localPosition = new Vector3(200f, 335f, 0f);
             Label("Label", controller.BuyMenuCloseButton.transform, "X");
-            UIEventTrigger[] filters = new UIEventTrigger[BuyFilters.Length];
-            for (int i = 0; i < BuyFilters.Length; i++)
-            {
-                filters[i] = Trigger(BuyFilters[i], t);
-                filters[i].transform.localPosition = new Vector3(-103f + 60f * i, 335f, 0f);
-                Label("Label", filters[i].transform, BuyFilters[i]);
-            }
+            UIEventTrigger[] filters = Filters(t, new Vector3(-103f, 335f, 0f), new Vector3(60f, 0f, 0f));
             controller.FilterFacility = filters[0];
             controller.FilterVehicle = filters[1];
             controller.FilterRobot = filters[2];

@@ -10,9 +10,6 @@ namespace BrilaRia.Start
 {
     public static partial class Scenes
     {
-        /// <summary>The filters: each button is named after the inventory type it keeps (the name is matched in InventoryType), and All.</summary>
-        private static readonly string[] InventoryFilters = { "Facility", "RocketShip", "Robot", "Product" };
-
         /// <summary>The inventory menu and its sub-menu, children of the MenuController.</summary>
         private static void InventoryMenus(Transform menus)
         {
@@ -54,13 +51,7 @@ namespace BrilaRia.Start
             controller.InventoryMenuCloseButton = Trigger("InventoryMenuCloseButton", t);
             controller.InventoryMenuCloseButton.transform.localPosition = new Vector3(8f, 1f, 0f);
             Label("Label", controller.InventoryMenuCloseButton.transform, "X");
-            UIEventTrigger[] filters = new UIEventTrigger[InventoryFilters.Length];
-            for (int i = 0; i < InventoryFilters.Length; i++)
-            {
-                filters[i] = Trigger(InventoryFilters[i], t);
-                filters[i].transform.localPosition = new Vector3(-6f + 1.5f * i, 1f, 0f);
-                Label("Label", filters[i].transform, InventoryFilters[i]);
-            }
+            UIEventTrigger[] filters = Filters(t, new Vector3(-6f, 1f, 0f), new Vector3(1.5f, 0f, 0f));
             controller.FilterFacility = filters[0];
             controller.FilterRocketShip = filters[1];
             controller.FilterRobot = filters[2];
