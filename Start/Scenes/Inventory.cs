@@ -57,7 +57,7 @@ namespace BrilaRia.Start
             controller.FilterRobot = filters[2];
             controller.FilterProduct = filters[3];
             controller.FilterAll = Trigger("All", t);
-            controller.FilterAll.transform.localPosition = new Vector3(137f, 335f, 0f);
+            controller.FilterAll.transform.localPosition = new Vector3(0f, 1f, 0f);
             Label("Label", controller.FilterAll.transform, "All");
 
             controller.InventoryItemPrefab = InventoryItemPrefab();
