@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using BrilaRia.Start;
-using UnityEngine;
 using Xunit;
 using static BrilaRia.Tests.ServiceData;
 
@@ -101,37 +99,19 @@ namespace BrilaRia.Tests
         public void OfflineAPurchaseIsKeptInThePlayersLocalFiles()
         {
             string data = Directory.CreateTempSubdirectory("brilaria").FullName;
-            string before = Environment.GetEnvironmentVariable("BRILARIA_DATA_PATH");
-            Environment.SetEnvironmentVariable("BRILARIA_DATA_PATH", data);
-            try
-            {
-                Engine.Reset();
-                Scenes.Register();
-                Runner runner = new Runner(new StringWriter());
-                IOController.Online = false;
-                Assert.True(IOController.LoadPlayerLocal("carol", string.Empty));
-                Directory.CreateDirectory(Path.Combine(data, "carol"));
-                IOController.Player.Credits = 2500000;
-                foreach (string command in new[] { "load SolarSystem", "wait 2", "click " + Menus + "/NavigationMenu/BuyButton", "click " + Icons + "/Dove",
-                    "click " + Panel + "/BuyButton", "type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1" })
-                {
-                    runner.Execute(command);
-                }
+            using Local game = new Local(null, data);
+            IOController.Online = false;
+            Assert.True(IOController.LoadPlayerLocal("carol", string.Empty));
+            Directory.CreateDirectory(Path.Combine(data, "carol"));
+            IOController.Player.Credits = 2500000;
+            game.Do("load SolarSystem", "wait 2", "click " + Menus + "/NavigationMenu/BuyButton", "click " + Icons + "/Dove",
+                "click " + Panel + "/BuyButton", "type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1");
 
-                Assert.Contains("<Credits>1500000</Credits>", File.ReadAllText(Path.Combine(data, "carol", "Player.dat")));
-                SpaceObject bird = IOController.LoadSpaceObjects().Find(o => o.Name == "Bird");
-                Assert.NotNull(bird);
-                Assert.Equal(Enumerations.SpaceObjectType.Dove, bird.SpaceObjectType);
-                Assert.Equal(Enumerations.Action.InventoryWait, bird.LastAction);
-            }
-            finally
-            {
-                Engine.Reset();
-                IOController.Player = null;
-                IOController.SpaceObjectList = null;
-                IOController.FinishedLoadingSpaceObjects = false;
-                Environment.SetEnvironmentVariable("BRILARIA_DATA_PATH", before);
-            }
+            Assert.Contains("<Credits>1500000</Credits>", File.ReadAllText(Path.Combine(data, "carol", "Player.dat")));
+            SpaceObject bird = IOController.LoadSpaceObjects().Find(o => o.Name == "Bird");
+            Assert.NotNull(bird);
+            Assert.Equal(Enumerations.SpaceObjectType.Dove, bird.SpaceObjectType);
+            Assert.Equal(Enumerations.Action.InventoryWait, bird.LastAction);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using BrilaRia.Start;
@@ -63,9 +62,9 @@ namespace BrilaRia.Tests
                 // At Earth, hovering an entry shows its country.
                 game.Do(LogIn("bob", "secret1"));
                 game.Do("load SolarSystem", "wait 1", "click " + Menus + "/SolarSystemMenu/EarthIcon", "wait 8", "click " + Hud + "/CreditsButton", "wait 2");
-                Assert.Contains("CountryNameLabel: \"United States\"", game.Entry("hover", 0) + game.Do("show " + Menus + "/CountrySubMenu"));
+                Assert.Contains("CountryNameLabel: \"United States\"", Entry(game, "hover", 0) + game.Do("show " + Menus + "/CountrySubMenu"));
 
-                string details = game.Entry("click", 0) + game.Do("show " + Details);
+                string details = Entry(game, "click", 0) + game.Do("show " + Details);
                 Assert.Contains(Details + " active=True position=(5.00, 0.00, 0.00)", details);
                 Assert.Contains("ContractLogo: sprite=\"NASAInventoryLogo\"", details);
                 Assert.Contains("ContractSubText: \"NASA needs your help with some analysis.", details);
@@ -90,7 +89,7 @@ namespace BrilaRia.Tests
             {
                 game.Do(LogIn("bob", "secret1"));
                 game.Do("load SolarSystem", "wait 1", "click " + Hud + "/CreditsButton", "wait 2");
-                game.Entry("click", 0);
+                Entry(game, "click", 0);
                 string filled = game.Do("click " + Box, "wait 3", "show " + Hud, "show " + Grid, "show " + Details);
                 Assert.Contains("CreditsLabel: \"60M\"", filled);
                 Assert.Contains("RnDLabel: \"3\"", filled);
@@ -129,7 +128,7 @@ namespace BrilaRia.Tests
             game.Do("load SolarSystem", "wait 1");
             MenuController.ContractMenuController.InsertRnDContract1();
             game.Do("click " + Hud + "/CreditsButton", "wait 2");
-            game.Entry("click", 0);
+            Entry(game, "click", 0);
             string filled = game.Do("click " + Box, "wait 3", "show " + Grid);
             Assert.DoesNotContain(Grid + "//", filled);
             Assert.Contains(Grid + "/FirstRnDContract/Requirement-RnD/Label: \"50\"", filled);
@@ -146,65 +145,22 @@ namespace BrilaRia.Tests
         // ---- helpers ----
 
         /// <summary>
-        /// The game in this process, started as the start starts it. The entries of the contract list
-        /// are named after their contract, and the contract a new player gets has no name, so no typed
-        /// path reaches its entry: Entry clicks or hovers it by its place in the grid.
+        /// The entries of the contract list are named after their contract, and the contract a new
+        /// player gets has no name, so no typed path reaches its entry: this clicks or hovers the
+        /// grid's entry at that index, as NGUI's camera would.
         /// </summary>
-        private sealed class Local : IDisposable
+        private static string Entry(Local game, string action, int index)
         {
-            private readonly StringWriter _Output = new StringWriter();
-            private readonly Runner _Runner;
-            private readonly Dictionary<string, string> _Before = new Dictionary<string, string>();
-
-            public Local(string serviceUrl, string dataPath = null)
+            GameObject entry = Runner.Find(Grid).transform.GetChild(index).gameObject;
+            if (action == "click")
             {
-                Set("BRILARIA_SERVICE_URL", serviceUrl ?? "http://127.0.0.1:9");
-                Set("BRILARIA_DATA_PATH", dataPath ?? Directory.CreateTempSubdirectory("brilaria").FullName);
-                Engine.Reset();
-                Debug.Logged += (type, text) => _Output.WriteLine(type + ": " + text);
-                _Runner = Program.Boot(_Output);
+                UICamera.Click(entry);
             }
-
-            private void Set(string name, string value)
+            else
             {
-                _Before[name] = Environment.GetEnvironmentVariable(name);
-                Environment.SetEnvironmentVariable(name, value);
+                UICamera.Hover(entry, action == "hover");
             }
-
-            public string Do(params string[] commands)
-            {
-                int start = _Output.GetStringBuilder().Length;
-                foreach (string command in commands)
-                {
-                    _Runner.Execute(command);
-                }
-                return _Output.ToString().Substring(start);
-            }
-
-            /// <summary>Clicks or hovers the grid's entry at that index, as NGUI's camera would.</summary>
-            public string Entry(string action, int index)
-            {
-                GameObject entry = Runner.Find(Grid).transform.GetChild(index).gameObject;
-                if (action == "click")
-                {
-                    UICamera.Click(entry);
-                }
-                else
-                {
-                    UICamera.Hover(entry, action == "hover");
-                }
-                return Do("wait 0.05");
-            }
-
-            public void Dispose()
-            {
-                Engine.Reset();
-                IOController.Player = null;
-                foreach (KeyValuePair<string, string> pair in _Before)
-                {
-                    Environment.SetEnvironmentVariable(pair.Key, pair.Value);
-                }
-            }
+            return game.Do("wait 0.05");
         }
 
         /// <summary>The player's contracts as the service keeps them (a new session, as a log-in makes).</summary>

@@ -7,8 +7,6 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Serialization;
-using BrilaRia.Start;
-using UnityEngine;
 using Xunit;
 using static BrilaRia.Tests.ServiceData;
 
@@ -194,38 +192,22 @@ namespace BrilaRia.Tests
         public void OfflineTheDefaultObjectsAreKeptInLocalFilesAndNotGivenTwice()
         {
             string data = Directory.CreateTempSubdirectory("brilaria").FullName;
-            string before = Environment.GetEnvironmentVariable("BRILARIA_DATA_PATH");
-            Environment.SetEnvironmentVariable("BRILARIA_DATA_PATH", data);
-            try
+            using Local game = new Local(null, data);
+            IOController.Online = false;
+            Assert.True(IOController.LoadPlayerLocal("carol", string.Empty));
+            Directory.CreateDirectory(Path.Combine(data, "carol"));
+            for (int load = 0; load < 2; load++)
             {
-                Engine.Reset();
-                Scenes.Register();
-                Runner runner = new Runner(new StringWriter());
-                IOController.Online = false;
-                Assert.True(IOController.LoadPlayerLocal("carol", string.Empty));
-                Directory.CreateDirectory(Path.Combine(data, "carol"));
-                for (int load = 0; load < 2; load++)
-                {
-                    IOController.SpaceObjectList = null;
-                    IOController.FinishedLoadingSpaceObjects = false;
-                    runner.Execute("load SolarSystem");
-                    runner.Execute("wait 2");
-                }
-
-                string[] ids = File.ReadAllText(Path.Combine(data, "carol", "SpaceObjects.dat")).Trim().TrimEnd(';').Split(';');
-                Assert.Equal(2, ids.Length);
-                List<SpaceObject> loaded = IOController.LoadSpaceObjects();
-                Assert.Equal(new[] { "Falcon9", "ISS" }, loaded.ConvertAll(o => o.Name).ToArray());
-                Assert.Equal(ids, loaded.ConvertAll(o => o.ObjectId).ToArray());
-            }
-            finally
-            {
-                Engine.Reset();
-                IOController.Player = null;
                 IOController.SpaceObjectList = null;
                 IOController.FinishedLoadingSpaceObjects = false;
-                Environment.SetEnvironmentVariable("BRILARIA_DATA_PATH", before);
+                game.Do("load SolarSystem", "wait 2");
             }
+
+            string[] ids = File.ReadAllText(Path.Combine(data, "carol", "SpaceObjects.dat")).Trim().TrimEnd(';').Split(';');
+            Assert.Equal(2, ids.Length);
+            List<SpaceObject> loaded = IOController.LoadSpaceObjects();
+            Assert.Equal(new[] { "Falcon9", "ISS" }, loaded.ConvertAll(o => o.Name).ToArray());
+            Assert.Equal(ids, loaded.ConvertAll(o => o.ObjectId).ToArray());
         }
 
         // ---- helpers ----

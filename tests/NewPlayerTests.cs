@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using BrilaRia.Start;
-using UnityEngine;
 using Xunit;
 
 namespace BrilaRia.Tests
@@ -113,39 +111,21 @@ namespace BrilaRia.Tests
         public void OfflinePasswordSelectWritesALocalSaveThatOnlyItsPasswordOpens()
         {
             string data = Directory.CreateTempSubdirectory("brilaria").FullName;
-            string before = Environment.GetEnvironmentVariable("BRILARIA_DATA_PATH");
-            Environment.SetEnvironmentVariable("BRILARIA_DATA_PATH", data);
-            try
-            {
-                Engine.Reset();
-                Scenes.Register();
-                StringWriter output = new StringWriter();
-                Runner runner = new Runner(output);
-                IOController.Online = false;
-                Assert.True(IOController.LoadPlayerLocal("carol", string.Empty));
+            using Local game = new Local(null, data);
+            IOController.Online = false;
+            Assert.True(IOController.LoadPlayerLocal("carol", string.Empty));
 
-                foreach (string command in new[] { "load PasswordSelect", "type " + Password + "/PasswordInput moon42",
-                    "type " + Password + "/VerificationInput moon42", "click " + Password + "/ContinueButton", "wait 10" })
-                {
-                    runner.Execute(command);
-                }
-                Assert.Contains("[scene] SpaceBallStadium", output.ToString());
-                Assert.True(File.Exists(Path.Combine(data, "carol", "pw.dat")));
-                Assert.True(File.Exists(Path.Combine(data, "carol", "Player.dat")));
+            Assert.Contains("[scene] SpaceBallStadium", game.Do("load PasswordSelect", "type " + Password + "/PasswordInput moon42",
+                "type " + Password + "/VerificationInput moon42", "click " + Password + "/ContinueButton", "wait 10"));
+            Assert.True(File.Exists(Path.Combine(data, "carol", "pw.dat")));
+            Assert.True(File.Exists(Path.Combine(data, "carol", "Player.dat")));
 
-                IOController.Player = null;
-                Assert.False(IOController.LoadPlayerLocal("carol", "moon43"));
-                Assert.Null(IOController.Player);
-                Assert.True(IOController.LoadPlayerLocal("carol", "moon42"));
-                Assert.Equal("carol", IOController.Player.Id);
-                Assert.Contains(Enumerations.EventType.PasswordSelect, IOController.Player.PreviousEvents);
-            }
-            finally
-            {
-                Engine.Reset();
-                IOController.Player = null;
-                Environment.SetEnvironmentVariable("BRILARIA_DATA_PATH", before);
-            }
+            IOController.Player = null;
+            Assert.False(IOController.LoadPlayerLocal("carol", "moon43"));
+            Assert.Null(IOController.Player);
+            Assert.True(IOController.LoadPlayerLocal("carol", "moon42"));
+            Assert.Equal("carol", IOController.Player.Id);
+            Assert.Contains(Enumerations.EventType.PasswordSelect, IOController.Player.PreviousEvents);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Test helpers: the game started as the README starts it (a process reading typed commands), and
-// the game-service stand-in as a process of its own.
+// the game-service stand-in as a process of its own; and the game started in the test's own process.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,6 +9,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using BrilaRia.Start;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -191,6 +192,54 @@ namespace BrilaRia.Tests
             Input.Flush();
             int end = WaitFor("^> " + Regex.Escape(marker) + "$", start);
             return string.Join("\n", Lines(start, end));
+        }
+    }
+
+    /// <summary>
+    /// The game in this process, started as the start starts it, for what a test sets up through
+    /// the game's own classes (an offline player, whose log-in stops at its expiry check).
+    /// </summary>
+    public sealed class Local : IDisposable
+    {
+        private readonly StringWriter _Output = new StringWriter();
+        private readonly Runner _Runner;
+        private readonly Dictionary<string, string> _Before = new Dictionary<string, string>();
+
+        public Local(string serviceUrl, string dataPath = null)
+        {
+            Set("BRILARIA_SERVICE_URL", serviceUrl ?? "http://127.0.0.1:9");
+            Set("BRILARIA_DATA_PATH", dataPath ?? Directory.CreateTempSubdirectory("brilaria").FullName);
+            UnityEngine.Engine.Reset();
+            UnityEngine.Debug.Logged += (type, text) => _Output.WriteLine(type + ": " + text);
+            _Runner = Program.Boot(_Output);
+        }
+
+        private void Set(string name, string value)
+        {
+            _Before[name] = Environment.GetEnvironmentVariable(name);
+            Environment.SetEnvironmentVariable(name, value);
+        }
+
+        public string Do(params string[] commands)
+        {
+            int start = _Output.GetStringBuilder().Length;
+            foreach (string command in commands)
+            {
+                _Runner.Execute(command);
+            }
+            return _Output.ToString().Substring(start);
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Engine.Reset();
+            IOController.Player = null;
+            IOController.SpaceObjectList = null;
+            IOController.FinishedLoadingSpaceObjects = false;
+            foreach (KeyValuePair<string, string> pair in _Before)
+            {
+                Environment.SetEnvironmentVariable(pair.Key, pair.Value);
+            }
         }
     }
 }
