@@ -370,9 +370,10 @@ namespace BrilaRia.Start
                 text.Append(" material=\"").Append(renderer.materials[0].name).Append('"');
             }
             Animator animator = go.GetComponent<Animator>();
-            if (animator != null && animator.ParameterValues.Count > 0)
+            SortedDictionary<string, object> parameters = animator != null ? animator.ParameterValues : null;
+            if (parameters != null && parameters.Count > 0)
             {
-                text.Append(" animator: ").Append(string.Join(" ", animator.ParameterValues.Select(p =>
+                text.Append(" animator: ").Append(string.Join(" ", parameters.Select(p =>
                     p.Key + "=" + (p.Value is float f ? f.ToString("0.####", CultureInfo.InvariantCulture) : p.Value))));
             }
             ConstantForce constantForce = go.GetComponent<ConstantForce>();
