@@ -84,17 +84,7 @@ namespace BrilaRia.Start
             hoverPanel.SolarSystemAtlas = GameObject.CreateAsset("SolarSystemAtlas").AddComponent<UIAtlas>();
 
             // The navigation icons; their solar-system button flies to the Sun and loads SolarSystem.
-            GameObject navigation = Make("NavigationMenu", menus);
-            navigation.transform.localPosition = new Vector3(-7.5f, 4.2f, 0f);
-            NavigationMenuController nav = navigation.AddComponent<NavigationMenuController>();
-            nav.SettingsButton = Trigger("SettingsButton", navigation.transform);
-            nav.SolarSystemButton = Trigger("SolarSystemButton", navigation.transform);
-            nav.InventoryButton = Trigger("InventoryButton", navigation.transform);
-            nav.BuyButton = Trigger("BuyButton", navigation.transform);
-            for (int i = 0; i < navigation.transform.childCount; i++)
-            {
-                navigation.transform.GetChild(i).localPosition = new Vector3(i, 0f, 0f);
-            }
+            NavigationMenu(menus, new Vector3(-7.5f, 4.2f, 0f), Vector3.right);
             TutorialDialogMenu(menus);
             // A purchase names the object through SpaceObjectController and pays on the HUD.
             SolarSystemMainMenu(menus);

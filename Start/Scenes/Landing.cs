@@ -55,7 +55,7 @@ namespace BrilaRia.Start
             LandingMenuController landing = LandingHud(menus, pad.transform);
             landing.DefaultRocketType = newShepard ? "NewShepard" : "Falcon9";
             LandingMainMenu(menus);
-            LandingYesNoMenu(menus);
+            YesNoMenu(menus);
             TutorialDialogMenu(menus);
             LandingSpaceNews(menus);
             // LandingController finds this label by name and moves it under the MenuController.
@@ -171,21 +171,6 @@ namespace BrilaRia.Start
             main.ReputationButton = Trigger("ReputationButton", t);
             main.Tooltip = Label("Tooltip", t).transform;
             main.Tooltip.gameObject.SetActive(false);
-        }
-
-        /// <summary>The yes/no pop-up (self-destruct asks here first); it opens and closes by its active flag.</summary>
-        private static void LandingYesNoMenu(Transform menus)
-        {
-            YesNoMenuController yesNo = Make<YesNoMenuController>("YesNoMenu", menus);
-            Transform t = yesNo.transform;
-            yesNo.YesNoMenuLabel = Label("YesNoMenuLabel", t);
-            yesNo.YesButton = Trigger("YesButton", t);
-            yesNo.YesButton.gameObject.AddComponent<UIButton>();
-            Label("YesButtonLabel", yesNo.YesButton.transform, "Yes");
-            yesNo.NoButton = Trigger("NoButton", t);
-            yesNo.NoButton.gameObject.AddComponent<UIButton>();
-            Label("NoButtonLabel", yesNo.NoButton.transform, "No");
-            yesNo.YesNoInputLabel = Label("YesNoInputLabel", t).gameObject;
         }
 
         /// <summary>The space news page shown after a landing, under SpaceNewsCanvas as MenuController finds it.</summary>

@@ -157,23 +157,7 @@ namespace BrilaRia.Start
         /// <summary>The mini-games' menus: the Yes/No pop-up, the feedback menu and the quit button.</summary>
         private static void MiniGameMenus(Transform menus)
         {
-            YesNoMenuController yesNo = Make<YesNoMenuController>("YesNoMenu", menus);
-            yesNo.YesNoMenuLabel = Label("YesNoMenuLabel", yesNo.transform);
-            foreach (string name in new[] { "Yes", "No" })
-            {
-                UIEventTrigger button = Trigger(name + "Button", yesNo.transform);
-                button.gameObject.AddComponent<UIButton>();
-                Label(name + "ButtonLabel", button.transform, name);
-                if (name == "Yes")
-                {
-                    yesNo.YesButton = button;
-                }
-                else
-                {
-                    yesNo.NoButton = button;
-                }
-            }
-            yesNo.YesNoInputLabel = Label("YesNoInputLabel", yesNo.transform).gameObject;
+            YesNoMenu(menus);
 
             // Opened by MenuController.OpenSubMenu through its UIPlayTween, which activates it.
             FeedbackMenuController feedback = Make<FeedbackMenuController>("FeedbackMenu", menus, false);

@@ -29,12 +29,7 @@ namespace BrilaRia.Start
             select.ContinueButton = PlayerCreationContinueButton(ui).transform;
             select.ContinueButtonLabel = select.ContinueButton.Find("ContinueButtonLabel");
 
-            // A pop-up without tweens: MenuController opens and closes it by its active flag.
-            YesNoMenuController yesNo = Make<YesNoMenuController>("YesNoMenu", menus);
-            yesNo.YesNoMenuLabel = Label("YesNoMenuLabel", yesNo.transform);
-            yesNo.YesButton = PlayerCreationYesNoButton("YesButton", yesNo.transform);
-            yesNo.NoButton = PlayerCreationYesNoButton("NoButton", yesNo.transform);
-            yesNo.YesNoInputLabel = Label("YesNoInputLabel", yesNo.transform).gameObject;
+            YesNoMenu(menus);
         }
 
         [Scene("PasswordSelect")]
@@ -84,14 +79,6 @@ namespace BrilaRia.Start
             button.gameObject.AddComponent<UIButtonOffset>();
             Label("ContinueButtonLabel", button.transform, "Continue");
             return button.gameObject;
-        }
-
-        private static UIEventTrigger PlayerCreationYesNoButton(string name, Transform menu)
-        {
-            UIEventTrigger button = Trigger(name, menu);
-            button.gameObject.AddComponent<UIButton>();
-            Label(name + "Label", button.transform, name == "YesButton" ? "Yes" : "No");
-            return button;
         }
     }
 }

@@ -233,7 +233,7 @@ namespace BrilaRia.Start
             Transform menus = Menus().transform;
             menus.parent.Find("Camera").SetParent(menus, false);
             SolarSystemMainMenu(menus);
-            SolarSystemNavigationMenu(menus);
+            NavigationMenu(menus, new Vector3(-8f, 3.5f, 0f), Vector3.down);
             MiniGameMenus(menus);
             return menus;
         }

@@ -39,14 +39,14 @@ namespace BrilaRia.Start
             MenuController menuController = Menus();
             Transform menus = menuController.transform;
             SolarSystemMainMenu(menus);
-            SolarSystemNavigationMenu(menus);
+            NavigationMenu(menus, new Vector3(-8f, 3.5f, 0f), Vector3.down);
             SolarSystemPlanetMenu(menus);
             SolarSystemHoverMenu(menus);
             SolarSystemMoonMenu(menus);
             SolarSystemCountryMenu(menus);
             SolarSystemCountrySubMenu(menus);
             SolarSystemHistoryMenu(menus);
-            SolarSystemYesNoMenu(menus);
+            YesNoMenu(menus);
             SolarSystemInventoryMenu(menus);
             SolarSystemBuyMenu(menus);
             SolarSystemContracts(menus);
@@ -186,22 +186,6 @@ namespace BrilaRia.Start
             return label;
         }
 
-        /// <summary>The navigation icons: settings (quits), the solar system (back to the Sun), inventory and buy.</summary>
-        private static void SolarSystemNavigationMenu(Transform menus)
-        {
-            GameObject navigation = Make("NavigationMenu", menus);
-            navigation.transform.localPosition = new Vector3(-8f, 3.5f, 0f);
-            NavigationMenuController nav = navigation.AddComponent<NavigationMenuController>();
-            nav.SettingsButton = Trigger("SettingsButton", navigation.transform);
-            nav.SolarSystemButton = Trigger("SolarSystemButton", navigation.transform);
-            nav.InventoryButton = Trigger("InventoryButton", navigation.transform);
-            nav.BuyButton = Trigger("BuyButton", navigation.transform);
-            for (int i = 0; i < navigation.transform.childCount; i++)
-            {
-                navigation.transform.GetChild(i).localPosition = new Vector3(0f, -i, 0f);
-            }
-        }
-
         /// <summary>
         /// The menu opened on the Sun: one icon per planet (its sprite, button sprite and name label,
         /// which ResetIcons rewrites); a click flies the camera to it, a second opens its sub-menu.
@@ -316,25 +300,6 @@ namespace BrilaRia.Start
             SolarSystemSlide(panel, new Vector3(0f, -12f, 0f), new Vector3(0f, 0f, 0f));
             controller.DialogSubMenuDetails = Label("DialogSubMenuDetails", panel.transform);
             controller.ExitButton = Trigger("ExitButton", panel.transform);
-        }
-
-        /// <summary>
-        /// The yes/no pop-up (zooming out past the Sun asks to switch to the galaxy). It has no tween:
-        /// MenuController shows and hides it by activation, and it hides itself at start.
-        /// </summary>
-        private static void SolarSystemYesNoMenu(Transform menus)
-        {
-            GameObject popUp = Make("YesNoMenu", menus);
-            YesNoMenuController controller = popUp.AddComponent<YesNoMenuController>();
-            Transform t = popUp.transform;
-            controller.YesNoMenuLabel = Label("YesNoMenuLabel", t);
-            controller.YesButton = Trigger("YesButton", t);
-            controller.YesButton.gameObject.AddComponent<UIButton>();
-            Label("YesButtonLabel", controller.YesButton.transform, "Yes");
-            controller.NoButton = Trigger("NoButton", t);
-            controller.NoButton.gameObject.AddComponent<UIButton>();
-            Label("NoButtonLabel", controller.NoButton.transform, "No");
-            controller.YesNoInputLabel = Label("YesNoInputLabel", t).gameObject;
         }
 
         /// <summary>The menu the navigation's inventory button opens; its contents come with the inventory.</summary>
