@@ -1,4 +1,4 @@
-// The start's typed commands (shared/DESIGN.md): what the player and Unity's physics and NGUI's camera would do.
+// The start's typed commands: what the player and Unity's physics and NGUI's camera would do.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

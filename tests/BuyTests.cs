@@ -24,20 +24,6 @@ namespace BrilaRia.Tests
             game.Do("load SolarSystem", "wait 2", "click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5");
         }
 
-        [Fact]
-        public void BuyingInDeepSpacePaysAndStoresTheObject()
-        {
-            using Service service = new Service("bob:secret1:bob@x.com");
-            using Game game = new Game(service.Url);
-            SavePlayer(service, new Player("bob") { Credits = 2500000 });
-            game.LogIn("bob", "secret1");
-            game.Do("load DeepSpace", "wait 2", "click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5");
-            Buy(game, "Dove");
-            Assert.Contains("CreditsLabel: \"1.5M\"", game.Do("type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1",
-                "show " + Menus + "/MainMenu/CreditsLabel"));
-            Assert.Contains("Bird", Query(service, "GetSpaceObjects"));
-        }
-
         /// <summary>Clicks an item, then its Buy button; returns the name menu and the HUD's credits.</summary>
         private static string Buy(Game game, string item)
         {

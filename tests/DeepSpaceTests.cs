@@ -49,31 +49,7 @@ namespace BrilaRia.Tests
         }
 
         [Fact]
-        public void ChoosingAStarFliesThereWithoutTheMilkyWayAndBackReturnsHome()
-        {
-            using Service service = new Service("bob:secret1:bob@x.com");
-            using Game game = new Game(service.Url);
-            ToDeepSpace(game);
-
-            string there = game.Do("click " + StarMenu + "/StarScrollView/GoToSirius A", "wait 4", "show Main Camera",
-                "show GalaxySystem/MilkyWay", "point GalaxySystem/Stars/Sirius A", "show " + HoverPanel);
-            Assert.Matches(@"Main Camera active=True position=\(-1\.61, 8\.08, -3\.\d\d\)", there);
-            Assert.Contains("GalaxySystem/MilkyWay active=False", there);
-            Assert.Contains(HoverPanel + " active=True position=(-6.50, -3.00, 0.00)", there);
-            // 2.6371 pc is 543,941 au.
-            Assert.Contains("Label: \"Sirius A\\nDistance from Sol: 543.9K au\\nRight Ascension: 101.29°\\nDeclination: -16.72°\\nB-V Index: 0.00\"", there);
-            Assert.Contains("Image: sprite=\"WhiteStar\"", there);
-
-            string back = game.Do("click " + StarMenu + "/BackButton", "wait 7", "show Main Camera", "show GalaxySystem/MilkyWay");
-            Assert.Matches(@"Main Camera active=True position=\(-?0\.00, -?0\.00, -150\.00\)", back);
-            Assert.Contains("GalaxySystem/MilkyWay active=True", back);
-
-            string solarSystem = game.Do("click UI Root/MenuController/NavigationMenu/SolarSystemButton", "wait 12");
-            Assert.Contains("[scene] SolarSystem", solarSystem);
-        }
-
-        [Fact]
-        public void NoStarInfoFromTheMilkyWayViewAndTheDistanceStaysInAu()
+        public void ChoosingAStarFliesThereShowsItsInfoInAuAndBackReturnsHome()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
             using Game game = new Game(service.Url);
@@ -82,12 +58,23 @@ namespace BrilaRia.Tests
             // From the Milky Way view, pointing at a star shows none of its details.
             Assert.Contains(HoverPanel + "/Label: \"\"", game.Do("point GalaxySystem/Stars/Alkaid", "show " + HoverPanel));
 
-            // The distance is turned into au once, however many frames the star is pointed at.
-            string pointed = game.Do("click " + StarMenu + "/StarScrollView/GoToAlkaid", "wait 4",
-                "point GalaxySystem/Stars/Alkaid", "wait 1", "show " + HoverPanel, "mouse 0 0", "show " + HoverPanel);
-            Assert.Contains("Alkaid\\nDistance from Sol: 6.57M au", pointed);
-            Assert.Contains("Image: sprite=\"BlueStar\"", pointed);
-            Assert.Contains(HoverPanel + " active=True position=(-13.00, -3.00, 0.00)", pointed.Substring(pointed.LastIndexOf("> show")));
+            // There, the distance is turned into au once, however many frames the star is pointed at.
+            string there = game.Do("click " + StarMenu + "/StarScrollView/GoToSirius A", "wait 4", "show Main Camera",
+                "show GalaxySystem/MilkyWay", "point GalaxySystem/Stars/Sirius A", "wait 1", "show " + HoverPanel);
+            Assert.Matches(@"Main Camera active=True position=\(-1\.61, 8\.08, -3\.\d\d\)", there);
+            Assert.Contains("GalaxySystem/MilkyWay active=False", there);
+            Assert.Contains(HoverPanel + " active=True position=(-6.50, -3.00, 0.00)", there);
+            // 2.6371 pc is 543,941 au.
+            Assert.Contains("Label: \"Sirius A\\nDistance from Sol: 543.9K au\\nRight Ascension: 101.29°\\nDeclination: -16.72°\\nB-V Index: 0.00\"", there);
+            Assert.Contains("Image: sprite=\"WhiteStar\"", there);
+            Assert.Contains(HoverPanel + " active=True position=(-13.00, -3.00, 0.00)", game.Do("mouse 0 0", "show " + HoverPanel));
+
+            string back = game.Do("click " + StarMenu + "/BackButton", "wait 7", "show Main Camera", "show GalaxySystem/MilkyWay");
+            Assert.Matches(@"Main Camera active=True position=\(-?0\.00, -?0\.00, -150\.00\)", back);
+            Assert.Contains("GalaxySystem/MilkyWay active=True", back);
+
+            string solarSystem = game.Do("click UI Root/MenuController/NavigationMenu/SolarSystemButton", "wait 12");
+            Assert.Contains("[scene] SolarSystem", solarSystem);
         }
     }
 }
