@@ -54,7 +54,7 @@ namespace BrilaRia.Tests
 
             string zenit = game.Do("click " + Icons + "/Zenit", "wait 0.5", "show " + Panel);
             Assert.Contains("AttributesLabel: \"Name: Zenit\\nCost: 50M\\nDelivery Time: 1h 56m 40s \\nMass: 462.2K kg\\n\\nHeight: 59.6m\\nLength: 3.9m\\nDepth: 3.9m"
-                + "\\n\\nCenter of Gravity: Earth\\nLatitude: 0°N\\nLongitude: 154°W\\n\\nFailure Rate: 0%\\n\"", zenit);
+                + "\\n\\nCenter of Gravity: Earth\\nLatitude: 0°N\\nLongitude: 160°W\\n\\nFailure Rate: 0%\\n\"", zenit);
             Assert.Contains("BuySubMenuLogo: sprite=\"SeaLaunchLogo\"", zenit);
             Assert.Contains("BuySubMenuImage: sprite=\"ZenitImage\"", zenit);
 

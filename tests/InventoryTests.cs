@@ -107,14 +107,21 @@ namespace BrilaRia.Tests
         }
 
         [Fact]
-        public void DraggingASatelliteOntoTheRocketAssignsItToBothAndARefusedDropIsToldWhy()
+        public void DraggingABoughtSatelliteOntoItsRocketAssignsItToBothAndARefusedDropIsToldWhy()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            Product satellite = Jason2(Enumerations.Action.InventoryIdle, 0);
-            Store(service, satellite);
+            SavePlayer(service, new Player("bob") { Credits = 483000000 });
             using Game game = new Game(service.Url);
-            string icons = OpenInventory(game);
-            string falcon = Icon(icons, "Falcon9"), iss = Icon(icons, "ISS"), jason = Icon(icons, "Jason2");
+            OpenInventory(game);
+            // Bought, the Dove waits at the Falcon 9's pad, the Jason2 and the Zenit at Sea Launch.
+            foreach (string item in new[] { "Dove", "Jason2", "Zenit" })
+            {
+                game.Do("click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5", "click " + Menus + "/BuyMenu/BuyMenuScrollView/" + item, "wait 0.5",
+                    "click " + Menus + "/BuySubMenu/BuyButton", "wait 0.5", "click " + Menus + "/NameObjectMenu/OkButton", "wait 1");
+            }
+            string icons = game.Do("tree " + Grid);
+            string falcon = Icon(icons, "Falcon9"), iss = Icon(icons, "ISS"), dove = Icon(icons, "Dove"), jason = Icon(icons, "Jason2"), zenit = Icon(icons, "Zenit");
+            Assert.Contains(zenit + "/ItemActionButton1/Label (inactive): \"Launch\"", game.Do("show " + Grid + "/" + zenit));
             OpenSubMenu(game, falcon);
 
             // A facility is no payload: the alert says so and the ISS stays in the inventory.
@@ -122,20 +129,22 @@ namespace BrilaRia.Tests
             Assert.Contains("ContentLabel: \"You cannot put that there!\"", refused);
             Assert.Contains(iss, refused);
 
-            string assigned = game.Do("click " + Menus + "/ModalAlertMenu/CloseButton", "drag " + Grid + "/" + jason + " " + Drop,
+            string assigned = game.Do("click " + Menus + "/ModalAlertMenu/CloseButton", "drag " + Grid + "/" + dove + " " + Drop,
                 "tree " + Assigned, "show " + Menus + "/ModalAlertMenu");
-            Assert.Contains(jason + " [", assigned);
+            Assert.Contains(dove + " [", assigned);
             Assert.Contains("ModalAlertMenu active=False", assigned);
+            OpenSubMenu(game, zenit);
+            Assert.Contains(jason + " [", game.Do("drag " + Grid + "/" + jason + " " + Drop, "tree " + Assigned));
 
             // Shown under the rocket again when its sub-menu reopens.
             game.Do("load SolarSystem", "wait 2", "click " + Menus + "/NavigationMenu/InventoryButton");
             OpenSubMenu(game, falcon);
-            Assert.Contains(jason + " [", game.Do("tree " + Assigned));
+            Assert.Contains(dove + " [", game.Do("tree " + Assigned));
 
             string stored = Stored(service);
-            string falconId = falcon.Substring("MenuItem Falcon9 ".Length);
-            Assert.Matches("<ObjectId>" + satellite.ObjectId + "</ObjectId>[^;]*<AssignedTo>" + falconId + "</AssignedTo>", stored);
-            Assert.Matches("<ObjectId>" + falconId + "</ObjectId>[^;]*<Assignees>\\s*<string>" + satellite.ObjectId + "</string>", stored);
+            string falconId = falcon.Substring("MenuItem Falcon9 ".Length), doveId = dove.Substring("MenuItem Dove ".Length);
+            Assert.Matches("<ObjectId>" + doveId + "</ObjectId>[^;]*<AssignedTo>" + falconId + "</AssignedTo>", stored);
+            Assert.Matches("<ObjectId>" + falconId + "</ObjectId>[^;]*<Assignees>\\s*<string>" + doveId + "</string>", stored);
         }
 
         [Fact]

@@ -393,7 +393,7 @@ namespace BrilaRia.Tests
                 Height = 3.7,
                 Mass = 510,
                 CenterOfGravity = "Earth",
-                Coordinates = new[] { 0f, 0f, 1f },
+                Coordinates = new[] { 0f, -160f, 1f },
                 AssignedTo = rocketId,
                 Assignees = new List<string>(),
                 Actions = new SerializableDictionary<Enumerations.Action, double>(),
