@@ -122,23 +122,23 @@ namespace BrilaRia.Tests
             OpenCatalogue(service, game, 0);
 
             string all = game.Do("tree " + Icons);
-            Assert.Equal(7, Regex.Matches(all, @"\[UISprite,BoxCollider,UIEventTrigger,ItemDragDrop,BuyMenuItemController\]").Count);
+            Assert.Equal(8, Regex.Matches(all, @"\[UISprite,BoxCollider,UIEventTrigger,ItemDragDrop,BuyMenuItemController\]").Count);
             Assert.Contains("ItemPrice [UILabel] \"150B\"", all);
 
             string rockets = game.Do("click " + Menus + "/BuyMenu/RocketShip", "tree " + Icons, "show " + Icons + "/Zenit");
             Assert.Equal(new[] { "Airplane", "Dove", "ISS", "Jason2" }, Hidden(rockets));
-            // Shown on their own, the rockets (two cells tall) stand side by side from the first cell.
-            Assert.Contains(Icons + "/Zenit active=True position=(132.00, 0.00, 0.00)", rockets);
-            Assert.Equal(new[] { "Airplane", "Dove", "Falcon9", "Jason2", "NewShepard", "Zenit" },
+            // Shown on their own, the rockets (two cells tall) stand side by side from the first cell, three to a row.
+            Assert.Contains(Icons + "/Zenit active=True position=(0.00, -132.00, 0.00)", rockets);
+            Assert.Equal(new[] { "Airplane", "Dove", "DreamChaser", "Falcon9", "Jason2", "NewShepard", "Zenit" },
                 Hidden(game.Do("click " + Menus + "/BuyMenu/Facility", "tree " + Icons)));
-            Assert.Equal(new[] { "Dove", "Falcon9", "ISS", "Jason2", "NewShepard", "Zenit" },
+            Assert.Equal(new[] { "Dove", "DreamChaser", "Falcon9", "ISS", "Jason2", "NewShepard", "Zenit" },
                 Hidden(game.Do("click " + Menus + "/BuyMenu/Robot", "tree " + Icons)));
-            Assert.Equal(new[] { "Airplane", "Falcon9", "ISS", "NewShepard", "Zenit" },
+            Assert.Equal(new[] { "Airplane", "DreamChaser", "Falcon9", "ISS", "NewShepard", "Zenit" },
                 Hidden(game.Do("click " + Menus + "/BuyMenu/Product", "tree " + Icons)));
 
             string back = game.Do("click " + Menus + "/BuyMenu/All", "tree " + Icons, "show " + Icons + "/Zenit");
             Assert.Empty(Hidden(back));
-            Assert.Contains(Icons + "/Zenit active=True position=(132.00, -132.00, 0.00)", back);
+            Assert.Contains(Icons + "/Zenit active=True position=(66.00, -198.00, 0.00)", back);
         }
 
         [Fact]
@@ -149,21 +149,21 @@ namespace BrilaRia.Tests
             OpenCatalogue(service, game, 0);
 
             // A drop on a taken cell is refused and the icon goes back; the Airplane (first cell) is
-            // then dropped on the free cell below the Jason2 (first cell of the third row).
+            // then dropped on the free cell below the ISS (last cell of the fourth row).
             string refused = game.Do("drag " + Icons + "/Airplane " + Icons + "/Dove", "show " + Icons + "/Airplane");
             Assert.Contains("Dropped position 1,0 is not available", refused);
             Assert.Contains(Icons + "/Airplane active=True position=(0.00, 0.00, 0.00)", refused);
-            string moved = game.Do("drag " + Icons + "/Airplane " + Icons + "/Jason2/ItemPrice", "show " + Icons + "/Airplane");
-            Assert.Contains(Icons + "/Airplane active=True position=(0.00, -198.00, 0.00)", moved);
+            string moved = game.Do("drag " + Icons + "/Airplane " + Icons + "/ISS/ItemPrice", "show " + Icons + "/Airplane");
+            Assert.Contains(Icons + "/Airplane active=True position=(132.00, -198.00, 0.00)", moved);
 
             // The order read row by row becomes the player's (saved): the catalogue comes back in it.
             string reloaded = game.Do("load SolarSystem", "wait 2", "click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5",
                 "show " + Icons + "/Dove", "show " + Icons + "/Airplane");
             Assert.Contains(Icons + "/Dove active=True position=(0.00, 0.00, 0.00)", reloaded);
-            Assert.Contains(Icons + "/Airplane active=True position=(0.00, -66.00, 0.00)", reloaded);
+            Assert.Contains(Icons + "/Airplane active=True position=(66.00, -198.00, 0.00)", reloaded);
             string order = Regex.Match(Query(service, "GetNewPlayer"), "<UnlockedObjects>(.*?)</UnlockedObjects>", RegexOptions.Singleline).Groups[1].Value;
-            Assert.Equal(new[] { "Dove", "Falcon9", "ISS", "Jason2", "NewShepard", "Zenit", "Airplane" },
-                Regex.Matches(order, "<string>(\\w+)</string>").Select(m => m.Groups[1].Value).Take(7));
+            Assert.Equal(new[] { "Dove", "DreamChaser", "Falcon9", "Jason2", "ISS", "NewShepard", "Zenit", "Airplane" },
+                Regex.Matches(order, "<string>(\\w+)</string>").Select(m => m.Groups[1].Value).Take(8));
         }
 
         [Fact]
@@ -188,9 +188,9 @@ namespace BrilaRia.Tests
                 "click " + Menus + "/ContractMenu/ContractScrollView/ContractGrid/Ocean", "wait 1",
                 "click " + Menus + "/ContractSubMenu/ContractDetailScrollView/Requirements/Requirement-RnD/CheckBox", "wait 3",
                 "click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5", "tree " + Icons, "show " + Icons + "/Jason2", "show " + Icons + "/Zenit");
-            Assert.Equal(7, Regex.Matches(done, @"\[UISprite,BoxCollider,UIEventTrigger,ItemDragDrop,BuyMenuItemController\]").Count);
-            Assert.Contains(Icons + "/Jason2 active=True position=(0.00, -132.00, 0.00)", done);
-            Assert.Contains(Icons + "/Zenit active=True position=(132.00, -132.00, 0.00)", done);
+            Assert.Equal(8, Regex.Matches(done, @"\[UISprite,BoxCollider,UIEventTrigger,ItemDragDrop,BuyMenuItemController\]").Count);
+            Assert.Contains(Icons + "/Jason2 active=True position=(66.00, -66.00, 0.00)", done);
+            Assert.Contains(Icons + "/Zenit active=True position=(66.00, -198.00, 0.00)", done);
         }
 
         // ---- helpers ----

@@ -25,20 +25,22 @@ namespace BrilaRia.Tests
         private const string Marker = "Inventory/SOMarker Transport to Houston";
 
         [Fact]
-        public void ARocketsMissionListsTheOtherDestinationsNoKeepsItAndYesSetsItsTargetAndSavesIt()
+        public void ABoughtSpacecraftsMissionListsTheOtherDestinationsNoKeepsItAndYesSetsItsTargetAndSavesIt()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            RocketShip rocket = Falcon9InOrbit();
-            Store(service, rocket);
+            SavePlayer(service, new Player("bob") { Credits = 75000000 });
             using Game game = new Game(service.Url);
             OpenInventory(game);
-            string mission = Grid + "/MenuItem Falcon9 " + rocket.ObjectId + "/ItemActionButton1";
+            string bought = game.Do("click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5", "click " + Menus + "/BuyMenu/BuyMenuScrollView/DreamChaser", "wait 0.5",
+                "click " + Menus + "/BuySubMenu/BuyButton", "wait 0.5", "click " + Menus + "/NameObjectMenu/OkButton", "wait 1", "tree " + Grid);
+            string id = Regex.Match(bought, @"MenuItem DreamChaser ([-\w]+)").Groups[1].Value;
+            string mission = Grid + "/MenuItem DreamChaser " + id + "/ItemActionButton1";
 
             string listed = game.Do("click " + mission, "show " + Menus + "/MissionMenu/ScrollView");
             Assert.Equal(new[] { "ISS", "Moon", "Mars", "Phobos", "Deimos" }, Labels(listed));
 
             string asked = game.Do("click " + MissionMenu + "/ScrollView/" + Button, "show " + Menus + "/YesNoMenu");
-            Assert.Contains("YesNoMenuLabel: \"Are you sure you want to send Falcon9 to ISS?\"", asked);
+            Assert.Contains("YesNoMenuLabel: \"Are you sure you want to send DreamChaser to ISS?\"", asked);
             int saves = Count(service.Output, "POST /UpdateSpaceObject");
             string no = game.Do("click " + Menus + "/YesNoMenu/NoButton", "wait 1", "show " + Menus + "/YesNoMenu");
             Assert.Contains(Menus + "/YesNoMenu active=False", no);
@@ -49,8 +51,8 @@ namespace BrilaRia.Tests
             string yes = game.Do("click " + mission, "show " + Menus + "/MissionMenu/ScrollView", "click " + MissionMenu + "/ScrollView/" + Button,
                 "click " + Menus + "/YesNoMenu/YesButton", "wait 1");
             Assert.Equal(new[] { "ISS", "Moon", "Mars", "Phobos", "Deimos" }, Labels(yes));
-            Assert.Contains("Falcon9 is going on a mission to ISS", yes);
-            Assert.Matches("<ObjectId>" + rocket.ObjectId + "</ObjectId>[^;]*<LastAction>InventoryIdle</LastAction>[^;]*<TargetPlanet>ISS</TargetPlanet>", Stored(service));
+            Assert.Contains("DreamChaser is going on a mission to ISS", yes);
+            Assert.Matches("<ObjectId>" + id + "</ObjectId>[^;]*<LastAction>InventoryIdle</LastAction>[^;]*<TargetPlanet>ISS</TargetPlanet>", Stored(service));
         }
 
         [Fact]
@@ -192,36 +194,6 @@ namespace BrilaRia.Tests
             double r = Math.PI / 180;
             double angle = Math.Acos(Math.Sin(lat1 * r) * Math.Sin(lat2 * r) + Math.Cos(lat1 * r) * Math.Cos(lat2 * r) * Math.Cos((lon2 - lon1) * r));
             return angle * 6371 / (topSpeed / 1000 * 24);
-        }
-
-        /// <summary>A Falcon 9 of bob's in orbit around the Earth, its quick button sending it on a mission.</summary>
-        private static RocketShip Falcon9InOrbit()
-        {
-            return new RocketShip
-            {
-                SpaceObjectType = Enumerations.SpaceObjectType.Falcon9,
-                RocketShipType = RocketShip.RocketShipTypeEnum.Falcon9,
-                Name = "Falcon9",
-                ObjectId = Guid.NewGuid().ToString(),
-                InventoryType = Enumerations.InventoryType.RocketShip,
-                InventoryTime = DateTime.Now,
-                Cost = 62000000,
-                Logo = "SpaceX",
-                Length = 3.7,
-                Width = 3.7,
-                Height = 70,
-                Mass = 549054,
-                CenterOfGravity = "Earth",
-                InOrbit = true,
-                Coordinates = new[] { 28.474f, -80.577f, 1f },
-                AssignedTo = string.Empty,
-                Assignees = new List<string>(),
-                Actions = new SerializableDictionary<Enumerations.Action, double> { [Enumerations.Action.Mission] = 0 },
-                LastAction = Enumerations.Action.InventoryIdle,
-                LastActionTime = DateTime.Now,
-                QuickAction1 = "Mission",
-                Upgrades = new List<Upgrade>()
-            };
         }
 
         /// <summary>An airplane of bob's at Cape Canaveral (the game's airplane figures: 632 top speed).</summary>
