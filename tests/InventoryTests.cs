@@ -160,10 +160,11 @@ namespace BrilaRia.Tests
             Assert.Contains("InventorySubMenuInformation: \"Name: Falcon Nine\\n", renamed);
             Assert.Contains("ItemName: \"Falcon Nine\"", game.Do("load SolarSystem", "wait 2", "show " + input));
 
-            // Saved with the service: a new log-in reads it back.
+            // Saved with the service: a new log-in reads it back, and the ISS keeps to its orbit.
             using Game again = new Game(service.Url);
-            OpenInventory(again);
+            string iss = Icon(OpenInventory(again), "ISS").Substring("MenuItem ".Length);
             Assert.Contains("ItemName: \"Falcon Nine\"", again.Do("show " + input));
+            Assert.DoesNotContain("NaN", again.Do("show Inventory/" + iss));
         }
 
         // ---- the rules and error paths the jobs rest on ----

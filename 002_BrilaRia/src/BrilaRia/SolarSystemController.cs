@@ -334,7 +334,7 @@ namespace BrilaRia
                 lOrbit.OrbitalLine = true;
                 lOrbit.OrbitalLineMaterial = new Material(Shader.Find("Legacy Shaders/Self-Illumin/Diffuse"));
 
-                if (spaceObject.InventoryType == Enumerations.InventoryType.RocketShip)
+                if (spaceObject.InventoryType == Enumerations.InventoryType.RocketShip || spaceObject.SpaceObjectType.Equals(Enumerations.SpaceObjectType.ISS))
                 {
                     if (spaceObject.SpaceObjectType.Equals(Enumerations.SpaceObjectType.ISS))
                     {
