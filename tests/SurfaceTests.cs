@@ -3,6 +3,8 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
+using BrilaRia.Start;
+using UnityEngine;
 using Xunit;
 
 namespace BrilaRia.Tests
@@ -125,19 +127,32 @@ namespace BrilaRia.Tests
         public void AstronautAndCarAnswerTheirControls()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            using Game game = Select(service, "Astronaut");
+            // In this process, so the car's menu can be seen closed (scaled to zero).
+            using Local game = new Local(service.Url);
+            game.Do("wait 0.5", "type " + Menus + "/LoginMenu/UserName bob", "type " + Menus + "/LoginMenu/Password secret1", "click " + Menus + "/LoginMenu/LoginButton",
+                "wait 12", "load LunarSurface", "wait 1", "point Astronaut", "key Mouse0", "wait 4");
+            Transform astronaut = Runner.Find("Astronaut").transform;
             // One degree a physics step while the right arrow is held.
             game.Do("key RightArrow 1");
-            Assert.Equal(50f, Pose(game, "Astronaut")[4], 0.01f);
+            Assert.Equal(50f, astronaut.eulerAngles.y, 0.01f);
             // Sent to the beacon's tile, it turns toward it (78.7 degrees).
             game.Do("point Beacon", "key Mouse0", "wait 3");
-            Assert.InRange(Pose(game, "Astronaut")[4], 70f, 79f);
+            Assert.InRange(astronaut.eulerAngles.y, 70f, 79f);
+
+            // The menu's left arrow turns it, standing; its forward arrow walks.
+            float before = astronaut.eulerAngles.y;
+            Assert.Contains("jump=False", game.Do("press " + Menus + "/AstronautMenu/LeftArrow", "wait 1", "show Astronaut", "release " + Menus + "/AstronautMenu/LeftArrow"));
+            Assert.Equal(before - 50f, astronaut.eulerAngles.y, 0.01f);
+            Assert.Contains("jump=True", game.Do("press " + Menus + "/AstronautMenu/UpArrow", "wait 0.1", "show Astronaut", "release " + Menus + "/AstronautMenu/UpArrow"));
 
             game.Do("point LunarRoverVehicle", "key Mouse0", "wait 4");
             string driven = game.Do("press " + Menus + "/CarMenu/UpArrow", "press " + Menus + "/CarMenu/LeftArrow", "wait 0.1",
                 "release " + Menus + "/CarMenu/UpArrow", "wait 0.1");
             Assert.Contains("Steering: -1 Accelerate: 1 Brake: 0", driven);
             Assert.Contains("Steering: -1 Accelerate: 0 Brake: 1", driven);
+            // Picking the hopper closes the car's menu.
+            game.Do("point Hopper", "key Mouse0", "wait 4");
+            Assert.Equal(Vector3.zero, Runner.Find(Menus + "/CarMenu").transform.localScale);
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace BrilaRia
                     _IsMoving = false;
             }
 
-            if (!_IsMoving || (!_Auto && Input.GetAxis("Vertical") == 0 && CheckVerticle()))
+            if (!_IsMoving || (!_Auto && Input.GetAxis("Vertical") == 0 && !ForwardButton))
                 _Velocity = 0;
 
             _Animator.SetBool("landed", false);
@@ -87,7 +87,7 @@ namespace BrilaRia
             if (Camera.main.GetComponent<CameraController>().Target != transform.parent)
                 return;
 
-            transform.parent.Rotate(0, Input.GetAxis("Horizontal") * RotationSpeed, 0);
+            transform.parent.Rotate(0, (Input.GetAxis("Horizontal") + (RightButton ? 1 : 0) - (LeftButton ? 1 : 0)) * RotationSpeed, 0);
 
             // Any manual input turns off automatic mode. With Speed 5, _Velocity becomes 5/3.
             if (Input.GetAxis("Vertical") > 0 || !CheckVerticle() || Input.GetAxis("Horizontal") != 0 || ForwardButton)
@@ -99,7 +99,7 @@ namespace BrilaRia
 
             if (_Rigidbody.velocity.magnitude < Speed)
             {
-                if (Input.GetAxis("Vertical") > 0 || !CheckVerticle())
+                if (Input.GetAxis("Vertical") > 0 || ForwardButton)
                 {
                     if (_IsGrounded)
                         _Rigidbody.AddForce(transform.forward * _Velocity * Speed);

@@ -190,6 +190,7 @@ namespace BrilaRia
                     MenuController.Instance.CloseMenu(MenuController.AstronautMenu);
                     MenuController.Instance.CloseMenu(MenuController.ConstructionMenu);
                     MenuController.Instance.CloseMenu(MenuController.CraneMenu);
+                    MenuController.Instance.CloseMenu(MenuController.CarMenu);
                 }
 
                 Debug.Log(_CurrentGameObject.transform.name + " selected");
