@@ -1,19 +1,10 @@
-using UnityEngine;
-
 namespace BrilaRia
 {
     /// <summary>
-    /// A transfer orbit strategy that TransferOrbitCalculator holds (TransferOrbit);
-    /// HelioCentricTransfer is the one the game uses.
+    /// The type of the transfer orbit strategy TransferOrbitCalculator holds (TransferOrbit);
+    /// HelioCentricTransfer is one. Nothing calls through it, so it declares no members.
     /// </summary>
     public interface ITrasnferOrbit
     {
-        float GraviteConstant { get; set; }
-
-        bool IsManeuverPrerequisitesSatisfied(SgtSimpleOrbit pSpacecraftOrbit, SgtSimpleOrbit pStartPlanetOrbit, SgtSimpleOrbit pTargetPlanetOrbit);
-
-        Orbit CalculateTransferOrbit(SgtSimpleOrbit spacecraftorbit, SgtSimpleOrbit startplanetorbit, SgtSimpleOrbit targetplanetorbit, Vector3 spacecraftpos, Vector3 startplanetpos, Vector3 targetplanetpos);
-
-        Vector3 CalculatePosition(float orbitPeriod, float orbitDistance, float inclination, Vector3 centerPosition, float TansferOrbitAngle, float currentDistance);
     }
 }

@@ -74,14 +74,14 @@ public class LandingMenuController : MonoBehaviour
 					Error ("No " + typeof(LandingController).Name + " on landing rocket prefab '" + path + "'");
 					return;
 				}
+				// Links the rocket back to this controller before enabling it.
+				Rocket.LandingMenuController = this;
+				Rocket.enabled = true;
 			} else {
 				Error ("No landing rocket found!");
 				return;
 			}
 		}
-		// Links the rocket, loaded or set in the scene, back to this controller before enabling it.
-		Rocket.LandingMenuController = this;
-		Rocket.enabled = true;
 
 	}
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -21,56 +20,35 @@ namespace BrilaRia
         /// <example>trigger.Add("onClick", MenuController.Instance, "OpenMenu", MenuController.BuyMenu)</example>
         public static void Add(this UIEventTrigger trigger, string eventName, object target, string methodName, object argument = null)
         {
-            List<EventDelegate> list = GetList(trigger, eventName);
-            MonoBehaviour behaviour = target as MonoBehaviour;
-            if (target != null && ReferenceEquals(behaviour, null))
-            {
-                throw new ArgumentException("The target of " + methodName + " must be a MonoBehaviour, not " + target.GetType().Name, nameof(target));
-            }
-            EventDelegate call = new EventDelegate(behaviour, methodName);
-            call.parameters = argument != null
+            EventDelegate lCall = new EventDelegate(target as MonoBehaviour, methodName);
+            lCall.parameters = argument != null
                 ? new[] { new EventDelegate.Parameter(argument) }
                 : new EventDelegate.Parameter[0];
-            list.Add(call);
+            GetList(trigger, eventName).Add(lCall);
         }
 
         /// <summary>Takes every call of the method methodName off the list eventName.</summary>
         public static void Remove(this UIEventTrigger trigger, string eventName, string methodName)
         {
-            GetList(trigger, eventName).RemoveAll(call => call != null && call.methodName == methodName);
+            GetList(trigger, eventName).RemoveAll(call => call.methodName == methodName);
         }
 
         /// <summary>Empties every list of the trigger.</summary>
         public static void DestroyAllEvents(this UIEventTrigger trigger)
         {
-            foreach (FieldInfo field in typeof(UIEventTrigger).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            foreach (FieldInfo lField in typeof(UIEventTrigger).GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (field.FieldType == typeof(List<EventDelegate>))
+                if (lField.FieldType == typeof(List<EventDelegate>))
                 {
-                    ((List<EventDelegate>)field.GetValue(trigger))?.Clear();
+                    ((List<EventDelegate>)lField.GetValue(trigger)).Clear();
                 }
             }
         }
 
         // The trigger's list of that name (its public field).
-        static List<EventDelegate> GetList(UIEventTrigger trigger, string eventName)
+        private static List<EventDelegate> GetList(UIEventTrigger trigger, string eventName)
         {
-            if (trigger is null)
-            {
-                throw new ArgumentNullException(nameof(trigger));
-            }
-            FieldInfo field = typeof(UIEventTrigger).GetField(eventName ?? string.Empty, BindingFlags.Public | BindingFlags.Instance);
-            if (field == null || field.FieldType != typeof(List<EventDelegate>))
-            {
-                throw new ArgumentException("UIEventTrigger has no event list named " + eventName, nameof(eventName));
-            }
-            List<EventDelegate> list = (List<EventDelegate>)field.GetValue(trigger);
-            if (list == null)
-            {
-                list = new List<EventDelegate>();
-                field.SetValue(trigger, list);
-            }
-            return list;
+            return (List<EventDelegate>)typeof(UIEventTrigger).GetField(eventName, BindingFlags.Public | BindingFlags.Instance).GetValue(trigger);
         }
     }
 }
