@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -122,11 +123,11 @@ namespace BrilaRia.Start
 
         /// <summary>
         /// An object by its path, inactive ones too: the first name is a root of a loaded scene. An
-        /// empty name (a trailing "/") is a child whose name is empty.
+        /// empty name (a trailing "/") is a child whose name is empty; NAME[N] is the N-th child named NAME.
         /// </summary>
         public static GameObject Find(string path)
         {
-            GameObject found = GameObject.Find(path);
+            GameObject found = path.EndsWith("/") ? null : GameObject.Find(path);
             if (found != null)
             {
                 return found;
@@ -149,9 +150,12 @@ namespace BrilaRia.Start
 
         private static Transform Child(Transform parent, string name)
         {
+            Match nth = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+            int skip = nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0;
+            name = nth.Success ? nth.Groups[1].Value : name;
             for (int i = 0; i < parent.childCount; i++)
             {
-                if (parent.GetChild(i).name == name)
+                if (parent.GetChild(i).name == name && skip-- == 0)
                 {
                     return parent.GetChild(i);
                 }

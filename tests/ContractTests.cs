@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using BrilaRia.Start;
-using UnityEngine;
 using Xunit;
 using static BrilaRia.Tests.ServiceData;
 
@@ -62,9 +61,9 @@ namespace BrilaRia.Tests
                 // At Earth, hovering an entry shows its country.
                 game.Do(LogIn("bob", "secret1"));
                 game.Do("load SolarSystem", "wait 1", "click " + Menus + "/SolarSystemMenu/EarthIcon", "wait 8", "click " + Hud + "/CreditsButton", "wait 2");
-                Assert.Contains("CountryNameLabel: \"United States\"", Entry(game, "hover", 0) + game.Do("show " + Menus + "/CountrySubMenu"));
+                Assert.Contains("CountryNameLabel: \"United States\"", game.Do("hover " + Grid + "/", "show " + Menus + "/CountrySubMenu"));
 
-                string details = Entry(game, "click", 0) + game.Do("show " + Details);
+                string details = game.Do("click " + Grid + "/", "show " + Details);
                 Assert.Contains(Details + " active=True position=(5.00, 0.00, 0.00)", details);
                 Assert.Contains("ContractLogo: sprite=\"NASAInventoryLogo\"", details);
                 Assert.Contains("ContractSubText: \"NASA needs your help with some analysis.", details);
@@ -89,7 +88,7 @@ namespace BrilaRia.Tests
             {
                 game.Do(LogIn("bob", "secret1"));
                 game.Do("load SolarSystem", "wait 1", "click " + Hud + "/CreditsButton", "wait 2");
-                Entry(game, "click", 0);
+                game.Do("click " + Grid + "/");
                 string filled = game.Do("click " + Box, "wait 3", "show " + Hud, "show " + Grid, "show " + Details);
                 Assert.Contains("CreditsLabel: \"60M\"", filled);
                 Assert.Contains("RnDLabel: \"3\"", filled);
@@ -128,7 +127,7 @@ namespace BrilaRia.Tests
             game.Do("load SolarSystem", "wait 1");
             MenuController.ContractMenuController.InsertRnDContract1();
             game.Do("click " + Hud + "/CreditsButton", "wait 2");
-            Entry(game, "click", 0);
+            game.Do("click " + Grid + "/");
             string filled = game.Do("click " + Box, "wait 3", "show " + Grid);
             Assert.DoesNotContain(Grid + "//", filled);
             Assert.Contains(Grid + "/FirstRnDContract/Requirement-RnD/Label: \"50\"", filled);
@@ -143,25 +142,6 @@ namespace BrilaRia.Tests
         }
 
         // ---- helpers ----
-
-        /// <summary>
-        /// The entries of the contract list are named after their contract, and the contract a new
-        /// player gets has no name, so no typed path reaches its entry: this clicks or hovers the
-        /// grid's entry at that index, as NGUI's camera would.
-        /// </summary>
-        private static string Entry(Local game, string action, int index)
-        {
-            GameObject entry = Runner.Find(Grid).transform.GetChild(index).gameObject;
-            if (action == "click")
-            {
-                UICamera.Click(entry);
-            }
-            else
-            {
-                UICamera.Hover(entry, action == "hover");
-            }
-            return game.Do("wait 0.05");
-        }
 
         /// <summary>The player's contracts as the service keeps them (a new session, as a log-in makes).</summary>
         private static string[] Contracts(Service service, string password, string id)

@@ -20,7 +20,7 @@ namespace BrilaRia.Tests
         private const string Sub = Menus + "/InventorySubMenu";
         private const string MissionMenu = Menus + "/MissionMenu";
         private const string DestinationMenu = Menus + "/DestinationMenu";
-        /// <summary>The destination buttons, copies of one prefab: a path reaches the first.</summary>
+        /// <summary>The destination buttons, copies of one prefab: a path reaches the first, [N] the N-th.</summary>
         private const string Button = "DestinationButton(Clone)";
         private const string Marker = "Inventory/SOMarker Transport to Houston";
 
@@ -45,12 +45,12 @@ namespace BrilaRia.Tests
             Assert.DoesNotContain("going on a mission", no);
             Assert.Equal(saves, Count(service.Output, "POST /UpdateSpaceObject"));
 
-            // Chosen again (the list made afresh): yes sends it.
-            string yes = game.Do("click " + mission, "show " + Menus + "/MissionMenu/ScrollView", "click " + MissionMenu + "/ScrollView/" + Button,
+            // Chosen again (the list made afresh), the second destination: yes sends it.
+            string yes = game.Do("click " + mission, "show " + Menus + "/MissionMenu/ScrollView", "click " + MissionMenu + "/ScrollView/" + Button + "[2]",
                 "click " + Menus + "/YesNoMenu/YesButton", "wait 1");
             Assert.Equal(new[] { "ISS", "Moon", "Mars", "Phobos", "Deimos" }, Labels(yes));
-            Assert.Contains("Falcon9 is going on a mission to ISS", yes);
-            Assert.Matches("<ObjectId>" + rocket.ObjectId + "</ObjectId>[^;]*<LastAction>InventoryIdle</LastAction>[^;]*<TargetPlanet>ISS</TargetPlanet>", Stored(service));
+            Assert.Contains("Falcon9 is going on a mission to Moon", yes);
+            Assert.Matches("<ObjectId>" + rocket.ObjectId + "</ObjectId>[^;]*<LastAction>InventoryIdle</LastAction>[^;]*<TargetPlanet>Moon</TargetPlanet>", Stored(service));
         }
 
         [Fact]
