@@ -221,23 +221,25 @@ namespace BrilaRia.Start
             }
         }
 
+        /// <summary>NAME (one or more words), then an axis's signed value (e.g. -1; default +1), then the seconds.</summary>
         private void Key(string text)
         {
-            string[] parts = text.Split(' ');
-            float seconds = parts.Length > 1 ? Number(parts[1]) : 0f;
-            string name = parts[0];
+            Match parts = Regex.Match(text, @"^(.+?)(?: ([+-][\d.]+))?(?: ([\d.]+))?$");
+            float value = parts.Groups[2].Success ? Number(parts.Groups[2].Value) : 1f;
+            float seconds = parts.Groups[3].Success ? Number(parts.Groups[3].Value) : 0f;
+            string name = parts.Groups[1].Value;
             bool isKey = Enum.TryParse(name, out KeyCode key);
-            Set(name, key, isKey, true);
+            Set(name, key, isKey, true, value);
             Engine.Step();
             if (seconds > Engine.FrameTime)
             {
                 Engine.Run(seconds - Engine.FrameTime);
             }
-            Set(name, key, isKey, false);
+            Set(name, key, isKey, false, value);
             Engine.Step();
         }
 
-        private static void Set(string name, KeyCode key, bool isKey, bool down)
+        private static void Set(string name, KeyCode key, bool isKey, bool down, float value)
         {
             if (isKey)
             {
@@ -245,7 +247,7 @@ namespace BrilaRia.Start
             }
             else if (name == "Horizontal" || name == "Vertical" || name.StartsWith("Mouse "))
             {
-                Input.SetAxis(name, down ? 1f : float.NaN);
+                Input.SetAxis(name, down ? value : float.NaN);
             }
             else
             {

@@ -72,6 +72,10 @@ namespace BrilaRia.Tests
             string picked = game.Do("click " + Menus + "/DialogSubMenu/ExitButton", "point SolarSystem/Jupiter", "key Mouse0", "wait 8",
                 "show Main Camera", "show SolarSystem/Jupiter");
             Assert.InRange(Distance(picked, "Main Camera", "SolarSystem/Jupiter"), 0f, 400f);
+
+            // Back at the Sun, scrolling out as far as it goes offers the Galaxy View (DeepSpace).
+            Assert.Contains("YesNoMenuLabel: \"Switch to Galaxy View?\"", game.Do("click " + Menus + "/NavigationMenu/SolarSystemButton", "wait 8",
+                "key Mouse ScrollWheel -1 3", "show " + Menus + "/YesNoMenu"));
         }
 
         [Fact]
