@@ -300,6 +300,11 @@ namespace BrilaRia.Start
             }
             Collider mine = self.GetComponent<Collider>(), theirs = other.GetComponent<Collider>();
             Collider2D mine2D = self.GetComponent<Collider2D>(), theirs2D = other.GetComponent<Collider2D>();
+            if ((mine != null && !mine.enabled) || (theirs != null && !theirs.enabled))
+            {
+                // A disabled collider touches nothing.
+                return;
+            }
             if (mine == null && mine2D != null)
             {
                 // 2D physics: OnCollisionX2D(Collision2D) / OnTriggerX2D(Collider2D).

@@ -33,8 +33,9 @@ namespace BrilaRia.Tests
             game.LogIn("bob", "secret1");
             game.Do("load DeepSpace", "wait 2", "click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5");
             Buy(game, "Dove");
+            // A second OK finds the name menu closed.
             Assert.Contains("CreditsLabel: \"1.5M\"", game.Do("type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1",
-                "show " + Menus + "/MainMenu/CreditsLabel"));
+                "click " + Name + "/OkButton", "wait 1", "show " + Menus + "/MainMenu/CreditsLabel"));
             Assert.Contains("Bird", Query(service, "GetSpaceObjects"));
         }
 

@@ -115,7 +115,7 @@ namespace BrilaRia.Tests
             Assert.Contains(Menus + "/YesNoMenu active=False", no);
             Assert.Contains("UI Root/Background active=True", no);
 
-            // After the fatal hit, another obstacle neither scores nor plays a sound it lacks.
+            // The fatal hit turns the ship's collider off: another obstacle touches it no more.
             game.Do("click UI Root/Background/StartButton", "wait 0.1", "trigger Player PowerUp(Clone)", "trigger Player Asteroid(Clone)");
             string after = game.Do("separate Player Asteroid(Clone)", "trigger Player Asteroid(Clone)", "show UI Root/ScoreLabel");
             Assert.Contains("UI Root/ScoreLabel: \"Score: 1\"", after);

@@ -123,7 +123,7 @@ public class AsteroidRacerPlayerController : MonoBehaviour
             StartCoroutine(PlayerDied());
         }
         //else a point is added
-        else if (collision.tag == "PowerUp")
+        else
         {
             // A power-up must carry an AudioSource and a MeshRenderer. It is only hidden here and
             // keeps moving until VehicleController destroys it.

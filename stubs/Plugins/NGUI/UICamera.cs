@@ -133,10 +133,13 @@ public class UICamera : MonoBehaviour
         }
     }
 
-    /// <summary>True when events can reach the object: it is active and its collider, if any, is enabled.</summary>
+    /// <summary>
+    /// True when events can reach the object: it is active, not scaled to nothing (in a closed menu)
+    /// and its collider, if any, is enabled.
+    /// </summary>
     public static bool CanReceive(GameObject go)
     {
-        if (go == null || !go.activeInHierarchy)
+        if (go == null || !go.activeInHierarchy || go.transform.lossyScale.x * go.transform.lossyScale.y == 0f)
         {
             return false;
         }
