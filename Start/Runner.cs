@@ -84,6 +84,11 @@ namespace BrilaRia.Start
                     case "key":
                         Key(rest);
                         break;
+                    case "button":
+                        GUILayout.pressed = rest;
+                        Engine.Step();
+                        GUILayout.pressed = null;
+                        break;
                     case "point":
                         Input.SetMousePosition(Camera.main.WorldToScreenPoint(Find(rest).transform.position));
                         Engine.Step();

@@ -97,6 +97,11 @@ namespace BrilaRia.Tests
             Assert.Equal(new[] { "Rock", "Water", "Unknown" }, shares.Select(s => s.Groups[1].Value));
             Assert.Equal(100f, shares.Sum(s => float.Parse(s.Groups[2].Value, CultureInfo.InvariantCulture)), 0.01f);
             Assert.DoesNotContain("Exception", done);
+
+            // Collect (the IMGUI button under the results) takes the sample and ends the analysis: a new one starts.
+            string again = game.Do("button Collect", "click " + Element + "/ElementMenuDumpButton", "click " + Element + "/ElementMenuAnalyzeButton",
+                "wait 0.5", "show " + Element + "/AnalysisPopUp");
+            Assert.Contains("AnalysisResultsTitle: \"Analyzing: 0.", again);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's uGUI bits (UnityEngine.UI Text and Outline, CanvasGroup) and immediate-mode GUILayout: they hold what is set; nothing is drawn.
+// Stand-in for Unity's uGUI bits (UnityEngine.UI Text and Outline, CanvasGroup) and immediate-mode GUILayout: they hold what is set; nothing is drawn; the runner presses GUILayout buttons.
 namespace UnityEngine
 {
     /// <summary>Fades and locks a group of UI elements: holds alpha (kept within 0..1) and interactable.</summary>
@@ -15,16 +15,19 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
     }
 
-    /// <summary>Immediate-mode layout, drawn from OnGUI. Nothing is drawn and no button is ever pressed.</summary>
+    /// <summary>Immediate-mode layout, drawn from OnGUI. Nothing is drawn; a button is pressed when the runner names it.</summary>
     public static class GUILayout
     {
+        /// <summary>The label of the button the runner presses while it is set, else null.</summary>
+        public static string pressed;
+
         public static void Label(string text)
         {
         }
 
         public static bool Button(string text)
         {
-            return false;
+            return text == pressed;
         }
 
         public static void BeginHorizontal(string style)
