@@ -397,6 +397,15 @@ namespace BrilaRia.Start
             {
                 text.Append(" relativeForce=").Append(constantForce.relativeForce);
             }
+            Collider collider = go.GetComponent<Collider>();
+            if (collider != null && collider.isTrigger)
+            {
+                text.Append(" isTrigger=True");
+            }
+            if (go.transform.localScale != Vector3.one)
+            {
+                text.Append(" scale=").Append(go.transform.localScale);
+            }
             return text.ToString().Trim();
         }
 

@@ -33,9 +33,11 @@ namespace BrilaRia.Tests
             game.LogIn("bob", "secret1");
             game.Do("load DeepSpace", "wait 2", "click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5");
             Buy(game, "Dove");
-            // A second OK finds the name menu closed.
-            Assert.Contains("CreditsLabel: \"1.5M\"", game.Do("type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1",
-                "click " + Name + "/OkButton", "wait 1", "show " + Menus + "/MainMenu/CreditsLabel"));
+            // A second OK finds the name menu closed (scaled to nothing).
+            string bought = game.Do("type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1",
+                "click " + Name + "/OkButton", "wait 1", "show " + Menus + "/MainMenu/CreditsLabel", "show " + Name);
+            Assert.Contains("CreditsLabel: \"1.5M\"", bought);
+            Assert.Contains(Name + ": scale=(0.00, 0.00, 0.00)", bought);
             Assert.Contains("Bird", Query(service, "GetSpaceObjects"));
         }
 

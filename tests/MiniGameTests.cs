@@ -93,6 +93,8 @@ namespace BrilaRia.Tests
             string noPlayer = game.Do("wait 0.5", "load SpaceBallStadium", "wait 0.5");
             Assert.Contains("PlayMaker global Username = Spaceballer", noPlayer);
             Assert.Contains("PlayMaker global SpaceballGame = True", noPlayer);
+            // The gate's state machine has made its collider a trigger.
+            Assert.Contains("Gate: isTrigger=True", game.Do("show Gate"));
 
             game.Do("load LoginScreen");
             game.LogIn("bob", "secret1");
