@@ -45,6 +45,11 @@ namespace BrilaRia.Start
                     case "quit":
                         return false;
                     case "load":
+                        // Offline, LoginMenuController lets no player past an expired copy.
+                        if (!IOController.Online && IOController.Player == null && DateTime.Now > Convert.ToDateTime(LoginMenuController.EXPIRATIONDATE))
+                        {
+                            throw new InvalidOperationException("offline with no player logged in, and this copy of BrilaRia has expired");
+                        }
                         SceneManager.LoadScene(rest);
                         Engine.Step();
                         break;

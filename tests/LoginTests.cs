@@ -94,6 +94,7 @@ namespace BrilaRia.Tests
             Assert.Contains("NewUser (inactive)", game.Do("tree " + Login));
             game.LogIn("bob", "secret1");
             Assert.Contains("has expired", game.Do("show " + Login + "/LoginWarning"));
+            Assert.Contains("Cannot load SolarSystem: offline with no player logged in, and this copy of BrilaRia has expired", game.Do("load SolarSystem"));
         }
     }
 }
