@@ -81,7 +81,8 @@ namespace BrilaRia.Tests
             Assert.Contains("MenuItem Dove ", bought);
             Assert.Contains("ItemName [UILabel] \"Bird\"", bought);
 
-            // A second one given the same name is numbered.
+            // A second one (the catalogue opened again) given the same name is numbered.
+            game.Do("click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5");
             Buy(game, "Dove");
             Assert.Contains("CreditsLabel: \"500K\"", game.Do("type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1",
                 "show " + Menus + "/MainMenu/CreditsLabel"));

@@ -69,13 +69,14 @@ namespace BrilaRia.Tests
             Assert.Contains("JupiterMoonMenu/GoToCallisto(Jupiter)/Label: \"Callisto\"", moons);
             Assert.Contains("SaturnMoonMenu/GoToTitan(Saturn)/Label (inactive)", moons);
 
+            // With Jupiter's moon menu open (it closes on the way home), Io's button flies there.
+            string io = game.Do("click " + Menus + "/MoonMenu/MoonScrollView/JupiterMoonMenu/GoToIo(Jupiter)", "wait 8", "show Main Camera", "show SolarSystem/Moons/Io");
+            AssertLooksAt(io, "SolarSystem/Moons/Io");
+
             // The navigation's solar-system button flies home to the Sun and its icons come back.
             string home = game.Do("click " + Menus + "/NavigationMenu/SolarSystemButton", "wait 8", "show Main Camera", "show " + Icons + "/EarthIcon");
             Assert.InRange(Distance(Position(home, "Main Camera"), new Vector { Y = 2000f, Z = -2000f }), 0f, 0.1f);
             Assert.Contains(Icons + "/EarthIcon active=True position=(-3.00, -4.30, 0.00)", home);
-
-            string io = game.Do("click " + Menus + "/MoonMenu/MoonScrollView/JupiterMoonMenu/GoToIo(Jupiter)", "wait 8", "show Main Camera", "show SolarSystem/Moons/Io");
-            AssertLooksAt(io, "SolarSystem/Moons/Io");
 
             // The inventory button opens the inventory in place of the icons.
             string inventory = game.Do("click " + Menus + "/NavigationMenu/InventoryButton", "show " + Icons + "/EarthIcon");
