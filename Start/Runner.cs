@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -44,6 +45,11 @@ namespace BrilaRia.Start
                     case "quit":
                         return false;
                     case "load":
+                        // Offline, LoginMenuController lets no player past an expired copy.
+                        if (!IOController.Online && IOController.Player == null && DateTime.Now > Convert.ToDateTime(LoginMenuController.EXPIRATIONDATE))
+                        {
+                            throw new InvalidOperationException("offline with no player logged in, and this copy of BrilaRia has expired");
+                        }
                         SceneManager.LoadScene(rest);
                         Engine.Step();
                         break;
@@ -82,6 +88,11 @@ namespace BrilaRia.Start
                         break;
                     case "key":
                         Key(rest);
+                        break;
+                    case "button":
+                        GUILayout.pressed = rest;
+                        Engine.Step();
+                        GUILayout.pressed = null;
                         break;
                     case "point":
                         Input.SetMousePosition(Camera.main.WorldToScreenPoint(Find(rest).transform.position));
@@ -122,11 +133,11 @@ namespace BrilaRia.Start
 
         /// <summary>
         /// An object by its path, inactive ones too: the first name is a root of a loaded scene. An
-        /// empty name (a trailing "/") is a child whose name is empty.
+        /// empty name (a trailing "/") is a child whose name is empty; NAME[N] is the N-th child named NAME.
         /// </summary>
         public static GameObject Find(string path)
         {
-            GameObject found = GameObject.Find(path);
+            GameObject found = path.EndsWith("/") ? null : GameObject.Find(path);
             if (found != null)
             {
                 return found;
@@ -149,9 +160,12 @@ namespace BrilaRia.Start
 
         private static Transform Child(Transform parent, string name)
         {
+            Match nth = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+            int skip = nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0;
+            name = nth.Success ? nth.Groups[1].Value : name;
             for (int i = 0; i < parent.childCount; i++)
             {
-                if (parent.GetChild(i).name == name)
+                if (parent.GetChild(i).name == name && skip-- == 0)
                 {
                     return parent.GetChild(i);
                 }
@@ -217,23 +231,25 @@ namespace BrilaRia.Start
             }
         }
 
+        /// <summary>NAME (one or more words), then an axis's signed value (e.g. -1; default +1), then the seconds.</summary>
         private void Key(string text)
         {
-            string[] parts = text.Split(' ');
-            float seconds = parts.Length > 1 ? Number(parts[1]) : 0f;
-            string name = parts[0];
+            Match parts = Regex.Match(text, @"^(.+?)(?: ([+-][\d.]+))?(?: ([\d.]+))?$");
+            float value = parts.Groups[2].Success ? Number(parts.Groups[2].Value) : 1f;
+            float seconds = parts.Groups[3].Success ? Number(parts.Groups[3].Value) : 0f;
+            string name = parts.Groups[1].Value;
             bool isKey = Enum.TryParse(name, out KeyCode key);
-            Set(name, key, isKey, true);
+            Set(name, key, isKey, true, value);
             Engine.Step();
             if (seconds > Engine.FrameTime)
             {
                 Engine.Run(seconds - Engine.FrameTime);
             }
-            Set(name, key, isKey, false);
+            Set(name, key, isKey, false, value);
             Engine.Step();
         }
 
-        private static void Set(string name, KeyCode key, bool isKey, bool down)
+        private static void Set(string name, KeyCode key, bool isKey, bool down, float value)
         {
             if (isKey)
             {
@@ -241,7 +257,7 @@ namespace BrilaRia.Start
             }
             else if (name == "Horizontal" || name == "Vertical" || name.StartsWith("Mouse "))
             {
-                Input.SetAxis(name, down ? 1f : float.NaN);
+                Input.SetAxis(name, down ? value : float.NaN);
             }
             else
             {
@@ -294,6 +310,11 @@ namespace BrilaRia.Start
             }
             Collider mine = self.GetComponent<Collider>(), theirs = other.GetComponent<Collider>();
             Collider2D mine2D = self.GetComponent<Collider2D>(), theirs2D = other.GetComponent<Collider2D>();
+            if ((mine != null && !mine.enabled) || (theirs != null && !theirs.enabled))
+            {
+                // A disabled collider touches nothing.
+                return;
+            }
             if (mine == null && mine2D != null)
             {
                 // 2D physics: OnCollisionX2D(Collision2D) / OnTriggerX2D(Collider2D).
@@ -380,6 +401,15 @@ namespace BrilaRia.Start
             if (constantForce != null && constantForce.relativeForce != Vector3.zero)
             {
                 text.Append(" relativeForce=").Append(constantForce.relativeForce);
+            }
+            Collider collider = go.GetComponent<Collider>();
+            if (collider != null && collider.isTrigger)
+            {
+                text.Append(" isTrigger=True");
+            }
+            if (go.transform.localScale != Vector3.one)
+            {
+                text.Append(" scale=").Append(go.transform.localScale);
             }
             return text.ToString().Trim();
         }

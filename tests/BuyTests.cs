@@ -56,15 +56,18 @@ namespace BrilaRia.Tests
             const string inventoryClose = Menus + "/InventoryMenu/InventoryMenuCloseButton";
             string closed = Position(game.Do("show " + Menus + "/InventoryMenu"), Menus + "/InventoryMenu");
             Assert.Equal(closed, Position(game.Do("show " + inventoryClose), inventoryClose));
-            string bought = game.Do("type " + Name + "/NameSpaceObjectInput Bi;rd:", "click " + Name + "/OkButton", "wait 1",
-                "show " + Menus + "/MainMenu/CreditsLabel", "tree " + Menus + "/InventoryMenu", "show " + inventoryClose);
+            // A second OK finds the name menu closed (scaled to nothing): it buys nothing more.
+            string bought = game.Do("type " + Name + "/NameSpaceObjectInput Bi;rd:", "click " + Name + "/OkButton", "wait 1", "click " + Name + "/OkButton", "wait 1",
+                "show " + Menus + "/MainMenu/CreditsLabel", "show " + Name, "tree " + Menus + "/InventoryMenu", "show " + inventoryClose);
             Assert.Contains("CreditsLabel: \"1.5M\"", bought);
+            Assert.Contains(Name + ": scale=(0.00, 0.00, 0.00)", bought);
             // The inventory is open (scaled up from its centre) with the new object's icon.
             Assert.NotEqual(closed, Position(bought, inventoryClose));
             Assert.Contains("MenuItem Dove ", bought);
             Assert.Contains("ItemName [UILabel] \"Bird\"", bought);
 
-            // A second one given the same name is numbered.
+            // A second one (the catalogue opened again) given the same name is numbered.
+            game.Do("click " + Menus + "/NavigationMenu/BuyButton", "wait 0.5");
             Buy(game, "Dove");
             Assert.Contains("CreditsLabel: \"500K\"", game.Do("type " + Name + "/NameSpaceObjectInput Bird", "click " + Name + "/OkButton", "wait 1",
                 "show " + Menus + "/MainMenu/CreditsLabel"));
