@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -21,9 +22,10 @@ namespace BrilaRia.Tests
                 Assert.DoesNotContain("ForgotPassword (inactive)", shown);
 
                 Assert.Contains("\"Incorrect username or password\"", game.LogIn("bob", "wrong") + game.Do("show " + Login + "/LoginWarning"));
-                game.Do("click " + Login + "/SaveCheckbox");
-                string loading = game.LogIn("bob", "secret1");
-                Assert.Matches(@"\[scene\] LoadingScreen[\s\S]*\[scene\] CreateUsername", loading);
+                // The loading screen counts its bar up ("0 %" ... "100 %") before it lets the next scene in.
+                game.Do("click " + Login + "/SaveCheckbox", "type " + Login + "/UserName bob", "type " + Login + "/Password secret1", "click " + Login + "/LoginButton");
+                string loading = game.Do(Enumerable.Repeat(new[] { "wait 0.25", "show UI Root/MenuController/LoadingMenu/LoadingBarText" }, 48).SelectMany(c => c).ToArray());
+                Assert.Matches(@"\[scene\] LoadingScreen[\s\S]*LoadingBarText: ""[1-9]\d? %""[\s\S]*\[scene\] CreateUsername", loading);
 
                 using Game again = new Game(service.Url, game.DataPath);
                 shown = again.Do("wait 1", "show " + Login);

@@ -79,7 +79,9 @@ namespace BrilaRia.Start
         {
             MainCamera(new Vector3(0f, 0f, -10f));
             LoadingMenuController loading = Make<LoadingMenuController>("LoadingMenu", Menus().transform);
-            Set(loading, "_LoadingBarFill", Make<UISprite>("LoadingBarFill", loading.transform));
+            UISprite fill = Make<UISprite>("LoadingBarFill", loading.transform);
+            fill.fillAmount = 0f;
+            Set(loading, "_LoadingBarFill", fill);
             Set(loading, "_LoadingBarText", Label("LoadingBarText", loading.transform));
         }
     }
