@@ -15,7 +15,7 @@ namespace BrilaRia.Tests
         {
             Game game = new Game(service.Url);
             game.LogIn("bob", "secret1");
-            game.Do("load CampaignSelect", "wait 1");
+            Assert.DoesNotContain("Missing menu: YesNoMenu", game.Do("load CampaignSelect", "wait 1"));
             return game;
         }
 

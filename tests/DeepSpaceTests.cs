@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Xunit;
 
@@ -9,8 +10,10 @@ namespace BrilaRia.Tests
 {
     public class DeepSpaceTests
     {
-        private const string StarMenu = "UI Root/MenuController/StarMenu";
-        private const string HoverPanel = "UI Root/MenuController/SolarSystemSubMenu";
+        private const string Menus = "UI Root/MenuController";
+        private const string StarMenu = Menus + "/StarMenu";
+        private const string HoverPanel = Menus + "/SolarSystemSubMenu";
+        private const string Grid = Menus + "/InventoryMenu/InventoryMenuScrollView/InventoryMenuGrid";
 
         /// <summary>A logged-in player's game, jumped to DeepSpace.</summary>
         private static string ToDeepSpace(Game game)
@@ -46,6 +49,12 @@ namespace BrilaRia.Tests
             Assert.Contains("Stars/Eta Cassiopeiae A: material=\"YellowishStar\"", shown);
             Assert.Contains("Stars/Sirius A: material=\"WhiteStar\"", shown);
             Assert.Contains("Stars/Alkaid: material=\"BlueStar\"", shown);
+
+            // The tutorial's Skip and the inventory's Sell ask on the scene's own Yes/No menu.
+            Assert.Contains("YesNoMenuLabel: \"Are you sure you want to skip the tutorial?\"", game.Do("click " + Menus + "/DialogMenu/DialogBox/SkipButton", "show " + Menus + "/YesNoMenu"));
+            string icon = Regex.Match(game.Do("click " + Menus + "/YesNoMenu/NoButton", "click " + Menus + "/NavigationMenu/InventoryButton", "tree " + Grid), @"MenuItem ISS [-\w]+").Value;
+            Assert.Contains("YesNoMenuLabel: \"Confirm Sale?\"", game.Do("click " + Grid + "/" + icon, "wait 1", "click " + Grid + "/" + icon, "wait 1",
+                "click " + Menus + "/InventorySubMenu/SellButton", "show " + Menus + "/YesNoMenu"));
         }
 
         [Fact]

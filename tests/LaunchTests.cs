@@ -31,7 +31,9 @@ namespace BrilaRia.Tests
         {
             using Service service = new Service("bob:secret1:bob@x.com");
             using Game game = new Game(service.Url);
-            Assert.Contains("[scene] LC-40", PressLaunch(game, "Falcon9"));
+            string loaded = PressLaunch(game, "Falcon9");
+            Assert.Contains("[scene] LC-40", loaded);
+            Assert.DoesNotContain("Missing menu: YesNoMenu", loaded);
 
             // Waiting on the pad: the count down, then the question as the rocket climbs, the fuel falling.
             Assert.Contains("CountDownLabel: \"3...\"", game.Do("click " + Launch + "/LaunchButton", "show " + Launch + "/CountDownLabel"));

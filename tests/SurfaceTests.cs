@@ -20,7 +20,9 @@ namespace BrilaRia.Tests
         {
             Game game = new Game(service.Url);
             game.LogIn("bob", "secret1");
-            Assert.Contains(vehicle + " selected", game.Do("load LunarSurface", "wait 1", "point " + vehicle, "key Mouse0", "wait 4"));
+            string selected = game.Do("load LunarSurface", "wait 1", "point " + vehicle, "key Mouse0", "wait 4");
+            Assert.Contains(vehicle + " selected", selected);
+            Assert.DoesNotContain("Missing menu: YesNoMenu", selected);
             return game;
         }
 

@@ -12,6 +12,7 @@ namespace BrilaRia.Start
             MainCamera(new Vector3(0f, 0f, -10f));
             Database();
             Transform menus = Menus().transform;
+            YesNoMenu(menus);
 
             Transform earth = Make("Earth").transform;
             Transform borders = Make("Borders", earth).transform;

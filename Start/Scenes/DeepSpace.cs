@@ -86,6 +86,7 @@ namespace BrilaRia.Start
             // The navigation icons; their solar-system button flies to the Sun and loads SolarSystem.
             NavigationMenu(menus, new Vector3(-7.5f, 4.2f, 0f), Vector3.right);
             TutorialDialogMenu(menus);
+            YesNoMenu(menus);
             // A purchase names the object through SpaceObjectController and pays on the HUD.
             SolarSystemMainMenu(menus);
             Make<SpaceObjectController>("SpaceObjectController");

@@ -60,6 +60,7 @@ namespace BrilaRia.Start
             LaunchCursor(menus);
             LaunchMenu(menus);
             LandingMainMenu(menus);
+            YesNoMenu(menus);
             // The launch turns off the colliders of the navigation icons.
             Make("NavigationMenu", menus);
         }

@@ -46,6 +46,7 @@ namespace BrilaRia.Start
             SurfaceArrowMenu<AstronautMenuController>("AstronautMenu", menus);
             SurfaceArrowMenu<CarMenuController>("CarMenu", menus);
             SurfaceElementMenu(menus);
+            YesNoMenu(menus);
             SurfaceMiniMap(menuController.transform.parent);
 
             SurfaceConstruction<DozerController>("Bulldozer", new Vector3(-30f, 0f, 110f), new Vector3(4f, 3f, 6f), "CATBlade", "Dig");
