@@ -107,12 +107,15 @@ namespace BrilaRia.Tests
         public void FeedbackNeedsAStarThenStoresItForTheSceneAndReturnsToSolarSystem()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
+            ServiceData.SavePlayer(service, new Player("bob") { CurrentDialog = Enumerations.EventType.None });
             using Game game = new Game(service.Url);
             Play(game, "TimedTestButton");
+            // The tutorial's menu restore enables the feedback menu: it stays closed (scaled to nothing, its Submit at its centre).
+            Assert.Contains(Feedback + "/SubmitButton active=True position=(0.00, 0.00, 0.00)", game.Do("show " + Feedback + "/SubmitButton"));
 
             // Leaving the test asks first; Yes opens the feedback menu.
             Assert.Contains("YesNoMenuLabel: \"Quit Game?\"", game.Do("click " + Menus + "/NavigationMenu/SolarSystemButton", "show " + Menus + "/YesNoMenu"));
-            Assert.Contains(Feedback + " active=True", game.Do("click " + Menus + "/YesNoMenu/YesButton", "show " + Feedback));
+            Assert.Contains(Feedback + "/SubmitButton active=True position=(0.00, -2.00, 0.00)", game.Do("click " + Menus + "/YesNoMenu/YesButton", "show " + Feedback + "/SubmitButton"));
 
             Assert.DoesNotContain("[scene]", game.Do("click " + Feedback + "/SubmitButton", "wait 3"));
             Assert.Equal("\"\"", Ask(service, "GetHighScoresNew", "{\"Statistic\":\"Feedback-RnDTimedTest\"}"));

@@ -159,8 +159,10 @@ namespace BrilaRia.Start
         {
             YesNoMenu(menus);
 
-            // Opened by MenuController.OpenSubMenu through its UIPlayTween, which activates it.
-            FeedbackMenuController feedback = Make<FeedbackMenuController>("FeedbackMenu", menus, false);
+            // Opened by MenuController.OpenSubMenu through its UIPlayTween, which activates it and
+            // scales it up: closed, it is scaled to zero (so enabling it does not open it).
+            FeedbackMenuController feedback = Menu("FeedbackMenu", menus, typeof(FeedbackMenuController)).GetComponent<FeedbackMenuController>();
+            feedback.gameObject.SetActive(false);
             UIPlayTween play = feedback.gameObject.AddComponent<UIPlayTween>();
             play.ifDisabledOnPlay = UIPlayTween.EnableCondition.EnableThenPlay;
             feedback.Stars = new UIEventTrigger[5];
@@ -170,6 +172,7 @@ namespace BrilaRia.Start
                 feedback.Stars[i].gameObject.AddComponent<UISprite>();
             }
             feedback.SubmitButton = Trigger("SubmitButton", feedback.transform);
+            feedback.SubmitButton.transform.localPosition = new Vector3(0f, -2f, 0f);
             Label("SubmitButtonLabel", feedback.SubmitButton.transform, "Submit");
 
             Trigger("QuitButton", menus);
