@@ -2,7 +2,8 @@
 // loads the one its rocket's coordinates name). The rocket stands on the pad in its smoke, under a sky
 // set to the game's date and the site; the launch menu asks the maths questions (answer buttons, the
 // number pad and the drawing pad, the graph), counts down, shows the fuel, nav ball and the success
-// messages; the HUD of player values takes the credits and difficulty. The pad rocket is replaced by
+// messages; the HUD of player values takes the credits and difficulty; the tutorial box and the yes/no
+// pop-up (a tutorial step ends at Sea Launch). The pad rocket is replaced by
 // Resources "<InventoryType>/Launch/<type>" of the player's rocket, built here as a prefab. In
 // SolarSystem (SolarSystemLaunch) the same launch menu follows the rocket to orbit, and the rocket
 // there is Resources "<InventoryType>/Space/<type>" with its stages.
@@ -61,6 +62,7 @@ namespace BrilaRia.Start
             LaunchMenu(menus);
             LandingMainMenu(menus);
             YesNoMenu(menus);
+            TutorialDialogMenu(menus);
             // The launch turns off the colliders of the navigation icons.
             Make("NavigationMenu", menus);
         }

@@ -750,7 +750,7 @@ namespace BrilaRia
                             if (MenuController.InLandingScene)
                                 MenuController.Instance.DisableMenu(MenuController.NavigationMenu);
 
-                            if (MenuController.LaunchMenu && !IOController.Player.IsLaunching)
+                            if (MenuController.LaunchMenu && !IOController.Player.IsLaunching && !MenuController.InLaunchScene)
                                 MenuController.Instance.DisableMenu(MenuController.LaunchMenu);
 
                             DialogLocation = 1;
