@@ -171,6 +171,13 @@ namespace BrilaRia.Tests
             game.Do("point Excavator", "key Mouse0", "wait 4", "key S", "press " + Construction + "/SpecialAction1/Button2",
                 "press " + Construction + "/MoveSection/MoveUp");
             Assert.Contains("animator: MoveLeft=-1 MoveRight=-1 Rotate=-1 Rotating=True Scoop=True", game.Do("show Excavator"));
+
+            // A scoop in the pile beside it carries a load, which the throw puts in the truck's bed: the bed's pile grows (half a unit up).
+            string scooped = game.Do("key S", "trigger Excavator /Regolith", "wait 0.5", "separate Excavator /Regolith", "wait 1.5",
+                "show Excavator/PickUpObjects/Regolith", "trigger Excavator DumpTruck/DumpTrigger", "wait 1", "separate Excavator DumpTruck/DumpTrigger",
+                "show Excavator/PickUpObjects/Regolith", "show DumpTruck/DumpTrigger/Regolith");
+            Assert.Matches(@"PickUpObjects/Regolith active=True[\s\S]*PickUpObjects/Regolith active=False", scooped);
+            Assert.Contains("DumpTruck/DumpTrigger/Regolith active=True position=(-15.00, 3.50, 108.50)", scooped);
         }
     }
 }

@@ -63,6 +63,8 @@ namespace BrilaRia.Start
             load.GetComponent<Rigidbody>().isKinematic = true;
 
             ExcavatorController excavator = SurfaceConstruction<ExcavatorController>("Excavator", new Vector3(0f, 0f, 110f), new Vector3(4f, 4f, 6f), "CATRotate", "Rotate Left", "Rotate Right", "CATBucket", "Scoop");
+            // Its controller's scoop on layer 3: Scoop takes it through the scoop-up, then the throw.
+            excavator.GetComponent<Animator>().AddTriggerStates("Scoop", 3, ("ExScoopUpandThrow1", 1.5f), ("ExScoopUpandThrow2", 2.5f));
             excavator.PickUpObjects = Make("PickUpObjects", excavator.transform).transform;
             Make("Regolith", excavator.PickUpObjects, false);
             GameObject claw = Make("ClawMovement", excavator.transform);

@@ -1,12 +1,13 @@
-// Stand-in for Unity's animation types (Animator, AnimatorStateInfo, AnimatorClipInfo, AnimationCurve): an Animator keeps its parameters and the state last played; a curve really evaluates.
+// Stand-in for Unity's animation types (Animator, AnimatorStateInfo, AnimatorClipInfo, AnimationCurve): an Animator keeps its parameters and the state last played, and goes through the states a scene gives a trigger; a curve really evaluates.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// No controller and no clips: the Animator keeps the parameters set on it and, per layer,
-    /// the state last asked for with Play (the state does not advance by itself). A trigger
-    /// reads as a bool that stays set.
+    /// The Animator keeps the parameters set on it and, per layer, the state last asked for with
+    /// Play (the state does not advance by itself). A trigger reads as a bool that stays set; a
+    /// trigger the scene's controller gives states (AddTriggerStates) takes the layer through
+    /// them, each for its time with a clip, then back.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -15,6 +16,8 @@ namespace UnityEngine
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
         private readonly Dictionary<int, AnimatorStateInfo> _states = new Dictionary<int, AnimatorStateInfo>();
         private readonly Dictionary<int, string> _stateNames = new Dictionary<int, string>();
+        private readonly Dictionary<string, (int layer, (string name, float seconds)[] states)> _triggerStates = new Dictionary<string, (int, (string, float)[])>();
+        private readonly Dictionary<int, ((string name, float seconds)[] states, float start)> _entered = new Dictionary<int, ((string, float)[], float)>();
 
         public void SetFloat(string name, float value)
         {
@@ -49,6 +52,16 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             _bools[name] = true;
+            if (_triggerStates.TryGetValue(name, out (int layer, (string, float)[] states) entry))
+            {
+                _entered[entry.layer] = (entry.states, Time.time);
+            }
+        }
+
+        /// <summary>For a scene (its controller): the states, each with its length in seconds, the trigger takes the layer through.</summary>
+        public void AddTriggerStates(string trigger, int layer, params (string name, float seconds)[] states)
+        {
+            _triggerStates[trigger] = (layer, states);
         }
 
         /// <summary>For the runner: each parameter set so far and its value, by name.</summary>
@@ -97,13 +110,25 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            if (_entered.TryGetValue(layerIndex, out ((string name, float seconds)[] states, float start) entered))
+            {
+                float time = Time.time - entered.start;
+                foreach ((string name, float seconds) in entered.states)
+                {
+                    if (time < seconds)
+                    {
+                        return new AnimatorStateInfo(NameHash(name), time / seconds, seconds);
+                    }
+                    time -= seconds;
+                }
+            }
             return _states.TryGetValue(layerIndex, out AnimatorStateInfo info) ? info : default;
         }
 
-        /// <summary>The clips playing on the layer: none, as there are no clips.</summary>
+        /// <summary>The clips playing on the layer: one in a state a trigger entered, else none.</summary>
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
-            return new AnimatorClipInfo[0];
+            return new AnimatorClipInfo[GetCurrentAnimatorStateInfo(layerIndex).length > 0f ? 1 : 0];
         }
 
         /// <summary>A state's hash: 32-bit FNV-1a of its name (the empty name, the default state, is 0).</summary>
@@ -122,16 +147,18 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A layer's current state: which one, and where in it (no clip, so its length is 0).</summary>
+    /// <summary>A layer's current state: which one, where in it, and its clip's length (0 for a state played without one).</summary>
     public struct AnimatorStateInfo
     {
         private readonly int _hash;
         private readonly float _normalizedTime;
+        private readonly float _length;
 
-        internal AnimatorStateInfo(int hash, float normalizedTime)
+        internal AnimatorStateInfo(int hash, float normalizedTime, float length = 0f)
         {
             _hash = hash;
             _normalizedTime = normalizedTime;
+            _length = length;
         }
 
         public int shortNameHash
@@ -146,7 +173,7 @@ namespace UnityEngine
 
         public float length
         {
-            get { return 0f; }
+            get { return _length; }
         }
 
         /// <summary>True if this is the state of that name (a layer never played is in no named state).</summary>
@@ -156,7 +183,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A clip playing in a state (never any here).</summary>
+    /// <summary>A clip playing in a state.</summary>
     public struct AnimatorClipInfo
     {
     }
