@@ -158,7 +158,7 @@ namespace BrilaRia.Tests
             Assert.Contains("POST /UpdateSpaceObject -> 200", service.Output);
             string rocket = "Inventory/Falcon9 " + falcon.ObjectId;
             string flying = game.Do("wait 3", "tree " + rocket, "show " + rocket);
-            Assert.Contains("[SpaceObjectComponent,Rigidbody,RocketSolarSystemController,SphereCollider,SgtSimpleOrbit]", flying);
+            Assert.Contains("[SpaceObjectComponent,Rigidbody,RocketSolarSystemController,SphereCollider,SgtSimpleOrbit,LineRenderer]", flying);
             Assert.Contains("Stage1 [SubStageController", flying);
             Assert.NotEqual(Vector(flying, "position"), Vector(game.Do("wait 1", "show " + rocket), "position"));
 

@@ -118,7 +118,6 @@ namespace BrilaRia.Start
             orbit.Center = sun;
             orbit.OrbitalLine = true;
             planet.AddComponent<SgtRotate>();
-            planet.AddComponent<LineRenderer>();
             return planet;
         }
 

@@ -28,10 +28,23 @@ public class SgtSimpleOrbit : MonoBehaviour
     /// <summary>Angle on the orbit at the start, in radians.</summary>
     public float StartingAngle;
     public bool IsMoon;
-    /// <summary>Whether the orbit line is drawn (nothing is drawn here).</summary>
-    public bool OrbitalLine;
+    /// <summary>Whether the orbit line is drawn (nothing is drawn here); once set, the orbit holds its line's LineRenderer.</summary>
+    public bool OrbitalLine
+    {
+        get { return _OrbitalLine; }
+        set
+        {
+            _OrbitalLine = value;
+            if (value && GetComponent<LineRenderer>() == null)
+            {
+                gameObject.AddComponent<LineRenderer>();
+            }
+        }
+    }
+
     public Material OrbitalLineMaterial;
 
+    private bool _OrbitalLine;
     private float _ElapsedTime;
 
     protected virtual void Update()
