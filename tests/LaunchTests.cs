@@ -31,7 +31,9 @@ namespace BrilaRia.Tests
         {
             using Service service = new Service("bob:secret1:bob@x.com");
             using Game game = new Game(service.Url);
-            Assert.Contains("[scene] LC-40", PressLaunch(game, "Falcon9"));
+            string loaded = PressLaunch(game, "Falcon9");
+            Assert.Contains("[scene] LC-40", loaded);
+            Assert.DoesNotContain("Missing menu: YesNoMenu", loaded);
 
             // Waiting on the pad: the count down, then the question as the rocket climbs, the fuel falling.
             Assert.Contains("CountDownLabel: \"3...\"", game.Do("click " + Launch + "/LaunchButton", "show " + Launch + "/CountDownLabel"));
@@ -156,7 +158,7 @@ namespace BrilaRia.Tests
             Assert.Contains("POST /UpdateSpaceObject -> 200", service.Output);
             string rocket = "Inventory/Falcon9 " + falcon.ObjectId;
             string flying = game.Do("wait 3", "tree " + rocket, "show " + rocket);
-            Assert.Contains("[SpaceObjectComponent,Rigidbody,RocketSolarSystemController,SphereCollider,SgtSimpleOrbit]", flying);
+            Assert.Contains("[SpaceObjectComponent,Rigidbody,RocketSolarSystemController,SphereCollider,SgtSimpleOrbit,LineRenderer]", flying);
             Assert.Contains("Stage1 [SubStageController", flying);
             Assert.NotEqual(Vector(flying, "position"), Vector(game.Do("wait 1", "show " + rocket), "position"));
 
@@ -222,12 +224,15 @@ namespace BrilaRia.Tests
         public void TheLinearTierFollowsTheLaunchDifficultyNotTheLandingOne()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            SavePlayer(service, new Player("bob") { LaunchDifficulty = 15, LandingDifficulty = 0 });
+            // The player is at the tutorial's step "Press the Launch button...", which ends at Sea Launch; the launch goes on.
+            SavePlayer(service, new Player("bob") { LaunchDifficulty = 15, LandingDifficulty = 0, CurrentDialog = Enumerations.EventType.InventoryMenuExplanation, DialogLocation = 6 });
+            Store(service, Rocket(Enumerations.SpaceObjectType.Falcon9, 70, 0f, -160f));
             using Game game = new Game(service.Url);
-            PressLaunch(game, "Falcon9");
+            Assert.Contains("[scene] SeaLaunch", PressLaunch(game, "Falcon9"));
             Dictionary<string, string> shown = Labels(game.Do("click " + Launch + "/LaunchButton", "wait 4", "show " + Launch));
             Assert.Equal(5, Buttons(shown).Length);
             Assert.Equal("Attempts Remaining: 1", shown["MenuAnswersPerQuestion"]);
+            Assert.Matches("<CurrentDialog>None</CurrentDialog>[\\s\\S]*<EventType>InventoryMenuExplanation</EventType>", Query(service, "GetNewPlayer"));
         }
 
         [Fact]
