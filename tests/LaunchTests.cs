@@ -224,11 +224,11 @@ namespace BrilaRia.Tests
         public void TheLinearTierFollowsTheLaunchDifficultyNotTheLandingOne()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            // The player is at the tutorial's step "Press the Launch button...", which ends at Sea Launch; the launch goes on.
+            // The player is at the tutorial's step "Press the Launch button...", which ends at Sea Launch; the Zenit's launch goes on.
             SavePlayer(service, new Player("bob") { LaunchDifficulty = 15, LandingDifficulty = 0, CurrentDialog = Enumerations.EventType.InventoryMenuExplanation, DialogLocation = 6 });
-            Store(service, Rocket(Enumerations.SpaceObjectType.Falcon9, 70, 0f, -160f));
+            Store(service, Rocket(Enumerations.SpaceObjectType.Zenit, 59.6, 0f, -160f));
             using Game game = new Game(service.Url);
-            Assert.Contains("[scene] SeaLaunch", PressLaunch(game, "Falcon9"));
+            Assert.Contains("[scene] SeaLaunch", PressLaunch(game, "Zenit"));
             Dictionary<string, string> shown = Labels(game.Do("click " + Launch + "/LaunchButton", "wait 4", "show " + Launch));
             Assert.Equal(5, Buttons(shown).Length);
             Assert.Equal("Attempts Remaining: 1", shown["MenuAnswersPerQuestion"]);

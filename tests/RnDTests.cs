@@ -110,12 +110,14 @@ namespace BrilaRia.Tests
             ServiceData.SavePlayer(service, new Player("bob") { CurrentDialog = Enumerations.EventType.None });
             using Game game = new Game(service.Url);
             Play(game, "TimedTestButton");
-            // The tutorial's menu restore enables the feedback menu: it stays closed (scaled to nothing, its Submit at its centre).
-            Assert.Contains(Feedback + "/SubmitButton active=True position=(0.00, 0.00, 0.00)", game.Do("show " + Feedback + "/SubmitButton"));
+            // The tutorial's menu restore enables the feedback menu: it stays closed (scaled to nothing).
+            Assert.Contains(Feedback + ": scale=(0.00, 0.00, 0.00)", game.Do("show " + Feedback));
 
             // Leaving the test asks first; Yes opens the feedback menu.
             Assert.Contains("YesNoMenuLabel: \"Quit Game?\"", game.Do("click " + Menus + "/NavigationMenu/SolarSystemButton", "show " + Menus + "/YesNoMenu"));
-            Assert.Contains(Feedback + "/SubmitButton active=True position=(0.00, -2.00, 0.00)", game.Do("click " + Menus + "/YesNoMenu/YesButton", "show " + Feedback + "/SubmitButton"));
+            string opened = game.Do("click " + Menus + "/YesNoMenu/YesButton", "show " + Feedback);
+            Assert.Contains(Feedback + " active=True", opened);
+            Assert.DoesNotContain(Feedback + ": scale=", opened);
 
             Assert.DoesNotContain("[scene]", game.Do("click " + Feedback + "/SubmitButton", "wait 3"));
             Assert.Equal("\"\"", Ask(service, "GetHighScoresNew", "{\"Statistic\":\"Feedback-RnDTimedTest\"}"));

@@ -3,8 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using BrilaRia.Start;
-using UnityEngine;
 using Xunit;
 
 namespace BrilaRia.Tests
@@ -134,22 +132,18 @@ namespace BrilaRia.Tests
         public void AstronautAndCarAnswerTheirControls()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            // In this process, so the car's menu can be seen closed (scaled to zero).
-            using Local game = new Local(service.Url);
-            game.Do("wait 0.5", "type " + Menus + "/LoginMenu/UserName bob", "type " + Menus + "/LoginMenu/Password secret1", "click " + Menus + "/LoginMenu/LoginButton",
-                "wait 12", "load LunarSurface", "wait 1", "point Astronaut", "key Mouse0", "wait 4");
-            Transform astronaut = Runner.Find("Astronaut").transform;
+            using Game game = Select(service, "Astronaut");
             // One degree a physics step while the right arrow is held.
             game.Do("key RightArrow 1");
-            Assert.Equal(50f, astronaut.eulerAngles.y, 0.01f);
+            Assert.Equal(50f, Pose(game, "Astronaut")[4], 0.01f);
             // Sent to the beacon's tile, it turns toward it (78.7 degrees).
             game.Do("point Beacon", "key Mouse0", "wait 3");
-            Assert.InRange(astronaut.eulerAngles.y, 70f, 79f);
+            Assert.InRange(Pose(game, "Astronaut")[4], 70f, 79f);
 
             // The menu's left arrow turns it, standing; its forward arrow walks.
-            float before = astronaut.eulerAngles.y;
+            float before = Pose(game, "Astronaut")[4];
             Assert.Contains("jump=False", game.Do("press " + Menus + "/AstronautMenu/LeftArrow", "wait 1", "show Astronaut", "release " + Menus + "/AstronautMenu/LeftArrow"));
-            Assert.Equal(before - 50f, astronaut.eulerAngles.y, 0.01f);
+            Assert.Equal(before - 50f, Pose(game, "Astronaut")[4], 0.01f);
             Assert.Contains("jump=True", game.Do("press " + Menus + "/AstronautMenu/UpArrow", "wait 0.1", "show Astronaut", "release " + Menus + "/AstronautMenu/UpArrow"));
 
             game.Do("point LunarRoverVehicle", "key Mouse0", "wait 4");
@@ -159,7 +153,7 @@ namespace BrilaRia.Tests
             Assert.Contains("Steering: -1 Accelerate: 0 Brake: 1", driven);
             // Picking the hopper closes the car's menu.
             game.Do("point Hopper", "key Mouse0", "wait 4");
-            Assert.Equal(Vector3.zero, Runner.Find(Menus + "/CarMenu").transform.localScale);
+            Assert.Contains(Menus + "/CarMenu: scale=(0.00, 0.00, 0.00)", game.Do("show " + Menus + "/CarMenu"));
         }
 
         [Fact]
@@ -192,11 +186,12 @@ namespace BrilaRia.Tests
                 "press " + Construction + "/MoveSection/MoveUp");
             Assert.Contains("animator: MoveLeft=-1 MoveRight=-1 Rotate=-1 Rotating=True Scoop=True", game.Do("show Excavator"));
 
-            // A scoop in the pile beside it carries a load, which the throw puts in the truck's bed: the bed's pile grows (half a unit up).
+            // A scoop in the pile beside it (one smaller) carries a load, which the throw puts in the truck's bed: the bed's pile grows (half a unit up).
             string scooped = game.Do("key S", "trigger Excavator /Regolith", "wait 0.5", "separate Excavator /Regolith", "wait 1.5",
-                "show Excavator/PickUpObjects/Regolith", "trigger Excavator DumpTruck/DumpTrigger", "wait 1", "separate Excavator DumpTruck/DumpTrigger",
+                "show /Regolith", "show Excavator/PickUpObjects/Regolith", "trigger Excavator DumpTruck/DumpTrigger", "wait 1", "separate Excavator DumpTruck/DumpTrigger",
                 "show Excavator/PickUpObjects/Regolith", "show DumpTruck/DumpTrigger/Regolith");
             Assert.Matches(@"PickUpObjects/Regolith active=True[\s\S]*PickUpObjects/Regolith active=False", scooped);
+            Assert.Matches(@"\n  Regolith: .*scale=\(2\.00, 2\.00, 2\.00\)", scooped);
             Assert.Contains("DumpTruck/DumpTrigger/Regolith active=True position=(-15.00, 3.50, 108.50)", scooped);
         }
     }

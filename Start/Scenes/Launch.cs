@@ -26,9 +26,11 @@ namespace BrilaRia.Start
         public static void Launch()
         {
             // Falcon 9 with a Crew Dragon: 70 m by 3.7 m, its capsule's abort engines carry it away;
-            // New Shepard: 18 m by 3.7 m, its crew capsule has an escape motor.
+            // New Shepard: 18 m by 3.7 m, its crew capsule has an escape motor; Zenit: 59.6 m by 3.9 m,
+            // two cables like the Falcon's.
             LaunchRegisterRocket("Falcon9", 70f, 2);
             LaunchRegisterRocket("NewShepard", 18f, 4);
+            LaunchRegisterRocket("Zenit", 59.6f, 2);
             string type = SceneManager.GetActiveScene().name == "NewShepardLaunch" ? "NewShepard" : "Falcon9";
 
             // The camera follows the rocket (it starts before the rocket, which hands it its
@@ -77,6 +79,7 @@ namespace BrilaRia.Start
             Camera.main.cullingMask &= ~(1 << LayerMask.NameToLayer("UI"));
             LaunchRegisterSpaceRocket("Falcon9", 2);
             LaunchRegisterSpaceRocket("NewShepard", 1);
+            LaunchRegisterSpaceRocket("Zenit", 2);
             // The satellites a rocket carries (the products of the catalogue) go into orbit as their
             // model, Resources "Product/<type>".
             foreach (string satellite in new[] { "Dove", "Jason2" })

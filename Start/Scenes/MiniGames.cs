@@ -172,7 +172,6 @@ namespace BrilaRia.Start
                 feedback.Stars[i].gameObject.AddComponent<UISprite>();
             }
             feedback.SubmitButton = Trigger("SubmitButton", feedback.transform);
-            feedback.SubmitButton.transform.localPosition = new Vector3(0f, -2f, 0f);
             Label("SubmitButtonLabel", feedback.SubmitButton.transform, "Submit");
 
             Trigger("QuitButton", menus);
