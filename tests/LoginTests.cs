@@ -26,6 +26,7 @@ namespace BrilaRia.Tests
                 game.Do("click " + Login + "/SaveCheckbox", "type " + Login + "/UserName bob", "type " + Login + "/Password secret1", "click " + Login + "/LoginButton");
                 string loading = game.Do(Enumerable.Repeat(new[] { "wait 0.25", "show UI Root/MenuController/LoadingMenu/LoadingBarText" }, 48).SelectMany(c => c).ToArray());
                 Assert.Matches(@"\[scene\] LoadingScreen[\s\S]*LoadingBarText: ""[1-9]\d? %""[\s\S]*\[scene\] CreateUsername", loading);
+                Assert.DoesNotContain("Missing menu: YesNoMenu", loading);
 
                 using Game again = new Game(service.Url, game.DataPath);
                 shown = again.Do("wait 1", "show " + Login);

@@ -78,7 +78,9 @@ namespace BrilaRia.Start
         public static void LoadingScreen()
         {
             MainCamera(new Vector3(0f, 0f, -10f));
-            LoadingMenuController loading = Make<LoadingMenuController>("LoadingMenu", Menus().transform);
+            Transform menus = Menus().transform;
+            YesNoMenu(menus);
+            LoadingMenuController loading = Make<LoadingMenuController>("LoadingMenu", menus);
             UISprite fill = Make<UISprite>("LoadingBarFill", loading.transform);
             fill.fillAmount = 0f;
             Set(loading, "_LoadingBarFill", fill);
