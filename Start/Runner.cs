@@ -381,6 +381,10 @@ namespace BrilaRia.Start
             {
                 text.Append(" sprite=\"").Append(sprite.spriteName).Append('"');
             }
+            if (sprite != null && sprite.color != Color.white)
+            {
+                text.Append(" color=").Append(sprite.color);
+            }
             if (sprite != null && sprite.fillAmount < 1f)
             {
                 text.Append(" fill=").Append(sprite.fillAmount.ToString("0.####", CultureInfo.InvariantCulture));
@@ -389,6 +393,10 @@ namespace BrilaRia.Start
             if (renderer != null && renderer.materials.Length > 0 && !string.IsNullOrEmpty(renderer.materials[0].name))
             {
                 text.Append(" material=\"").Append(renderer.materials[0].name).Append('"');
+            }
+            if (renderer != null && renderer.materials.Length > 0 && renderer.materials[0].color != Color.white)
+            {
+                text.Append(" color=").Append(renderer.materials[0].color);
             }
             Animator animator = go.GetComponent<Animator>();
             SortedDictionary<string, object> parameters = animator != null ? animator.ParameterValues : null;

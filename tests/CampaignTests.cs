@@ -61,13 +61,16 @@ namespace BrilaRia.Tests
             string shown = game.Do("click " + Campaign + "/SelectButton", "show UI Root/Rockets", "show " + Design + "/SelectMenu/PlayerName",
                 "click " + Design + "/SelectMenu/Buttons/HelmetButton", "slide " + Design + "/PersistentCustomMenu/ColorPicker/RedSlider 0.2",
                 "click " + Design + "/PersistentCustomMenu/PartModel/RightArrow", "show " + Design + "/PersistentCustomMenu",
-                "tree " + Design + "/Astronaut/Helmet", "click " + Design + "/PersistentCustomMenu/BackButton",
+                "tree " + Design + "/Astronaut/Helmet", "show " + Design + "/Astronaut/Helmet", "click " + Design + "/PersistentCustomMenu/BackButton",
                 "click " + Design + "/SelectMenu/ContinueButton", "wait 4");
             Assert.Contains("UI Root/Rockets active=False", shown);
             Assert.Contains("PlayerName: \"bob\"", shown);
             Assert.Contains("BodySectionLabel: \"Helmet\"", shown);
             Assert.Contains("PartModel: \"AlanShepard\"", shown);
-            Assert.Matches(@"Default \(inactive\) \[MeshRenderer\]\n\s+AlanShepard \[MeshRenderer\]", shown);
+            Assert.Matches(@"Default \(inactive\) \[MeshRenderer\][^\n]*\n\s+AlanShepard \[MeshRenderer\]", shown);
+            // The red slider's colour, on the preview and on the helmet the player picked.
+            Assert.Contains("ColorPreview: color=RGBA(0.200, 1.000, 1.000, 1.000)", shown);
+            Assert.Contains("Helmet/AlanShepard: color=RGBA(0.200, 1.000, 1.000, 1.000)", shown);
             Assert.Matches(@"\[scene\] SolarSystem|Scene 'SolarSystem'", shown);
 
             string player = Query(service, "GetNewPlayer");
