@@ -55,7 +55,7 @@ namespace BrilaRia.Tests
             Assert.Equal(2, Regex.Matches(service.Output, "POST /InsertSpaceObject -> 200").Count);
             // The ISS orbits the Earth; the Falcon 9 stands on the marker of its launch pad.
             string models = game.Do("tree Inventory");
-            Assert.Contains(iss.Substring("MenuItem ".Length) + " [SpaceObjectComponent,SphereCollider,SgtSimpleOrbit,LineRenderer,SgtRotate]", models);
+            Assert.Contains(iss.Substring("MenuItem ".Length) + " [SpaceObjectComponent,BoxCollider,SphereCollider,SgtSimpleOrbit,LineRenderer,SgtRotate]", models);
             Assert.Contains("SOMarker Earth 28.474 -80.577 [", models);
 
             string facilities = game.Do("click " + Menus + "/InventoryMenu/Facility", "tree " + Grid);

@@ -78,6 +78,29 @@ namespace BrilaRia.Tests
             Assert.InRange(Distance(Position(home, "Main Camera"), new Vector { Y = 2000f, Z = -2000f }), 0f, 0.1f);
             Assert.Contains(Icons + "/EarthIcon active=True position=(-3.00, -4.30, 0.00)", home);
 
+            // A click on Earth takes the camera there; the player's ISS, pointed at once its orbit
+            // brings it into view in front of the camera, shows its facts, and a click on it takes
+            // the camera to it.
+            string iss = "Inventory/" + Regex.Match(game.Do("tree Inventory"), @"ISS [-\w]+").Value;
+            game.Do("point SolarSystem/Earth", "key Mouse0", "wait 8");
+            string facts = "";
+            for (int i = 0; i < 80 && !(facts.Contains("Name: ISS") && Facing(facts, iss) > 0.75f); i++)
+            {
+                facts = game.Do("wait 0.125", "point " + iss, "show Main Camera", "show " + iss, "show " + Menus + "/SolarSystemSubMenu/Details");
+            }
+            Assert.Contains("Details: \"Name: ISS\\nType: Facility\\nOrbit: Earth\\n\"", facts);
+            // The camera follows it: it keeps its place beside the ISS while the ISS goes round.
+            string before = game.Do("key Mouse0", "wait 8", "show Main Camera", "show " + iss);
+            string after = game.Do("wait 0.5", "show Main Camera", "show " + iss);
+            Vector Offset(string shown)
+            {
+                Vector camera = Position(shown, "Main Camera"), target = Position(shown, iss);
+                return new Vector { X = target.X - camera.X, Y = target.Y - camera.Y, Z = target.Z - camera.Z };
+            }
+            Assert.InRange(Distance(Position(before, iss), Position(after, iss)), 3f, 10f);
+            Assert.InRange(Distance(Offset(before), Offset(after)), 0f, 0.2f);
+            Assert.InRange(Distance(Offset(after), new Vector()), 0f, 10f);
+
             // The inventory button opens the inventory in place of the icons.
             string inventory = game.Do("click " + Menus + "/NavigationMenu/InventoryButton", "show " + Icons + "/EarthIcon");
             Assert.Contains(Icons + "/EarthIcon active=True position=(0.00, -4.30, 0.00)", inventory);
@@ -209,13 +232,19 @@ namespace BrilaRia.Tests
         /// <summary>The main camera faces that object (its forward from Unity's Euler angles, within 2°).</summary>
         private static void AssertLooksAt(string shown, string path)
         {
+            Assert.InRange(Facing(shown, path), MathF.Cos(2f * MathF.PI / 180f), 1.0001f);
+        }
+
+        /// <summary>The cosine of the angle between the main camera's forward and the way to that object.</summary>
+        private static float Facing(string shown, string path)
+        {
             Match m = Regex.Match(shown, @"Main Camera active=\w+ position=\([^)]*\) rotation=\(([-\d.]+), ([-\d.]+),");
             float pitch = Number(m.Groups[1].Value) * MathF.PI / 180f, yaw = Number(m.Groups[2].Value) * MathF.PI / 180f;
             Vector camera = Position(shown, "Main Camera"), target = Position(shown, path);
             float distance = Distance(camera, target);
             float cos = (MathF.Cos(pitch) * MathF.Sin(yaw) * (target.X - camera.X) - MathF.Sin(pitch) * (target.Y - camera.Y)
                 + MathF.Cos(pitch) * MathF.Cos(yaw) * (target.Z - camera.Z)) / distance;
-            Assert.InRange(cos, MathF.Cos(2f * MathF.PI / 180f), 1.0001f);
+            return cos;
         }
 
         private static DateTime Clock(Game game)

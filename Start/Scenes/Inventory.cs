@@ -20,9 +20,12 @@ namespace BrilaRia.Start
             {
                 ModalAlert(menus);
             }
-            // The default ISS orbits the Earth: SolarSystemController builds it from this prefab.
+            // The default ISS orbits the Earth: SolarSystemController builds it from this prefab. Its
+            // collider is about its size (SolarSystemController shrinks its own SphereCollider), so a
+            // pointer reaches it.
             GameObject iss = GameObject.CreateAsset("ISS");
             iss.AddComponent<SpaceObjectComponent>();
+            iss.AddComponent<BoxCollider>().size = new Vector3(1f, 0.25f, 0.75f);
             Resources.Register("Facility/ISS", iss);
         }
 

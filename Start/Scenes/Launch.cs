@@ -81,11 +81,12 @@ namespace BrilaRia.Start
             LaunchRegisterSpaceRocket("NewShepard", 1);
             LaunchRegisterSpaceRocket("Zenit", 2);
             // The satellites a rocket carries (the products of the catalogue) go into orbit as their
-            // model, Resources "Product/<type>".
+            // model, Resources "Product/<type>", with a collider about its size for the pointer.
             foreach (string satellite in new[] { "Dove", "Jason2" })
             {
                 GameObject model = GameObject.CreateAsset(satellite);
                 model.AddComponent<SpaceObjectComponent>();
+                model.AddComponent<BoxCollider>();
                 Resources.Register("Product/" + satellite, model);
             }
             // The engines' trails: the one lit at lift-off and at a stage switch, and the one out of
