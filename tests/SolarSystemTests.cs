@@ -79,12 +79,12 @@ namespace BrilaRia.Tests
             Assert.Contains(Icons + "/EarthIcon active=True position=(-3.00, -4.30, 0.00)", home);
 
             // A click on Earth takes the camera there; the player's ISS, pointed at once its orbit
-            // brings it into view in front of the camera, shows its facts, and a click on it takes
-            // the camera to it.
+            // brings it into view in front of the camera (and clear of Earth's edge, where it goes
+            // behind), shows its facts, and a click on it takes the camera to it.
             string iss = "Inventory/" + Regex.Match(game.Do("tree Inventory"), @"ISS [-\w]+").Value;
             game.Do("point SolarSystem/Earth", "key Mouse0", "wait 8");
             string facts = "";
-            for (int i = 0; i < 80 && !(facts.Contains("Name: ISS") && Facing(facts, iss) > 0.75f); i++)
+            for (int i = 0; i < 80 && !(facts.Contains("Name: ISS") && Facing(facts, iss) > 0.75f && Facing(facts, iss) < 0.88f); i++)
             {
                 facts = game.Do("wait 0.125", "point " + iss, "show Main Camera", "show " + iss, "show " + Menus + "/SolarSystemSubMenu/Details");
             }
