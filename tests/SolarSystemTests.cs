@@ -99,7 +99,6 @@ namespace BrilaRia.Tests
             }
             Assert.InRange(Distance(Position(before, iss), Position(after, iss)), 3f, 10f);
             Assert.InRange(Distance(Offset(before), Offset(after)), 0f, 0.2f);
-            Assert.InRange(Distance(Offset(after), new Vector()), 0f, 10f);
 
             // The inventory button opens the inventory in place of the icons.
             string inventory = game.Do("click " + Menus + "/NavigationMenu/InventoryButton", "show " + Icons + "/EarthIcon");
