@@ -390,13 +390,14 @@ namespace BrilaRia.Start
                 text.Append(" fill=").Append(sprite.fillAmount.ToString("0.####", CultureInfo.InvariantCulture));
             }
             Renderer renderer = go.GetComponent<Renderer>();
-            if (renderer != null && renderer.materials.Length > 0 && !string.IsNullOrEmpty(renderer.materials[0].name))
+            Material material = renderer != null && renderer.materials.Length > 0 ? renderer.materials[0] : null;
+            if (material != null && !string.IsNullOrEmpty(material.name))
             {
-                text.Append(" material=\"").Append(renderer.materials[0].name).Append('"');
+                text.Append(" material=\"").Append(material.name).Append('"');
             }
-            if (renderer != null && renderer.materials.Length > 0 && renderer.materials[0].color != Color.white)
+            if (material != null && material.color != Color.white)
             {
-                text.Append(" color=").Append(renderer.materials[0].color);
+                text.Append(" color=").Append(material.color);
             }
             Animator animator = go.GetComponent<Animator>();
             SortedDictionary<string, object> parameters = animator != null ? animator.ParameterValues : null;

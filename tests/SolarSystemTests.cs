@@ -84,7 +84,7 @@ namespace BrilaRia.Tests
             string iss = "Inventory/" + Regex.Match(game.Do("tree Inventory"), @"ISS [-\w]+").Value;
             game.Do("point SolarSystem/Earth", "key Mouse0", "wait 8");
             string facts = "";
-            for (int i = 0; i < 80 && !(facts.Contains("Name: ISS") && Facing(facts, iss) > 0.75f && Facing(facts, iss) < 0.88f); i++)
+            for (int i = 0; i < 80 && !(facts.Contains("Name: ISS") && Facing(facts, iss) is > 0.75f and < 0.88f); i++)
             {
                 facts = game.Do("wait 0.125", "point " + iss, "show Main Camera", "show " + iss, "show " + Menus + "/SolarSystemSubMenu/Details");
             }
