@@ -173,6 +173,12 @@ namespace BrilaRia.Tests
             Assert.Contains("\n  Jason2 " + satellite.ObjectId + " [SpaceObjectComponent", orbit.Substring(orbit.IndexOf("> tree Inventory")));
             Assert.Contains("[scene] FalconLanding", game.Do("wait 12"));
             Assert.Matches("<ObjectId>" + satellite.ObjectId + "</ObjectId>[^;]*<InOrbit>true</InOrbit>", Stored(service));
+            // At the next log-in, more than a second after it was stocked, it goes round the Earth from where that time puts it.
+            using Game next = new Game(service.Url);
+            next.LogIn("bob", "secret1");
+            string placed = next.Do("load SolarSystem", "wait 1", "show Inventory/Jason2 " + satellite.ObjectId);
+            float[] earth = Vector(next.Do("show SolarSystem/Earth"), "position");
+            Assert.InRange(Vector(placed, "position").Zip(earth, (a, b) => (a - b) * (a - b)).Sum(), 1f, 50f * 50f);
         }
 
         [Fact]

@@ -23,8 +23,8 @@ public class SgtSimpleOrbit : MonoBehaviour
     /// <summary>Tilt of the orbit plane in degrees.</summary>
     public float Inclination;
     public InclinePlaneEnum InclinePlane;
-    /// <summary>Seconds per turn; 0 keeps the object at StartingAngle.</summary>
-    public float Period;
+    /// <summary>Seconds per turn, 10 unless set, so an orbit the game leaves unset goes round; 0 keeps the object at StartingAngle.</summary>
+    public float Period = 10f;
     /// <summary>Angle on the orbit at the start, in radians.</summary>
     public float StartingAngle;
     public bool IsMoon;
