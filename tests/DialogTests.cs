@@ -1,8 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 using static BrilaRia.Tests.ServiceData;
 
@@ -71,7 +67,7 @@ namespace BrilaRia.Tests
             // Clicking a planet flies to it again (the walk-through had locked that).
             string picked = game.Do("click " + Menus + "/DialogSubMenu/ExitButton", "point SolarSystem/Jupiter", "key Mouse0", "wait 8",
                 "show Main Camera", "show SolarSystem/Jupiter");
-            Assert.InRange(Distance(picked, "Main Camera", "SolarSystem/Jupiter"), 0f, 400f);
+            Assert.InRange(Game.Distance(picked, "Main Camera", "SolarSystem/Jupiter"), 0f, 400f);
 
             // Back at the Sun, scrolling out as far as it goes offers the Galaxy View (DeepSpace).
             Assert.Contains("YesNoMenuLabel: \"Switch to Galaxy View?\"", game.Do("click " + Menus + "/NavigationMenu/SolarSystemButton", "wait 8",
@@ -103,23 +99,8 @@ namespace BrilaRia.Tests
                 using Game game = AtStep(service, Enumerations.EventType.TransportContractExplanation, 6);
                 string moved = game.Do("wait 8", "show " + Label, "show Main Camera", "show SolarSystem/Earth");
                 Assert.Contains("DialogLabel: \"You can hover the mouse over the Samll Barge in your inventory to see how long it has left to complete.\\n\"", moved);
-                Assert.InRange(Distance(moved, "Main Camera", "SolarSystem/Earth"), 0f, 100f);
+                Assert.InRange(Game.Distance(moved, "Main Camera", "SolarSystem/Earth"), 0f, 100f);
             }
-        }
-
-        // ---- helpers ----
-
-        private static float Distance(string shown, string a, string b)
-        {
-            float[] p = Position(shown, a), q = Position(shown, b);
-            return MathF.Sqrt((p[0] - q[0]) * (p[0] - q[0]) + (p[1] - q[1]) * (p[1] - q[1]) + (p[2] - q[2]) * (p[2] - q[2]));
-        }
-
-        private static float[] Position(string shown, string path)
-        {
-            Match m = Regex.Match(shown, Regex.Escape(path) + @" active=\w+ position=\(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
-            Assert.True(m.Success, "no position of " + path + " in:\n" + shown);
-            return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
         }
     }
 }

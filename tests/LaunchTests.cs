@@ -176,9 +176,8 @@ namespace BrilaRia.Tests
             // At the next log-in, more than a second after it was stocked, it goes round the Earth from where that time puts it.
             using Game next = new Game(service.Url);
             next.LogIn("bob", "secret1");
-            string placed = next.Do("load SolarSystem", "wait 1", "show Inventory/Jason2 " + satellite.ObjectId);
-            float[] earth = Vector(next.Do("show SolarSystem/Earth"), "position");
-            Assert.InRange(Vector(placed, "position").Zip(earth, (a, b) => (a - b) * (a - b)).Sum(), 1f, 50f * 50f);
+            string placed = next.Do("load SolarSystem", "wait 1", "show Inventory/Jason2 " + satellite.ObjectId, "show SolarSystem/Earth");
+            Assert.InRange(Game.Distance(placed, "Inventory/Jason2 " + satellite.ObjectId, "SolarSystem/Earth"), 1f, 50f);
         }
 
         [Fact]

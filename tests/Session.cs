@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -192,6 +193,20 @@ namespace BrilaRia.Tests
             Input.Flush();
             int end = WaitFor("^> " + Regex.Escape(marker) + "$", start);
             return string.Join("\n", Lines(start, end));
+        }
+
+        /// <summary>The distance between two objects as `show` printed them.</summary>
+        public static float Distance(string shown, string a, string b)
+        {
+            float[] p = Position(shown, a), q = Position(shown, b);
+            return MathF.Sqrt((p[0] - q[0]) * (p[0] - q[0]) + (p[1] - q[1]) * (p[1] - q[1]) + (p[2] - q[2]) * (p[2] - q[2]));
+        }
+
+        private static float[] Position(string shown, string path)
+        {
+            Match m = Regex.Match(shown, Regex.Escape(path) + @" active=\w+ position=\(([-\d.]+), ([-\d.]+), ([-\d.]+)\)");
+            Assert.True(m.Success, "no position of " + path + " in:\n" + shown);
+            return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
         }
     }
 
