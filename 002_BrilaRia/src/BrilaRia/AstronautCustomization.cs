@@ -471,6 +471,7 @@ namespace BrilaRia
             ap.TorsoColor = GetColor(_Astronaut.transform.Find("Torso/Default").gameObject);
             ap.BackpackColor = GetColor(_Astronaut.transform.Find("Backpack/Default").gameObject);
             ap.ArmColor = GetColor(_Astronaut.transform.Find("Arms/Default").gameObject);
+            ap.LegColor = GetColor(_Astronaut.transform.Find("Legs/Default").gameObject);
             ap.AccessoriesColor = GetColor(_Astronaut.transform.Find("Helmet/HelmetAccessories/Default").gameObject);
             // The hand may sit under the glove model or under the arm's hand parent, depending on
             // which category was last edited, so both places are checked. Only the left hand is
