@@ -70,10 +70,10 @@ namespace BrilaRia
 
             // Steering interpolates between the starting yaw minus and plus NormalTurnAngle.
             _MaxLeftRotation = Quaternion.Euler(_MyTrans.localRotation.eulerAngles.x,
-                                                _MyTrans.rotation.eulerAngles.y - NormalTurnAngle,
+                                                _MyTrans.localRotation.eulerAngles.y - NormalTurnAngle,
                                                 _MyTrans.localRotation.eulerAngles.z);
             _MaxRightRotation = Quaternion.Euler(_MyTrans.localRotation.eulerAngles.x,
-                                                 _MyTrans.rotation.eulerAngles.y + NormalTurnAngle,
+                                                 _MyTrans.localRotation.eulerAngles.y + NormalTurnAngle,
                                                  _MyTrans.localRotation.eulerAngles.z);
             // _TurnPosition runs from 0 to 2 * NormalTurnAngle. The midpoint is straight ahead, so
             // the axle starts centred.
@@ -96,7 +96,7 @@ namespace BrilaRia
                     // At 45°/s and a 0.02 s step, each step moves 0.9°. A ratio of 30/60 = 0.5 is
                     // straight ahead.
                     _TurnPosition = Mathf.Clamp(_TurnPosition + Time.fixedDeltaTime * SteeringRotationRate * _TurnRate, 0, 2 * NormalTurnAngle);
-                    _MyTrans.rotation = Quaternion.Slerp(_MaxLeftRotation, _MaxRightRotation, _TurnPosition / (2 * NormalTurnAngle));
+                    _MyTrans.localRotation = Quaternion.Slerp(_MaxLeftRotation, _MaxRightRotation, _TurnPosition / (2 * NormalTurnAngle));
                 }
             }
 
@@ -146,7 +146,7 @@ namespace BrilaRia
             collider.steerAngle = _TurnPosition - NormalTurnAngle;
             collider.GetWorldPose(out pos, out quat);
             visualWheel.localPosition = new Vector3(visualWheel.localPosition.x,
-                                               pos.y - visualWheel.position.y,
+                                               collider.transform.InverseTransformPoint(pos).y,
                                                visualWheel.localPosition.z);
             visualWheel.rotation = quat;
         }
