@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using SpaceGraphicsToolkit;
 using UnityEngine;
 
@@ -195,7 +196,7 @@ namespace BrilaRia
             //Initializes camera's desired distance from its target 
             DefaultDistance = MenuController.InLaunchScene
                 ? Vector3.Distance(transform.position, Target.position)
-                : Vector3.Distance(transform.position, Target.position * 2);
+                : Vector3.Distance(transform.position, Target.position);
             // Current, desired and default distance start equal, so no zoom animation plays on
             // load.
             _CurrentDistance = DefaultDistance;
@@ -1560,13 +1561,17 @@ namespace BrilaRia
         {
             if (Target.name == "Earth")
             {
-                var latitude = (float.Parse(desiredCountry.North) + float.Parse(desiredCountry.South)) / 2;
+                var latitude = (float.Parse(desiredCountry.North, CultureInfo.InvariantCulture) + float.Parse(desiredCountry.South, CultureInfo.InvariantCulture)) / 2;
                 float longitude;
                 // A box with east negative and west positive crosses the date line. The midpoint
-                // is then taken as (west - east) / 2.
-                longitude = Mathf.Sign(float.Parse(desiredCountry.East)) != Mathf.Sign(float.Parse(desiredCountry.West)) && float.Parse(desiredCountry.East) < 0
-                    ? (float.Parse(desiredCountry.West) - float.Parse(desiredCountry.East)) / 2
-                    : (float.Parse(desiredCountry.East) + float.Parse(desiredCountry.West)) / 2;
+                // is then taken across the date line and wrapped back into -180..180.
+                longitude = Mathf.Sign(float.Parse(desiredCountry.East, CultureInfo.InvariantCulture)) != Mathf.Sign(float.Parse(desiredCountry.West, CultureInfo.InvariantCulture)) && float.Parse(desiredCountry.East, CultureInfo.InvariantCulture) < 0
+                    ? (float.Parse(desiredCountry.West, CultureInfo.InvariantCulture) + float.Parse(desiredCountry.East, CultureInfo.InvariantCulture) + 360f) / 2
+                    : (float.Parse(desiredCountry.East, CultureInfo.InvariantCulture) + float.Parse(desiredCountry.West, CultureInfo.InvariantCulture)) / 2;
+                if (longitude > 180f)
+                {
+                    longitude -= 360f;
+                }
                 SetToCoordinate(new float[] {latitude, longitude});
             }
         }
