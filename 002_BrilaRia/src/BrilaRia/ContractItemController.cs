@@ -85,10 +85,10 @@ namespace BrilaRia
                             // Only check if it's in orbit.  This may need to be changed if we have cancel cased
                             if (lRocketShip.InOrbit)
                             {
-                                // Each orbiting rocket ship of the named type adds one, so several
-                                // orbiting ships can push the counter past the requirement count
-                                // and make the final equality fail.
+                                // The first orbiting rocket ship of the named type satisfies the
+                                // requirement, however many are in orbit.
                                 ReqCounter++;
+                                break;
                             }
                         }
                         break;
@@ -148,10 +148,8 @@ namespace BrilaRia
                                                     // And if it's in Launch, then it should be in orbit if everything is going smoothly (error checks not in place)
                                                     if (lSpaceObject.SpaceObjectType.ToString() == lRequirement.Value.ToString() && lSpaceObject.InOrbit)
                                                     {
-                                                        // This second increment counts the orbit part of the
-                                                        // cargo requirement, and the break leaves the
-                                                        // payload loop of the current rocket ship only.
-                                                        ReqCounter++;
+                                                        // The requirement was already counted above, and the
+                                                        // break leaves the payload loop of the current rocket ship only.
                                                         break;
                                                     }
                                                 }
@@ -198,10 +196,10 @@ namespace BrilaRia
                                     //      2) It is in orbit
                                     if (lSpaceObject.CenterOfGravity == InternalContract.CenterOfGravity && lSpaceObject.InOrbit)
                                     {
-                                        // Every delivered object sitting in orbit around the
-                                        // contract's body counts separately, so duplicates can
-                                        // overshoot the requirement count.
+                                        // The first delivered object sitting in orbit around the
+                                        // contract's body satisfies the requirement.
                                         ReqCounter++;
+                                        break;
                                     }
                                     else if (lRocketShip != null)
                                     {
