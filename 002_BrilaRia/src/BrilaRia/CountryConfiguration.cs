@@ -237,6 +237,10 @@ namespace BrilaRia
 		{
 			// CountryName is the key, so a second country with the same name is silently ignored,
 			// and a null name throws.
+			if (mCountryDictionary.Count == 0)
+			{
+				CreateCountryDictionary();
+			}
 			if (mCountryDictionary.ContainsKey(country.CountryName) == false)
 			{
 				//Since it isn't in the country dictionary, we should add it
