@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace BrilaRia
@@ -50,12 +51,12 @@ namespace BrilaRia
         {
             GameObject lCountrySubMenu = MenuController.CountrySubMenu;
             UISprite lCountryFlag = lCountrySubMenu.transform.Find("CountryFlag").GetComponent<UISprite>();
-            // Coordinate strings are cut by TruncString before parsing; float.Parse uses the
-            // current culture, so the decimal separator matters.
-            float lNorth = float.Parse(TruncMethods.TruncString(country.North, 2));
-            float lSouth = float.Parse(TruncMethods.TruncString(country.South, 2));
-            float lEast = float.Parse(TruncMethods.TruncString(country.East, 2));
-            float lWest = float.Parse(TruncMethods.TruncString(country.West, 2));
+            // Coordinate strings are cut by TruncString before parsing; they are parsed with the
+            // invariant culture, so a dot is always the decimal separator.
+            float lNorth = float.Parse(TruncMethods.TruncString(country.North, 2), CultureInfo.InvariantCulture);
+            float lSouth = float.Parse(TruncMethods.TruncString(country.South, 2), CultureInfo.InvariantCulture);
+            float lEast = float.Parse(TruncMethods.TruncString(country.East, 2), CultureInfo.InvariantCulture);
+            float lWest = float.Parse(TruncMethods.TruncString(country.West, 2), CultureInfo.InvariantCulture);
 
             string lCountryInfo = "Capital: " + country.Capital + "\nContinent: " + country.Continent + "\nPopulation: " + TruncMethods.AddCommas(country.Population) + "\n"
                                   + string.Format("Top: {0:F2}°{1}\n", Mathf.Abs(lNorth), lNorth < 0 ? "S" : "N")
