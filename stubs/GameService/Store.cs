@@ -546,8 +546,8 @@ namespace GameService
         }
 
         /// <summary>
-        /// The XML the game posts: '"' replaced by U+001C (DatabaseController.CleanXML), and, before
-        /// the first '<', what the game's UTF-8 byte order mark became in its ASCII body ('?').
+        /// The XML the game posts: '"' replaced by U+001C (DatabaseController.CleanXML); anything
+        /// before the first '<' is left out.
         /// Returned with plain quotes once it parses with the expected root element.
         /// </summary>
         static string FromGame(string sent, string root)

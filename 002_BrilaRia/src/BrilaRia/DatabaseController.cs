@@ -67,7 +67,7 @@ namespace BrilaRia
             lSettings.IndentChars = "  ";
             lSettings.NewLineOnAttributes = true;
             lSettings.NewLineChars = "\r\n";
-            lSettings.Encoding = UTF8Encoding.UTF8;
+            lSettings.Encoding = new UTF8Encoding(false);
             return XmlWriter.Create(stream, lSettings);
         }
         string CleanXML(MemoryStream memoryStream)
