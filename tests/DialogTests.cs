@@ -75,6 +75,17 @@ namespace BrilaRia.Tests
         }
 
         [Fact]
+        public void TheBuyTutorialsLastStepMovesOnToTheLaunchDialogs()
+        {
+            using Service service = new Service("bob:secret1:bob@x.com");
+            using Game game = AtStep(service, Enumerations.EventType.BuyMenu, 7);
+            game.Do("click " + Box + "/DialogNextButton", "wait 1");
+            string stored = Query(service, "GetNewPlayer");
+            Assert.Contains("<CurrentDialog>RocketLaunchMenu</CurrentDialog>", stored);
+            Assert.Contains("<EventType>BuyMenu</EventType>", stored);
+        }
+
+        [Fact]
         public void StepsThatSpeakFindTheirClipsAndATransportingBargeMovesItsStepOn()
         {
             using (Service service = new Service("bob:secret1:bob@x.com"))

@@ -1402,8 +1402,8 @@ namespace BrilaRia
                             break;
 
                         case 8:
-                            // Records the same event as the one being finished.
-                            EventFinished(EventType.BuyMenu);
+                            // Moves on to the rocket launch dialogs.
+                            EventFinished(EventType.RocketLaunchMenu);
                             break;
                     }
                     break;
