@@ -107,8 +107,8 @@ namespace BrilaRia
 		}
 
 		/// <summary>
-		/// The return button is bound in SetButtons but not removed here, so each new rover adds
-		/// another return handler.
+		/// Removes the handlers bound in SetButtons, including the return button, so each new rover
+		/// starts with a single handler per button.
 		/// </summary>
 		void ResetButtons()
 		{
@@ -121,6 +121,9 @@ namespace BrilaRia
 			//Analyze Button
 			UIEventTrigger lAnalyzeButtonTriggers = transform.Find("ElementMenuAnalyzeButton").GetComponent<UIEventTrigger>();
 			lAnalyzeButtonTriggers.Remove("onPress", "StartAnalysis");
+			//Return Home Button
+			UIEventTrigger lReturnButtonTriggers = transform.Find("ElementMenuReturnButton").GetComponent<UIEventTrigger>();
+			lReturnButtonTriggers.Remove("onPress", "ReturnToBase");
 
 			_ButtonsAlreadySet = false;
 		}
