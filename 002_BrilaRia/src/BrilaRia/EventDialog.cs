@@ -24,6 +24,7 @@ namespace BrilaRia
         /// A single step of an event dialog: speaker, text, placement, wait time, arrows, audio,
         /// and the buttons and menus it unlocks.
         /// </summary>
+        [Serializable]
         public class Dialog
         {
             public int DialogIndex;
