@@ -321,8 +321,8 @@ namespace BrilaRia
 		{
 			StringBuilder starBio = new StringBuilder();
 			starBio.AppendLine(Designation);
-			// The label always says au, whatever Unit currently holds.
-			starBio.AppendLine("Distance from Sol: " + TruncMethods.TruncLargeNum(DistanceScalar) + " au");
+			// The label follows Unit; a null or unknown unit means the value is in parsecs.
+			starBio.AppendLine("Distance from Sol: " + TruncMethods.TruncLargeNum(DistanceScalar) + " " + ((Unit == "ly" || Unit == "au") ? Unit : "pc"));
 			starBio.AppendLine("Right Ascension: " + RA.ToString("F2") + "°");
 			starBio.AppendLine("Declination: " + Declination.ToString("F2") + "°");
 			// B−V colour index: the B magnitude minus the V magnitude, e.g. 0.65 − 0.0 = 0.65.
