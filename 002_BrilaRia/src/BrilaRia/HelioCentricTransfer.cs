@@ -85,10 +85,10 @@ namespace BrilaRia
 
             /***** calculate intersection *****/
             float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z) >= 0 ?
-                Mathf.Acos((_IntersectionList[0].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[0].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius);
+                Mathf.Acos(_IntersectionList[0].x / targetplanetorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[0].x / targetplanetorbit.Radius);
 
             float _AngleRad2 = Mathf.Sign(_IntersectionList[1].z) >= 0 ?
-                Mathf.Acos((_IntersectionList[1].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[1].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius);
+                Mathf.Acos(_IntersectionList[1].x / targetplanetorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[1].x / targetplanetorbit.Radius);
 
             Vector3 _TargetPlanetPos = targetplanetpos;
             float _TargetPlanetPosAngle = Mathf.Sign(_TargetPlanetPos.z) >= 0 ?
@@ -188,10 +188,10 @@ namespace BrilaRia
 
             /***** calculate Intersections *****/
             float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z) >= 0 ?
-                Mathf.Acos((_IntersectionList[0].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[0].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius);
+                Mathf.Acos(_IntersectionList[0].x / _TargetMoonAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[0].x / _TargetMoonAsOrbit.Radius);
 
             float _AngleRad2 = Mathf.Sign(_IntersectionList[1].z) >= 0 ?
-                Mathf.Acos((_IntersectionList[1].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[1].x - _SpaceCraftInTransferOrbitPos.x) / _TransferOrbitRadius);
+                Mathf.Acos(_IntersectionList[1].x / _TargetMoonAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[1].x / _TargetMoonAsOrbit.Radius);
 
             Vector3 _TargetMoonPos = _TargetMoonCenter;
             float _TargetMoonPosAngle = Mathf.Sign(_TargetMoonPos.z) >= 0 ?
@@ -226,8 +226,8 @@ namespace BrilaRia
             float _TargetMoon2TraveledDistance = _TargetMoonAngularVelocity2 * _TargetMoonTraveltime;
 
             Vector3 _TargetMoonOwnPos = targetmoonpos;
-            float _TargetMoonPosAngle2 = Mathf.Sign(_TargetMoonOwnPos.z - _TargetMoonCenter.z) >= 0 ?
-                Mathf.Acos((_TargetMoonOwnPos.x - _TargetMoonCenter.x) / targetmoonorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos((_TargetMoonOwnPos.x - _TargetMoonCenter.x) / targetmoonorbit.Radius);
+            float _TargetMoonPosAngle2 = Mathf.Sign(_TargetMoonOwnPos.z - targetmoonorbit.Center.position.z) >= 0 ?
+                Mathf.Acos((_TargetMoonOwnPos.x - targetmoonorbit.Center.position.x) / targetmoonorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos((_TargetMoonOwnPos.x - targetmoonorbit.Center.position.x) / targetmoonorbit.Radius);
 
             // The moon's angle after the travel time, wrapped to one turn and then unwrapped so it
             // never falls behind the start angle.
@@ -235,8 +235,8 @@ namespace BrilaRia
             if (_TargetMoonPosAngle3 < _TargetMoonPosAngle2)
                 _TargetMoonPosAngle3 += 2 * Mathf.PI;
 
-            Vector3 _NewMoonTargetPos = new Vector3(_NextPosIntersection.x + targetmoonorbit.Radius * Mathf.Sin(_TargetMoonPosAngle3), 0,
-                _NextPosIntersection.z + targetmoonorbit.Radius * Mathf.Cos(_TargetMoonPosAngle3));
+            Vector3 _NewMoonTargetPos = new Vector3(_NextPosIntersection.x + targetmoonorbit.Radius * Mathf.Cos(_TargetMoonPosAngle3), 0,
+                _NextPosIntersection.z + targetmoonorbit.Radius * Mathf.Sin(_TargetMoonPosAngle3));
 
             float _NewDistance = Vector3.Distance(Vector3.zero, _NewMoonTargetPos);
 
@@ -318,11 +318,11 @@ namespace BrilaRia
              , _TargetObjectCenter, targetobjectorbit.Radius);
 
             /***** calculate intersection *****/
-            float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z) >= 0 ?
-                Mathf.Acos((_IntersectionList[0].x - _SpaceCraftInTransferOrbit2Pos.x) / _Radius1) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[0].x - _SpaceCraftInTransferOrbit2Pos.x) / _Radius1);
+            float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z - _TargetObjectCenter.z) >= 0 ?
+                Mathf.Acos((_IntersectionList[0].x - _TargetObjectCenter.x) / targetobjectorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[0].x - _TargetObjectCenter.x) / targetobjectorbit.Radius);
 
-            float _AngleRad2 = Mathf.Sign(_IntersectionList[1].z) >= 0 ?
-                Mathf.Acos((_IntersectionList[1].x - _SpaceCraftInTransferOrbit2Pos.x) / _Radius1) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[1].x - _SpaceCraftInTransferOrbit2Pos.x) / _Radius1);
+            float _AngleRad2 = Mathf.Sign(_IntersectionList[1].z - _TargetObjectCenter.z) >= 0 ?
+                Mathf.Acos((_IntersectionList[1].x - _TargetObjectCenter.x) / targetobjectorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos((_IntersectionList[1].x - _TargetObjectCenter.x) / targetobjectorbit.Radius);
 
             Vector3 _TargetObjectPos = targetobjectpos;
             float _TargetObjectPosAngle = Mathf.Sign(_TargetObjectPos.z - _TargetObjectCenter.z) >= 0 ?
@@ -337,8 +337,8 @@ namespace BrilaRia
 
             Vector3 _NextPosIntersection = _AngleRad1 < _AngleRad2 ? _IntersectionList[0] : _IntersectionList[1];
 
-            float _NextPosIntersectionAngle = Mathf.Sign(_NextPosIntersection.z - _SpaceCraftInTransferOrbit2Pos.z) >= 0 ?
-                Mathf.Acos((_NextPosIntersection.x - _SpaceCraftInTransferOrbit2Pos.x) / targetobjectorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos((_NextPosIntersection.x - _SpaceCraftInTransferOrbit2Pos.x) / targetobjectorbit.Radius);
+            float _NextPosIntersectionAngle = Mathf.Sign(_NextPosIntersection.z - _TargetObjectCenter.z) >= 0 ?
+                Mathf.Acos((_NextPosIntersection.x - _TargetObjectCenter.x) / targetobjectorbit.Radius) : (2 * Mathf.PI) - Mathf.Acos((_NextPosIntersection.x - _TargetObjectCenter.x) / targetobjectorbit.Radius);
 
             if (_NextPosIntersectionAngle < _TargetObjectPosAngle)
                 _NextPosIntersectionAngle += 2 * Mathf.PI;
@@ -438,7 +438,7 @@ namespace BrilaRia
                 _Overlap = _CentralDistance + pRadius - pTargetRadius;
             }
 
-            if (_Overlap > 1)
+            if (_Overlap > 1 && _CentralDistance < pRadius + pTargetRadius)
             {
                 _Intersection = new List<Vector3>(2);
 
