@@ -115,7 +115,7 @@ namespace BrilaRia.Tests
             // arc every 100 ms of the wall clock, so the frames are run as a player's would be.
             game.Do("point Beacon", "key Mouse0");
             float top = 0f;
-            for (int i = 0; i < 40; i++)
+            for (int i = 0; i < 70; i++)
             {
                 game.Do("wait 0.1");
                 top = Math.Max(top, Pose(game, "Hopper")[1]);
@@ -126,6 +126,7 @@ namespace BrilaRia.Tests
             Assert.True(top > 10f, "the hopper rises on its arc");
             Assert.InRange(hop[0], 39f, 41f);
             Assert.InRange(hop[2], 98f, 101f);
+            Assert.InRange(hop[1], 0f, 2f);
         }
 
         [Fact]

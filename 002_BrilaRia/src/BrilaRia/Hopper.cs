@@ -120,7 +120,7 @@ public class Hopper : MonoBehaviour
             Vector3 lCenterPosition = transform.position - lRotation * Vector3.forward * lCenter;
 
             // Amount of points counters per rotations
-            float lSizeOfSegments = (2 * Mathf.PI) / 65;
+            float lSizeOfSegments = Mathf.PI / 64;
 
             mTrajectoryLine = new Vector3[65];
             mCounter = 0;
@@ -148,9 +148,9 @@ public class Hopper : MonoBehaviour
             lDirection = (Planet.transform.position - gameObject.transform.position).normalized;
         }
 
-        // Dividing by deltaTime makes the force depend on frame rate; it is recomputed every frame
+        // Scaling by mass gives a constant acceleration; it is recomputed every frame
         // and overwrites any force set elsewhere.
-        GetComponent<ConstantForce>().force = lDirection * mGravity / Time.deltaTime;
+        GetComponent<ConstantForce>().force = lDirection * mGravity * GetComponent<Rigidbody>().mass;
     }
     #endregion
 
@@ -335,9 +335,9 @@ public class Hopper : MonoBehaviour
 
     protected void MovementManager()
     {
-        // It moves forward one trajectory point every 100 ms and stops at index 30, roughly the
-        // top of the 65-point loop.
-        if (DateTime.Now - mLastRefreshTime >= new TimeSpan(0, 0, 0, 0, 100) && mCounter < 30)
+        // It moves forward one trajectory point every 100 ms and stops at the last point, the
+        // far end of the arc.
+        if (DateTime.Now - mLastRefreshTime >= new TimeSpan(0, 0, 0, 0, 100) && mCounter < mTrajectoryLine.Length - 1)
         {
             mLastRefreshTime = DateTime.Now;
             mCounter++;
@@ -346,6 +346,11 @@ public class Hopper : MonoBehaviour
         // Lerping by deltaTime covers only a fraction of the remaining distance each frame, so the
         // hopper eases toward each point.
         transform.position = Vector3.Lerp(transform.position, mTrajectoryLine[mCounter], Time.deltaTime);
+
+        if (mCounter >= mTrajectoryLine.Length - 1 && mGrounded)
+        {
+            ChangeVehicleState(State.Idle);
+        }
     }
 
     #endregion

@@ -97,6 +97,7 @@ namespace UnityEngine
     }
 
     /// <summary>A steady push on a body: holds its forces and torques (nothing is pushed).</summary>
+    [RequireComponent(typeof(Rigidbody))]
     public class ConstantForce : Behaviour
     {
         public Vector3 force { get; set; }
