@@ -84,6 +84,7 @@ public class Hopper_Spring : MonoBehaviour
         // skipped.
         if (mAscentTimer >= 0)
         {
+            GetComponent<Rigidbody>().isKinematic = false;
             mConstantForce.relativeForce = new Vector3(0, mAscendForce, 0);
             mAscentTimer -= Time.deltaTime;
             return;
@@ -169,7 +170,7 @@ public class Hopper_Spring : MonoBehaviour
             xDirection = (Planet.transform.position - gameObject.transform.position).normalized;
         }
 
-        GetComponent<ConstantForce>().force = xDirection * mGravity / Time.deltaTime;
+        GetComponent<ConstantForce>().force = xDirection * mGravity * GetComponent<Rigidbody>().mass;
     }
 
     protected void StopConstantForce(bool pResetRigidbody)
