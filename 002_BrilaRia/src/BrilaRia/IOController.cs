@@ -656,10 +656,10 @@ namespace BrilaRia
 	 
 	 						lng = lng.Replace("</lng>\n   ", string.Empty);
 	 
-	 						result[0] = double.Parse(lat);
+	 						result[0] = double.Parse(lat, System.Globalization.CultureInfo.InvariantCulture);
 	 						latSet = true;
 	 						
-	 						result[1] = double.Parse(lng);
+	 						result[1] = double.Parse(lng, System.Globalization.CultureInfo.InvariantCulture);
 	 						lngSet = true;
 	 						break;
 	 				}
