@@ -72,6 +72,10 @@ namespace BrilaRia
 		/// <param name="pMoon">Moon.</param>
 		public void InsertMoon(Moon pMoon)
 		{
+			if (mMoonDictionary.Count == 0 && mMoonList != null)
+			{
+				CreateMoonDictionary();
+			}
 			if (mMoonList == null)
 			{
 				mMoonList = new List<Moon>();	
@@ -103,8 +107,8 @@ namespace BrilaRia
 		/// <param name="pMoonName">P moon.</param>
 		public Moon FindMoon(string pParent, string pMoonName)
 		{
-			// If InsertMoon was called before the first lookup, the dictionary is no longer empty
-			// and the deserialized list is never indexed.
+			// The dictionary is built from the list on the first lookup, or by InsertMoon
+			// if it is called first.
 			if (mMoonDictionary.Count == 0)
 			{
 				CreateMoonDictionary();
