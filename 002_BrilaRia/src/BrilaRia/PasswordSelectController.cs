@@ -98,13 +98,11 @@ namespace BrilaRia
             {
                 IOController.Player.AddEventToHistory(Enumerations.EventType.PasswordSelect, Enumerations.EventType.None);
             }
-
-            if (IOController.Player.PreviousEvents.Contains(Enumerations.EventType.FillContract))
+            else if (IOController.Player.PreviousEvents.Contains(Enumerations.EventType.FillContract))
             {
                 IOController.Player.AddEventToHistory(Enumerations.EventType.PasswordSelect, Enumerations.EventType.None);
             }
-
-            if (IOController.Player.PreviousEvents.Contains(Enumerations.EventType.NavigationWalkThrough))
+            else if (IOController.Player.PreviousEvents.Contains(Enumerations.EventType.NavigationWalkThrough))
             {
                 IOController.Player.AddEventToHistory(Enumerations.EventType.PasswordSelect, Enumerations.EventType.RnDMenuExplanation);
             }
