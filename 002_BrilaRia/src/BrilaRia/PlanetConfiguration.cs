@@ -41,6 +41,7 @@ namespace BrilaRia
 		public PlanetConfiguration()
 		{
 			mSolarisDictionary = new Dictionary<string, Planet>();
+			mPlanets = new List<Planet>();
 		}
 
 		#region Properties
@@ -112,6 +113,11 @@ namespace BrilaRia
 		/// <param name="pPlanet">Planet.</param>
 		public void InsertSolarisPlanet(Planet pPlanet )
 		{
+			if (mSolarisDictionary.Count == 0)
+			{
+				CreatePlanetDictionary();
+			}
+
 			//If we don't already have this planet, let's add it.
 			if (mSolarisDictionary.ContainsKey(pPlanet.PlanetName) == false)
 			{
@@ -272,14 +278,16 @@ namespace BrilaRia
 			float Month = pTimeValue.Month; 
 			float Day = pTimeValue.Day + ((float)pTimeValue.Hour / 24.0f); 
 			
-			// CeilToInt rounds up, not down, so years that are not whole centuries get one century
-			// more, e.g. 2024 gives A = 21 and B = 2 − 21 + 6 = −13.
-			float A = Mathf.CeilToInt(Year/100);
-			float B = 2.0f - A + Mathf.CeilToInt(A/4.0f);
+			// January and February count as months 13 and 14 of the year before.
+			if (Month <= 2.0f) { Year -= 1.0f; Month += 12.0f; }
+
+			// FloorToInt rounds down, e.g. 2024 gives A = 20 and B = 2 − 20 + 5 = −13.
+			float A = Mathf.FloorToInt(Year/100);
+			float B = 2.0f - A + Mathf.FloorToInt(A/4.0f);
 			
 			// 1720994.5 plus the B correction are the terms of the Gregorian day-number formula.
-			// Month is used as 1–12 with no shift of January and February into the year before.
-			return Mathf.CeilToInt(Mathf.CeilToInt(365.25f * Year) + Mathf.CeilToInt(30.6001f * (Month+1.0f)) + Day + 1720994.5f + B); 
+			// Month is used as 3–14 after the shift of January and February above.
+			return Mathf.CeilToInt(Mathf.FloorToInt(365.25f * Year) + Mathf.FloorToInt(30.6001f * (Month+1.0f)) + Day + 1720994.5f + B); 
 		}
 	}
 }
