@@ -37,7 +37,7 @@ namespace BrilaRia {
 			}
 			if(finished) {
 				if(_CurrentTweenGroupIndex < TweenGroupOrder.Length - 1) {
-					PlayForward(++_CurrentTweenGroupIndex);
+					PlayForward(TweenGroupOrder[++_CurrentTweenGroupIndex]);
 				}
 				else {
 					Tweening = false;
@@ -59,6 +59,9 @@ namespace BrilaRia {
 		private void PlayForward(int tweenGroup) {
 			Tweening = true;
 			if(_Tweens.ContainsKey(tweenGroup)) {
+				foreach(var tween in _Tweens[tweenGroup]) {
+					_TweenFinished[tween] = false;
+				}
 				foreach(var tween in _Tweens[tweenGroup]) {
 					tween.PlayForward();
 				}
