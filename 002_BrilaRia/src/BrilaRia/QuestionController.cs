@@ -118,9 +118,9 @@ namespace BrilaRia
         {
             if (_CorrectAnswer.Equals(answer.GetComponent<UILabel>().text))
             {
-                // This adds to the count only when no chance was used. CorrectAnswer then adds
-                // again when _IsFirstAnswer is set, so a first-try answer counts twice.
-                if (RemainingChances == _TotalChancesPerQuestion)
+                // This adds to the count only when no chance was used and CorrectAnswer will not
+                // add it, so a first-try answer counts once.
+                if (RemainingChances == _TotalChancesPerQuestion && !_IsFirstAnswer)
                 {
                     CumulativeCorrectAnswers++;
                 }
