@@ -140,6 +140,7 @@ namespace BrilaRia
             FailureRate = sObject.FailureRate;
             WeightToGEO = sObject.WeightToGEO;
             WeightToLEO = sObject.WeightToLEO;
+            WeightToTLI = sObject.WeightToTLI;
             HumanRated = sObject.HumanRated;
         }
 
