@@ -743,6 +743,11 @@ namespace BrilaRia
             }
             else
             {
+                SubStageController lNextStage = _SubStageArray.FirstOrDefault(x => x.StageNumber == _CurrentStageNumber + 1);
+                if (lNextStage != null)
+                {
+                    _CurrentStage = lNextStage.gameObject;
+                }
                 EngineCommander(EngineCommand.StageSwitch);
             }
 
