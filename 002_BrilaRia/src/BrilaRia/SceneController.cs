@@ -25,6 +25,7 @@ namespace BrilaRia
         /// <summary>Indicators if we are compacting the scene buttons.</summary>
         private bool _CollapseSceneButtons = true;
         private bool _SkipButtonInitialized;
+        private bool _StoppedHandlerAdded;
         private Hashtable _MenuTweens = new Hashtable();
 
         private CameraController _CameraController;
@@ -144,7 +145,11 @@ namespace BrilaRia
             SetVideo();
             VideoPlayerController.PlayVideo();
             // EndMovie runs when the video player reports that it has stopped.
-            VideoPlayerController.Stopped += delegate { EndMovie(); };
+            if (!_StoppedHandlerAdded)
+            {
+                _StoppedHandlerAdded = true;
+                VideoPlayerController.Stopped += delegate { if (this != null) EndMovie(); };
+            }
 
             if (MenuController.InLoginScreen)
             {
