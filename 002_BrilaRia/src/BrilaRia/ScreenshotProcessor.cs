@@ -53,9 +53,10 @@ namespace BrilaRia
             // frame. Setting IsSaving requests exactly one capture.
             if (IsSaving)
             {
-                // The texture is screen-sized RGB24 with no alpha or mipmaps. The camera's
-                // pixelRect is copied into its lower-left corner.
-                var tempTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+                // The texture is screen-sized with no mipmaps: RGB24 with no alpha, or RGBAFloat for
+                // EXR, which needs a float format. The camera's pixelRect is copied into its lower-left corner.
+                var tempTexture = new Texture2D(Screen.width, Screen.height,
+                    ScreenshotImageType == ImageType.EXR ? TextureFormat.RGBAFloat : TextureFormat.RGB24, false);
                 tempTexture.ReadPixels(_Camera.pixelRect, 0, 0, false);
                 tempTexture.Apply();
 

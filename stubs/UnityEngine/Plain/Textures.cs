@@ -8,7 +8,8 @@ namespace UnityEngine
         /// <summary>The format of a texture made without one.</summary>
         RGBA32,
         Alpha8,
-        RGB24
+        RGB24,
+        RGBAFloat
     }
 
     /// <summary>An image asset of some size.</summary>
