@@ -319,9 +319,13 @@ namespace BrilaRia
             //object exists in 'outer space'...orbiting a planet or moon
             if (spaceObject.InOrbit)
             {
-                // lNewObject is null if instantiation failed, and the AddComponent call below then
-                // throws.
+                // lNewObject is null if instantiation failed, in which case null is returned.
                 Transform lNewObject = this.InstantiateSpaceObject(spaceObject);
+
+                if (lNewObject == null)
+                {
+                    return null;
+                }
 
                 Transform lPlanet = GetPlanet(spaceObject.CenterOfGravity);
 
