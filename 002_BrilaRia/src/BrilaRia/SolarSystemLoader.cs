@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -141,7 +142,7 @@ namespace BrilaRia
                         lPlanetOrbit.Inclination = lPlanetSettings.Inclination;
 
                         // Start each planet orbit accordingly
-                        DateTime lBaseDate = DateTime.Parse("06/01/2018");
+                        DateTime lBaseDate = DateTime.Parse("06/01/2018", CultureInfo.InvariantCulture);
                         double lSecondsSinceBaseDate = DateTime.Now.Subtract(lBaseDate).TotalSeconds;
                         {
                             // StartingAngle is read in turns here, elapsed seconds divided by the
@@ -273,9 +274,9 @@ namespace BrilaRia
                 Random.InitState(seed);
                 moonOrbit.StartingAngle = Random.Range(0, 359);
 
-                // Inclination is stored as a string and parsed with the current culture, so it
+                // Inclination is stored as a string and parsed with the invariant culture, so it
                 // throws if the text is not a valid number.
-                moonOrbit.Inclination = float.Parse(moonItr.Inclination);
+                moonOrbit.Inclination = float.Parse(moonItr.Inclination, CultureInfo.InvariantCulture);
                 moonOrbit.Oblateness = moonItr.Oblateness;
 
                 Shader shader = Shader.Find("Legacy Shaders/Self-Illumin/Diffuse");
