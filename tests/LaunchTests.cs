@@ -157,7 +157,10 @@ namespace BrilaRia.Tests
             Assert.Contains("[scene] SolarSystem", game.Do("wait 4"));
             Assert.Contains("POST /UpdateSpaceObject -> 200", service.Output);
             string rocket = "Inventory/Falcon9 " + falcon.ObjectId;
-            string flying = game.Do("wait 3", "tree " + rocket, "show " + rocket);
+            string flying = game.Do("wait 3", "tree " + rocket, "show " + rocket, "show SolarSystem/Earth", "show SolarSystem/Neptune", "show SolarSystem/Sun");
+            // The launch spreads the planets' orbits tenfold at once, those in view too.
+            Assert.InRange(Game.Distance(flying, "SolarSystem/Earth", "SolarSystem/Sun"), 15000f, 16000f);
+            Assert.InRange(Game.Distance(flying, "SolarSystem/Neptune", "SolarSystem/Sun"), 440000f, 460000f);
             Assert.Contains("[SpaceObjectComponent,Rigidbody,RocketSolarSystemController,SphereCollider,SgtSimpleOrbit,LineRenderer]", flying);
             Assert.Contains("Stage1 [SubStageController", flying);
             Assert.NotEqual(Vector(flying, "position"), Vector(game.Do("wait 1", "show " + rocket), "position"));

@@ -263,7 +263,7 @@ namespace BrilaRia
 				float lIntersectionAngle = Mathf.Asin (lAtmosphereRadius / (lPlanetOrbit.Radius * radiusMultiple));
 				// Number of whole segments inside the gap at each end, kept between 1 and count -
 				// 1 so at least one segment is always dropped on each side.
-				int lIgnoredSegments = Mathf.Clamp (Mathf.FloorToInt (lIntersectionAngle / ((1f / lSegmentCount + 1f) * Mathf.PI * 2f)), 1, lSegmentCount - 1);
+				int lIgnoredSegments = Mathf.Clamp (Mathf.FloorToInt (lIntersectionAngle / (1f / lSegmentCount * Mathf.PI * 2f)), 1, lSegmentCount - 1);
 
 				// Both gaps are cut from the line, e.g. 120 segments with 1 ignored per side
 				// leaves 118 points.
@@ -322,9 +322,9 @@ namespace BrilaRia
 			{
 			if (expandSystem && !_OrbitExpanded)
 				{
-				// Both directions pass the same ratio, unlike ExpandOrbits, which passes its
-				// inverse.
-				StartCoroutine (OrbitRadiusChange (PlanetConfiguration.SolarSystem ().DistanceRadiusRatio, expandSystem, instant));
+				// Expanding passes the inverse ratio, as ExpandOrbits does, so a later contract
+				// restores the original radii.
+				StartCoroutine (OrbitRadiusChange (1f / PlanetConfiguration.SolarSystem ().DistanceRadiusRatio, expandSystem, instant));
 				}
 			else if (!expandSystem && _OrbitExpanded)
 				{
@@ -521,8 +521,9 @@ namespace BrilaRia
 
 			while (lElapsedTime < lTravelTime)
 				{
-				// Smooth
-				float lLerpOrbitRadiusRatio = Mathf.SmoothStep (1, radiusMultiple, lElapsedTime / lTravelTime);
+				// Smooth. An instant change goes straight to the final scale.
+				float lProgress = instant ? 1f : lElapsedTime / lTravelTime;
+				float lLerpOrbitRadiusRatio = Mathf.SmoothStep (1, radiusMultiple, lProgress);
 
 				List<GameObject> lRemovedObjects = new List<GameObject> ();
 				int lLoopCount = 0;
@@ -572,6 +573,11 @@ namespace BrilaRia
 										{
 										MenuController.Instance.SolarSystem.transform.Find ("Lights/" + lTempObject.name + "Light").GetComponent<SgtSimpleOrbit> ().Radius = (lPlanetaryObjectRadius [lTempObject.name] - 100f - lTempObject.GetComponent<SphereCollider> ().radius) * lLerpOrbitRadiusRatio;
 										}
+									}
+
+								if (lTempObject.name != "AsteroidBelt" && lTempObject.GetComponent<SgtSimpleOrbit> ().IsMoon)
+									{
+									lTempObject.GetComponent<SgtSimpleOrbit> ().Radius = lPlanetaryObjectRadius [lTempObject.name] * Mathf.SmoothStep (1, radiusMultiple * (expandSystem ? 0.25f : 4f), lProgress);
 									}
 								break;
 							}
