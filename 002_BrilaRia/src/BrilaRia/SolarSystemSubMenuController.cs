@@ -146,6 +146,10 @@ namespace BrilaRia
                 {
                     // Find returns null when no star has this designation.
                     GalacticStar lGalacticStar = StarConfiguration.GalacticSystem().GalacticStarList.Find(x => x.Designation == lStar.name);
+                    if (lGalacticStar == null)
+                    {
+                        return;
+                    }
                     //change unit to avoid unnecessary decimals
                     lGalacticStar.Unit = "au";
                     lSolarSystemSubMenuText = lGalacticStar.ToString();
