@@ -110,7 +110,9 @@ namespace BrilaRia.Tests
             Assert.Contains("YesNoMenuLabel: \"Are you sure you would like to cancel the transport?\"", asked);
             Assert.Contains("SOMarker Transport to Houston [", game.Do("click " + Menus + "/YesNoMenu/NoButton", "wait 1", "tree Inventory"));
 
-            game.Do("click " + cancel, "click " + Menus + "/YesNoMenu/YesButton", "wait 1");
+            // The route home replaces the route out.
+            string back = game.Do("click " + cancel, "click " + Menus + "/YesNoMenu/YesButton", "wait 1", "tree SolarSystem/Earth");
+            Assert.Single(Regex.Matches(back, "LineRendererSphere"));
             Match m = Regex.Match(Stored(service), "<ObjectId>" + plane.ObjectId + "</ObjectId>[^;]*<Coordinates>\\s*<float>([-\\d.]+)</float>\\s*<float>([-\\d.]+)</float>"
                 + "[^;]*<LastAction>Transport</LastAction>[^;]*<CurrentCity>Unknown</CurrentCity>\\s*<TargetCity>Cape Canaveral</TargetCity>");
             Assert.True(m.Success);

@@ -60,7 +60,7 @@ namespace BrilaRia
 
 		/// <summary>
 		/// Records every child material and its shader so highlighting can be undone; skinned
-		/// meshes are not recorded here.
+		/// meshes are recorded as well.
 		/// </summary>
 		void MaterialSetup()
 		{
@@ -72,6 +72,11 @@ namespace BrilaRia
 			foreach (MeshRenderer rMeshRenderer in rMeshRenderers)
 			{
 				lRendererMaterialList.AddRange(rMeshRenderer.materials);
+			}
+			SkinnedMeshRenderer[] rSkinnedMeshRenderers = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+			foreach (SkinnedMeshRenderer rSkinnedMeshRenderer in rSkinnedMeshRenderers)
+			{
+				lRendererMaterialList.AddRange(rSkinnedMeshRenderer.materials);
 			}
 
 			OriginalShaders = new Shader[lRendererMaterialList.Count];
@@ -115,10 +120,9 @@ namespace BrilaRia
 				Material[] lMaterials = rMeshRenderer.materials;
 				foreach (Material lMaterial in lMaterials)
 				{
-					// Every material gets the first recorded shader back, not its own, so an
-					// object with mixed shaders ends up with one shader after a hover. This also
-					// needs MaterialSetup to have recorded at least one material.
-					lMaterial.shader = OriginalShaders[0];//Restore back to original shader
+					// Every material gets its own recorded shader back; materials not recorded by
+					// MaterialSetup fall back to the standard shader.
+					lMaterial.shader = RecordedShader(lMaterial);//Restore back to original shader
 				}
 			}
 			//Track skinned materials
@@ -128,9 +132,15 @@ namespace BrilaRia
 				Material[] lMaterials = rSkinnedMeshRenderer.materials;
 				foreach (Material lMaterial in lMaterials)
 				{
-					lMaterial.shader = OriginalShaders[0];//Restore back to original shader
+					lMaterial.shader = RecordedShader(lMaterial);//Restore back to original shader
 				}
 			}
+		}
+
+		private Shader RecordedShader(Material material)
+		{
+			int lIndex = Array.IndexOf(OriginalMaterials, material);
+			return lIndex >= 0 ? OriginalShaders[lIndex] : OriginalShader;
 		}
 
 		void Start()
@@ -362,6 +372,11 @@ namespace BrilaRia
 
 		public void StartTransport()
 		{
+			if (_LineRendererParent != null)
+			{
+				Destroy(_LineRenderer.sharedMaterial);
+				Destroy(_LineRendererParent);
+			}
 			//create the gameobject to hold the linerenderer
 			_LineRendererParent = new GameObject(transform.name + " LineRendererSphere");
 			// The line is parented to the planet with useWorldSpace off, so the route turns

@@ -41,6 +41,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The first material, or null if the renderer has none.</summary>
+        public Material sharedMaterial
+        {
+            get { return _materials.Length == 0 ? null : _materials[0]; }
+            set { material = value; }
+        }
+
         /// <summary>A copy of the material list (the materials themselves are shared with the renderer).</summary>
         public Material[] materials
         {
