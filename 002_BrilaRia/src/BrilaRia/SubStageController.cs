@@ -87,8 +87,9 @@ namespace BrilaRia {
 			// Only solid colliders count toward the offset used as the pivot; trigger colliders
 			// are skipped.
 			foreach(Collider collider in GetComponentsInChildren<Collider>()){
-				if(!collider.isTrigger)_CenterOfMass = (_CenterOfMass + collider.bounds.center - transform.position) / ++lColliderCount;
+				if(!collider.isTrigger){ _CenterOfMass += collider.bounds.center - transform.position; ++lColliderCount; }
 			}
+			if(lColliderCount > 0) _CenterOfMass /= lColliderCount;
 
 			// Waits one frame before the rotation axis and flip time are worked out.
 			yield return null;
