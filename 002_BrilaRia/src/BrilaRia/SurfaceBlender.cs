@@ -92,8 +92,8 @@ namespace BrilaRia
             //Berechnung der Section
             
             Vector2 lSection = new Vector2();
-            lSection.x = Mathf.FloorToInt(lPixel.x / mGridSpace); 
-            lSection.y = Mathf.FloorToInt(lPixel.y / mGridSpace);            
+            lSection.x = Mathf.Min(Mathf.FloorToInt(lPixel.x / mGridSpace), mDistributionTexture.width / mGridSpace - 1); 
+            lSection.y = Mathf.Min(Mathf.FloorToInt(lPixel.y / mGridSpace), mDistributionTexture.height / mGridSpace - 1);            
             return lSection;
         }
 
