@@ -290,7 +290,7 @@ namespace BrilaRia
                             | 1 << LayerMask.NameToLayer("Venus")
                             | 1 << LayerMask.NameToLayer("Mars")
                             | 1 << LayerMask.NameToLayer("Jupiter")
-                            | 1 << LayerMask.NameToLayer("Venus")
+                            | 1 << LayerMask.NameToLayer("Saturn")
                             | 1 << LayerMask.NameToLayer("Uranus")
                             | 1 << LayerMask.NameToLayer("Neptune")
                             | 1 << LayerMask.NameToLayer("Ceres")
