@@ -8,6 +8,7 @@ namespace BrilaRia
 
 		public static float CalculateLaunchAngle(Vector2 pPosition, Vector2 pTarget, float pVelocity)
 		{
+			pTarget -= pPosition;
 			// Discriminant v⁴ − g(g·x² + 2y·v²). It is negative when the target is out of reach,
 			// and Sqrt then yields NaN.
 			float lSqrt = Mathf.Sqrt(Mathf.Pow(pVelocity, 4) - mGravity * (mGravity * Mathf.Pow(pTarget.x, 2) + 2 * pTarget.y * Mathf.Pow(pVelocity, 2)));
