@@ -87,13 +87,14 @@ namespace BrilaRia{
 		public static Vector3 CalculatePosition(float orbitPeriod, float orbitDistance, float inclination, Vector3 centerPosition, float TansferOrbitAngle) {
 			// The angle is in radians with latitude 0, so the point lies on the XZ plane at
 			// orbitDistance from the centre.
-			var pos = PolarToCartesian(new Vector2(TansferOrbitAngle, 0)) * orbitDistance + centerPosition;
+			var offset = PolarToCartesian(new Vector2(TansferOrbitAngle, 0)) * orbitDistance;
+			var pos = offset + centerPosition;
 			if (inclination == 0)
 				return pos;
 			
-			// The whole position, centre included, is tilted by the inclination and then turned 90
-			// degrees about Y.
-			var result = Quaternion.AngleAxis(90, Vector3.up) * Quaternion.AngleAxis(inclination, -Vector3.right) * pos;
+			// The offset from the centre is tilted by the inclination about the -X axis turned 90
+			// degrees about Y, then the centre is added back.
+			var result = Quaternion.AngleAxis(inclination, Quaternion.AngleAxis(90, Vector3.up) * -Vector3.right) * offset + centerPosition;
 			return result;
 		}
 		//Calculate angular speed 
