@@ -19,8 +19,10 @@ namespace BrilaRia
 
             //Find the decimal position
             int decimalPos = truncNum.IndexOf(".");
+            int fractionDigits = truncNum.TrimEnd('K', 'M', 'B', 'T').Length - decimalPos - 1;
 
             //Remove the abbreviations and replace them with digets
+            truncNum = truncNum.Replace("K", "000");
             truncNum = truncNum.Replace("M", "000000");
             // The decimal position is read before these suffixes expand into zeros.
             truncNum = truncNum.Replace("B", "000000000");
@@ -30,7 +32,7 @@ namespace BrilaRia
             if (decimalPos != -1)
             {
                 // The resulting string must parse as a double, or double.Parse throws.
-                truncNum = truncNum.Substring(0, truncNum.Length - 3 + decimalPos);
+                truncNum = truncNum.Substring(0, truncNum.Length - fractionDigits);
                 truncNum = truncNum.Replace(".", string.Empty);
             }
 
@@ -140,6 +142,11 @@ namespace BrilaRia
             else if (amount < 0.001)
             {
                 return (amount * 1000).ToString() + "m" + measurement;
+            }
+            //giga
+            else if (amount >= 1000000000)
+            {
+                return (amount / 1000000000).ToString() + "G" + measurement;
             }
             //mega
             else if (amount > 1000000)
