@@ -48,6 +48,19 @@ namespace BrilaRia.Tests
         }
 
         [Fact]
+        public void EnterWhileTheNameIsAskedConfirmsItWithoutCheckingItAgain()
+        {
+            using Service service = new Service("bob:secret1:bob@x.com");
+            using Game game = new Game(service.Url);
+            game.LogIn("bob", "secret1");
+            string asked = game.Do("type " + Ui + "/UsernameInput Robert", "key Return", "wait 1", "show " + YesNo);
+            Assert.Contains(YesNo + " active=True", asked);
+
+            Assert.Contains("[scene] PasswordSelect", game.Do("key Return", "wait 5"));
+            Assert.Equal(1, Count(service.Output, "CheckNewPlayerNameIsUnique"));
+        }
+
+        [Fact]
         public void LanguageButtonsShowTheHoveredLanguageAndKeepTheTwoChoicesApart()
         {
             using Service service = new Service("bob:secret1:bob@x.com");

@@ -115,7 +115,7 @@ namespace BrilaRia
             }
 
             //Let the player press enter to validate the username
-            if (PlayerPressedEnter())
+            if (PlayerPressedEnter() && MenuController.CurrentPopUpMenu == null)
             {
                 ValidateUsername();
             }
