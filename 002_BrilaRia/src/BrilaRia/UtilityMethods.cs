@@ -470,7 +470,7 @@ namespace BrilaRia
                 Transform child = transform.GetChild(i);
 
                 // Only direct children are checked, and a null or empty name returns all of them.
-                if (child.name.Contains(name) || string.IsNullOrEmpty(name))
+                if (string.IsNullOrEmpty(name) || child.name.Contains(name))
                 {
                     planets.Add(child.gameObject.transform);
                 }
