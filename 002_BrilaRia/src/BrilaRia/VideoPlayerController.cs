@@ -16,6 +16,7 @@ namespace BrilaRia
         private bool _AllowSkipping = false;
         [SerializeField, ShowInInspector, ShowIf("_AllowSkipping", true)]
         private float _SecondsUntilCanSkip = 0f;
+        private int _SkipDelayToken = 0;
 
         [BoxGroup("References"), SerializeField, ShowInInspector, Required]
         private UIEventTrigger _SkipButton;
@@ -106,8 +107,13 @@ namespace BrilaRia
             Instance._VideoPlayer.Play();
             if (Instance._AllowSkipping)
             {
+                int token = ++Instance._SkipDelayToken;
                 UtilityMethods.Delay(Instance, Instance._SecondsUntilCanSkip, () =>
                 {
+                    if (Instance == null || token != Instance._SkipDelayToken)
+                    {
+                        return;
+                    }
                     Instance._SkipButtonPanel.gameObject.SetActive(true);
                     Instance._SkipButton.GetComponent<UIWidget>().ResizeCollider();
                 });
@@ -158,6 +164,7 @@ namespace BrilaRia
                 Debug.LogError("No video player controller!");
                 return;
             }
+            Instance._SkipDelayToken++;
             Instance._VideoCamera.gameObject.SetActive(false);
             Instance._SkipButtonPanel.gameObject.SetActive(false);
             Instance._VideoPlayer.Stop();
