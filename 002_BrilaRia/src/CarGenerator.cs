@@ -63,11 +63,10 @@ public class CarGenerator : MonoBehaviour
                 float NewZ = newCar.transform.localScale.z + Random.Range(-Size / 3, Size);
                 newCar.transform.localScale = new Vector3(NewX, NewY, NewZ);
 
-                float NewPX = newCar.transform.localRotation.x + Random.Range(-45f, 45f);
-                float NewPY = newCar.transform.localRotation.y + Random.Range(-45f, 45f);
-                float NewPZ = newCar.transform.localRotation.z + Random.Range(-45f, 45f);
-                float NewPW = newCar.transform.localRotation.w + Random.Range(-45f, 45f);
-                newCar.transform.localRotation = new Quaternion(NewPX, NewPY, NewPZ, NewPW);
+                float NewPX = newCar.transform.localEulerAngles.x + Random.Range(-45f, 45f);
+                float NewPY = newCar.transform.localEulerAngles.y + Random.Range(-45f, 45f);
+                float NewPZ = newCar.transform.localEulerAngles.z + Random.Range(-45f, 45f);
+                newCar.transform.localRotation = Quaternion.Euler(NewPX, NewPY, NewPZ);
             }
         }
 
