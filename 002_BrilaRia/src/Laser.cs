@@ -24,7 +24,8 @@ public class Laser : MonoBehaviour
 
         if (Input.GetMouseButton(0) && !RanOutOfPower)
         {
-            GetComponent<AudioSource>().Play();
+            if (!GetComponent<AudioSource>().isPlaying)
+                GetComponent<AudioSource>().Play();
 			GetComponent<AudioSource>().pitch += Time.deltaTime * 2;
 
             _SizeOfLaser += LaserIncreaseSpeed * Time.deltaTime;
