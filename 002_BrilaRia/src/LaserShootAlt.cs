@@ -56,7 +56,7 @@ public class LaserShootAlt : MonoBehaviour
 
         // This check also runs when the ray missed. Then hit.transform is null, which guards
         // against destroying nothing.
-        if (RHealth <= 0 && hit.transform != null)
+        if (RHealth <= 0 && hit.transform != null && hit.collider.gameObject.tag == "Rock")
         {
             Destroy(hit.transform.gameObject);
         }
