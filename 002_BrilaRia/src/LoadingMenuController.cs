@@ -112,6 +112,11 @@ public class LoadingMenuController : MonoBehaviour
 		}
 		
 		_CurrentlyLoadingScene = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Single);
+		if (_CurrentlyLoadingScene == null)
+		{
+			_Loading = false;
+			yield break;
+		}
 		// Held at 0.9 progress until Update sets allowSceneActivation, so the bar can finish
 		// filling before the new scene replaces the loading screen.
 		_CurrentlyLoadingScene.allowSceneActivation = false;
