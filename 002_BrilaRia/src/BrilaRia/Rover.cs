@@ -36,7 +36,7 @@ namespace BrilaRia
         /// </summary>
         private float mLocalGravity = -40;
         /// <summary>
-        /// Divided by Time.deltaTime each frame in GravitationalForce.
+        /// Scaled by the rover's mass each frame in GravitationalForce.
         /// </summary>
         private float mGravity = 1.622f;
         private bool mGrounded = true;
@@ -282,8 +282,8 @@ namespace BrilaRia
                 // Points at the planet centre. Without a Planet, world down is used.
                 lGravity = (Planet.transform.position - this.gameObject.transform.position).normalized;
             }
-            // The force scales with frame rate: at 60 fps it is 1.622 × 60 ≈ 97.3 along lGravity.
-            this.GetComponent<ConstantForce>().force = lGravity * mGravity / Time.deltaTime;
+            // Scaling by mass gives a constant acceleration of 1.622 along lGravity.
+            this.GetComponent<ConstantForce>().force = lGravity * mGravity * mRigidbody.mass;
 
         }
 
