@@ -97,11 +97,10 @@ namespace BrilaRia
             {
                 if (!lCollider.isTrigger)
                 {
-                    // Running offset of each solid collider's centre from the rocket's position,
-                    // divided by the count so far. With the first centre at (2,0,0) the result is
-                    // (2,0,0). Adding a second at (0,4,0) gives ((2,0,0)+(0,4,0))/2 = (1,2,0).
-                    // Trigger colliders are skipped.
-                    _CenterOfMass = (_CenterOfMass + lCollider.bounds.center - transform.position) / iColliders;
+                    // Running mean of each solid collider's centre's offset from the rocket's position.
+                    // With the first centre at (2,0,0) the result is (2,0,0). Adding a second at
+                    // (0,4,0) gives ((2,0,0)+(0,4,0))/2 = (1,2,0). Trigger colliders are skipped.
+                    _CenterOfMass += (lCollider.bounds.center - transform.position - _CenterOfMass) / iColliders;
                     iColliders++;
                 }
             }
