@@ -284,7 +284,7 @@ namespace BrilaRia
         {
             Vector3 _TargetObjectCenter = (Vector3)targetobjectorbit.Center.position;
 
-            Vector3 _ToBeIgnored1 = spacecraftpos - startplanetpos;
+            Vector3 _StartToSpaceCraft = spacecraftpos - startplanetpos;
             float _Radius1 = (spacecraftorbit.Radius + targetobjectorbit.Radius) / 2;
 
             if (spacecraftorbit.Radius < targetobjectorbit.Radius)
@@ -296,13 +296,13 @@ namespace BrilaRia
                 _Radius1 -= targetobjectorbit.Radius * 0.1f;
             }
 
-            float _UnknownFactorOfNow = (float)DateTime.Now.Subtract(spacecraftorbit.transform.GetComponent<SpaceObjectComponent>().SpaceObjectXML.LastActionTime).TotalSeconds;
-            if (_UnknownFactorOfNow > 1) //seconds
+            float _SecondsSinceLastAction = (float)DateTime.Now.Subtract(spacecraftorbit.transform.GetComponent<SpaceObjectComponent>().SpaceObjectXML.LastActionTime).TotalSeconds;
+            if (_SecondsSinceLastAction > 1) //seconds
             {
                 SgtSimpleOrbit _TargetCenterAsOrbit = targetobjectorbit.Center.transform.GetComponent<SgtSimpleOrbit>();
 
                 float _TargetCenterAngularVelocity = (2 * Mathf.PI * _TargetCenterAsOrbit.Radius) / _TargetCenterAsOrbit.Period;
-                float _TargetCenterDistance = _UnknownFactorOfNow * _TargetCenterAngularVelocity;
+                float _TargetCenterDistance = _SecondsSinceLastAction * _TargetCenterAngularVelocity;
                 float _TargetCenterAddtionalTraveledAngle = _TargetCenterDistance / _TargetCenterAsOrbit.Radius;
                 float _TargetCenterCurrentAngle = Mathf.Sign(_TargetCenterAsOrbit.transform.position.z) >= 0 ?
                     Mathf.Acos(_TargetCenterAsOrbit.transform.position.x / _TargetCenterAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_TargetCenterAsOrbit.transform.position.x / _TargetCenterAsOrbit.Radius);;
@@ -312,7 +312,7 @@ namespace BrilaRia
                 Vector3 _NewTargetCurrentPos = new Vector3(_TargetCenterAsOrbit.Radius * Mathf.Cos(_TargetCenterNewAngleRad), 0, _TargetCenterAsOrbit.Radius * Mathf.Sin(_TargetCenterNewAngleRad));
                 _TargetObjectCenter = _NewTargetCurrentPos;
             }
-            Vector3 _SpaceCraftInTransferOrbit2Pos = spacecraftpos - Vector3.Normalize(_ToBeIgnored1) * _Radius1;
+            Vector3 _SpaceCraftInTransferOrbit2Pos = spacecraftpos - Vector3.Normalize(_StartToSpaceCraft) * _Radius1;
 
             List<Vector3> _IntersectionList = CalculateIntersection(_SpaceCraftInTransferOrbit2Pos, _Radius1
              , _TargetObjectCenter, targetobjectorbit.Radius);
@@ -451,11 +451,11 @@ namespace BrilaRia
                 float h = Mathf.Sqrt(Mathf.Pow(pTargetRadius, 2) - Mathf.Pow(d, 2));
                 // A perpendicular in the horizontal plane, so the intersection points are assumed
                 // to lie in XZ.
-                Vector3 _Peepdicular = Vector3.Cross((pTargetCenter - _IntermediatePoint), Vector3.up).normalized;
+                Vector3 _Perpendicular = Vector3.Cross((pTargetCenter - _IntermediatePoint), Vector3.up).normalized;
 
 
-                Vector3 p1 = _IntermediatePoint - _Peepdicular * h;
-                Vector3 p2 = _IntermediatePoint + _Peepdicular * h;
+                Vector3 p1 = _IntermediatePoint - _Perpendicular * h;
+                Vector3 p2 = _IntermediatePoint + _Perpendicular * h;
 
                 _Intersection.Add(p1);
                 _Intersection.Add(p2);

@@ -406,9 +406,9 @@ namespace BrilaRia
 					Vector2 lTmpUV = lHit.textureCoord;
 					Debug.Log("coords " + lTmpUV);
 					// The hit object's root must carry a SurfaceBlender.
-					SurfaceBlender lSuBle = lHit.transform.root.GetComponent<SurfaceBlender>();
-					Debug.Log(lSuBle);
-					lSuBle.SectionAnalysis(lTmpUV);
+					SurfaceBlender lSurfaceBlender = lHit.transform.root.GetComponent<SurfaceBlender>();
+					Debug.Log(lSurfaceBlender);
+					lSurfaceBlender.SectionAnalysis(lTmpUV);
 				}
             }
         }
