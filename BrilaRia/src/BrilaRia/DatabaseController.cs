@@ -701,7 +701,7 @@ namespace BrilaRia
             Camera.main.GetComponent<SceneController>().SwitchSceneName("LoginScreen");
         }
 
-        static int _MaxFailedAttepts = 3;
+        static int _MaxFailedAttepts = IOController.MAXFAILEDDBACCESSATTEMPTS;
         static int _FailedAttempts = 0;
 
         void EmptyAction(Int64 code, string data) { }

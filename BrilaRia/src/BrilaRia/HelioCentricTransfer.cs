@@ -145,7 +145,7 @@ namespace BrilaRia
             /**** Calculating the moon travel time ****/
 
             SgtSimpleOrbit _TargetMoonAsOrbit = targetmoonorbit.Center.GetComponent<SgtSimpleOrbit>();
-            Vector3 _TargetMoonCenter = (Vector3)targetmoonorbit.Center.position;
+            Vector3 _TargetMoonCenter = targetmoonorbit.Center.position;
             // Seconds since the craft's last action. After more than a second, the moon's parent
             // is advanced along its orbit by that time.
             float _TargetMoonTime = (float)DateTime.Now.Subtract(spacecraftorbit.transform.GetComponent<SpaceObjectComponent>().SpaceObjectXML.LastActionTime).TotalSeconds;
@@ -159,7 +159,7 @@ namespace BrilaRia
                 float _TargetMoonDistance = _TargetMoonTime * _TargetMoonAngularVelocity;
                 float _TargetMoonAddtionalTraveledAngle = _TargetMoonDistance / _TargetMoonCenterAsOrbit.Radius;
                 float _TargetMovCurrentAngle = Mathf.Sign(_TargetMoonCenterAsOrbit.transform.position.z) >= 0 ?
-                    Mathf.Acos(_TargetMoonCenterAsOrbit.transform.position.x / _TargetMoonCenterAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_TargetMoonCenterAsOrbit.transform.position.x / _TargetMoonCenterAsOrbit.Radius);;
+                    Mathf.Acos(_TargetMoonCenterAsOrbit.transform.position.x / _TargetMoonCenterAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_TargetMoonCenterAsOrbit.transform.position.x / _TargetMoonCenterAsOrbit.Radius);
 
                 //move the target center regardless of the target moon for simplicity
                 float _TargetMoonNewAngleRad = _TargetMovCurrentAngle + _TargetMoonAddtionalTraveledAngle;
@@ -282,7 +282,7 @@ namespace BrilaRia
 
         public Orbit CalculateInterplanetaryTransferOrbit(SgtSimpleOrbit spacecraftorbit, SgtSimpleOrbit startplanetorbit, SgtSimpleOrbit targetobjectorbit, Vector3 spacecraftpos, Vector3 startplanetpos, Vector3 targetobjectpos)
         {
-            Vector3 _TargetObjectCenter = (Vector3)targetobjectorbit.Center.position;
+            Vector3 _TargetObjectCenter = targetobjectorbit.Center.position;
 
             Vector3 _StartToSpaceCraft = spacecraftpos - startplanetpos;
             float _Radius1 = (spacecraftorbit.Radius + targetobjectorbit.Radius) / 2;
@@ -305,7 +305,7 @@ namespace BrilaRia
                 float _TargetCenterDistance = _SecondsSinceLastAction * _TargetCenterAngularVelocity;
                 float _TargetCenterAddtionalTraveledAngle = _TargetCenterDistance / _TargetCenterAsOrbit.Radius;
                 float _TargetCenterCurrentAngle = Mathf.Sign(_TargetCenterAsOrbit.transform.position.z) >= 0 ?
-                    Mathf.Acos(_TargetCenterAsOrbit.transform.position.x / _TargetCenterAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_TargetCenterAsOrbit.transform.position.x / _TargetCenterAsOrbit.Radius);;
+                    Mathf.Acos(_TargetCenterAsOrbit.transform.position.x / _TargetCenterAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_TargetCenterAsOrbit.transform.position.x / _TargetCenterAsOrbit.Radius);
 
                 //move the target center regardless of the target moon for simplicity
                 float _TargetCenterNewAngleRad = _TargetCenterCurrentAngle + _TargetCenterAddtionalTraveledAngle;

@@ -466,7 +466,7 @@ namespace BrilaRia.RnD
             int totalHighscore = (int)((penaltyTimeFloat+elapsedTime) * 1000);
             IOController.AddHighScore("RnDTimedTest", "" + totalHighscore);
 
-            float totalHighscoreDisplay = (int)(totalHighscore) / 1000.0f;
+            float totalHighscoreDisplay = totalHighscore / 1000.0f;
 
             TotalTimeAmountLabel.text = totalHighscoreDisplay.ToString("F") + " Sec";
 
