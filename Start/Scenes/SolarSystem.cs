@@ -2,7 +2,7 @@
 // asteroid belt and the moons from the planet and moon data; the main camera flies between them.
 // MenuController's menus: the HUD (MainMenu), the navigation bar, the planet icons (SolarSystemMenu)
 // and the hover panel (SolarSystemSubMenu), the moon and country menus, the history panel
-// (DialogSubMenu) and the yes/no pop-up. The later jobs' menus come through the partial hooks below.
+// (DialogSubMenu) and the yes/no pop-up. The other menus come through the partial methods below.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Video;
@@ -18,7 +18,7 @@ namespace BrilaRia.Start
         /// <summary>The planets with an icon in the solar system menu.</summary>
         private static readonly string[] SolarSystemIconPlanets = { "Mercury", "Venus", "Earth", "Mars", "Jupiter", "Saturn", "Uranus", "Neptune" };
 
-        // The menus of the later jobs, each built in its own file (a hook not written yet does nothing).
+        // The contract, mission, dialog, high-score, launch and R&D menus, each built in its own file.
         static partial void SolarSystemContracts(Transform menus);
         static partial void SolarSystemMissions(Transform menus);
         static partial void SolarSystemDialog(Transform menus);
