@@ -144,7 +144,7 @@ namespace BrilaRia
 
             /**** Calculating the moon travel time ****/
 
-            SgtSimpleOrbit _TargetMoonAsOrbit = targetmoonorbit.Center.GetComponent<SgtSimpleOrbit>();
+            SgtSimpleOrbit _TargetPlanetOrbit = targetmoonorbit.Center.GetComponent<SgtSimpleOrbit>();
             Vector3 _TargetMoonCenter = targetmoonorbit.Center.position;
             // Seconds since the craft's last action. After more than a second, the moon's parent
             // is advanced along its orbit by that time.
@@ -170,32 +170,32 @@ namespace BrilaRia
 
             /***** Calculate intersections ******/
             Vector3 _StartToSpaceCraftNormal = spacecraftpos - startplanetorbit.Center.position;
-            float _TransferOrbitRadius = (spacecraftorbit.Radius + _TargetMoonAsOrbit.Radius + startplanetorbit.Radius) / 2;
+            float _TransferOrbitRadius = (spacecraftorbit.Radius + _TargetPlanetOrbit.Radius + startplanetorbit.Radius) / 2;
 
-            if (startplanetorbit.Radius < _TargetMoonAsOrbit.Radius)
+            if (startplanetorbit.Radius < _TargetPlanetOrbit.Radius)
             {
-                _TransferOrbitRadius += _TargetMoonAsOrbit.Radius * 0.1f;
+                _TransferOrbitRadius += _TargetPlanetOrbit.Radius * 0.1f;
             }
             else
             {
-                _TransferOrbitRadius -= _TargetMoonAsOrbit.Radius * 0.1f;
+                _TransferOrbitRadius -= _TargetPlanetOrbit.Radius * 0.1f;
             }
 
             Vector3 _SpaceCraftInTransferOrbitPos = spacecraftpos - Vector3.Normalize(_StartToSpaceCraftNormal) * _TransferOrbitRadius;
 
             List<Vector3> _IntersectionList = CalculateIntersection(_SpaceCraftInTransferOrbitPos, _TransferOrbitRadius
-                , _TargetMoonAsOrbit.Center.position, _TargetMoonAsOrbit.Radius);
+                , _TargetPlanetOrbit.Center.position, _TargetPlanetOrbit.Radius);
 
             /***** calculate Intersections *****/
             float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z) >= 0 ?
-                Mathf.Acos(_IntersectionList[0].x / _TargetMoonAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[0].x / _TargetMoonAsOrbit.Radius);
+                Mathf.Acos(_IntersectionList[0].x / _TargetPlanetOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[0].x / _TargetPlanetOrbit.Radius);
 
             float _AngleRad2 = Mathf.Sign(_IntersectionList[1].z) >= 0 ?
-                Mathf.Acos(_IntersectionList[1].x / _TargetMoonAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[1].x / _TargetMoonAsOrbit.Radius);
+                Mathf.Acos(_IntersectionList[1].x / _TargetPlanetOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_IntersectionList[1].x / _TargetPlanetOrbit.Radius);
 
             Vector3 _TargetMoonPos = _TargetMoonCenter;
             float _TargetMoonPosAngle = Mathf.Sign(_TargetMoonPos.z) >= 0 ?
-                Mathf.Acos(_TargetMoonPos.x / _TargetMoonAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_TargetMoonPos.x / _TargetMoonAsOrbit.Radius);
+                Mathf.Acos(_TargetMoonPos.x / _TargetPlanetOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_TargetMoonPos.x / _TargetPlanetOrbit.Radius);
 
             // Intersections at t+1
             if (_AngleRad1 < _TargetMoonPosAngle)
@@ -207,7 +207,7 @@ namespace BrilaRia
             Vector3 _NextPosIntersection = _AngleRad1 < _AngleRad2 ? _IntersectionList[0] : _IntersectionList[1];
 
             float _NextPosIntersectionAngle = Mathf.Sign(_NextPosIntersection.z) >= 0 ?
-                Mathf.Acos(_NextPosIntersection.x / _TargetMoonAsOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_NextPosIntersection.x / _TargetMoonAsOrbit.Radius);
+                Mathf.Acos(_NextPosIntersection.x / _TargetPlanetOrbit.Radius) : (2 * Mathf.PI) - Mathf.Acos(_NextPosIntersection.x / _TargetPlanetOrbit.Radius);
 
             if (_NextPosIntersectionAngle < _TargetMoonPosAngle)
             {
@@ -218,9 +218,9 @@ namespace BrilaRia
 
             /***** Calculate Intersections ntersection *****/
 
-            float _TargetMoonAngularVelocity1 = (2 * Mathf.PI * _TargetMoonAsOrbit.Radius) / _TargetMoonAsOrbit.Period;
+            float _TargetMoonAngularVelocity1 = (2 * Mathf.PI * _TargetPlanetOrbit.Radius) / _TargetPlanetOrbit.Period;
 
-            float _TargetMoonTraveltime = ((_NextPosIntersectionAngle - _TargetMoonPosAngle) % (2 * Mathf.PI) * _TargetMoonAsOrbit.Radius) / _TargetMoonAngularVelocity1;
+            float _TargetMoonTraveltime = ((_NextPosIntersectionAngle - _TargetMoonPosAngle) % (2 * Mathf.PI) * _TargetPlanetOrbit.Radius) / _TargetMoonAngularVelocity1;
 
             float _TargetMoonAngularVelocity2 = (2 * Mathf.PI * targetmoonorbit.Radius) / targetmoonorbit.Period;
             float _TargetMoon2TraveledDistance = _TargetMoonAngularVelocity2 * _TargetMoonTraveltime;
@@ -242,7 +242,7 @@ namespace BrilaRia
 
             float _Radius2 = (spacecraftorbit.Radius + _NewDistance + startplanetorbit.Radius) / 2;
 
-            if (startplanetorbit.Radius < _TargetMoonAsOrbit.Radius)
+            if (startplanetorbit.Radius < _TargetPlanetOrbit.Radius)
             {
                 _Radius2 += _NewDistance * 0.1f;
             }
