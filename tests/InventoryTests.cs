@@ -148,6 +148,20 @@ namespace BrilaRia.Tests
         }
 
         [Fact]
+        public void AfterTheSubMenuOfAnObjectOnAMissionTheNextObjectTakesDropsAgain()
+        {
+            using Service service = new Service("bob:secret1:bob@x.com");
+            Store(service, Jason2(Enumerations.Action.Mission, 0));
+            using Game game = new Game(service.Url);
+            string icons = OpenInventory(game);
+            string jason = Icon(icons, "Jason2");
+            OpenSubMenu(game, jason);
+            Assert.Contains("InventorySubMenuContainer (inactive)", game.Do("tree " + Sub));
+            OpenSubMenu(game, Icon(icons, "Falcon9"));
+            Assert.Contains(jason + " [", game.Do("drag " + Grid + "/" + jason + " " + Drop, "tree " + Assigned));
+        }
+
+        [Fact]
         public void TypingANewNameAndEnterRenamesTheObjectAndTheNameIsKept()
         {
             using Service service = new Service("bob:secret1:bob@x.com");

@@ -169,7 +169,7 @@ namespace BrilaRia
             transform.Find("InventorySubMenuDrop").gameObject.SetActive(true);
 
             // For a mission, the drop container is switched off and its reparentTarget is kept, so
-            // that PopulateInventorySubMenu can rebuild the container next time.
+            // that PopulateInventorySubMenu can switch the container on again next time.
             if (SubMenuSpaceObject.LastAction.Equals(Enumerations.Action.Mission))
             {
                 _ReparentTargetHolder = InventorySubMenuContainer.reparentTarget;
@@ -353,11 +353,11 @@ namespace BrilaRia
             // Any open popup is closed first, since it may refer to the previously shown item.
             MenuController.Instance.CloseCurrentPopUpMenu();
 
-            // This rebuilds the drop container that was disabled for a mission and restores the
+            // This switches on the drop container that was disabled for a mission and restores the
             // saved reparentTarget, so drops work again for the new item.
             if (_ReparentTargetHolder != null)
             {
-                InventorySubMenuContainer.gameObject.AddComponent<UIDragDropContainer>();
+                InventorySubMenuContainer.gameObject.SetActive(true);
                 InventorySubMenuContainer.GetComponent<UIDragDropContainer>().reparentTarget = _ReparentTargetHolder;
                 _ReparentTargetHolder = null;
             }

@@ -224,7 +224,8 @@ public class UICamera : MonoBehaviour
     /// <summary>
     /// A drag of item onto surface: press, OnDragStart, OnDrag (by the distance from the item to the
     /// surface, in the item's parent space), OnDragOver to the surface, OnDragEnd (currentTouch.current
-    /// is the surface, where UIDragDropItem drops), OnDrop to the surface, release.
+    /// is the surface, where UIDragDropItem drops), OnDrop to the surface, release. A surface that
+    /// events cannot reach is not hit: the item is dropped on nothing.
     /// Returns false when events cannot reach the item.
     /// </summary>
     public static bool Drag(GameObject item, GameObject surface)
@@ -246,10 +247,10 @@ public class UICamera : MonoBehaviour
                 touch.delta = to - t.localPosition;
             }
             Notify(item, "OnDrag", touch.delta);
-            touch.current = surface;
-            Notify(surface, "OnDragOver", item);
+            touch.current = CanReceive(surface) ? surface : null;
+            Notify(touch.current, "OnDragOver", item);
             Notify(item, "OnDragEnd", null);
-            Notify(surface, "OnDrop", item);
+            Notify(touch.current, "OnDrop", item);
         }
         finally
         {
