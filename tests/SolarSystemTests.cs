@@ -131,7 +131,7 @@ namespace BrilaRia.Tests
         public void HudShowsThePlayersValuesToolTipsARunningClockAndTheHistory()
         {
             using Service service = new Service("bob:secret1:bob@x.com");
-            Player player = new Player("bob") { Credits = 1234567, RnD = 2500, Reputation = 75, CurrentDialog = Enumerations.EventType.None };
+            Player player = new Player("bob") { Credits = 1234567, RnD = 2500, Reputation = 75, CurrentDialog = Enumerations.EventType.None, GameStartTime = DateTime.Now.AddDays(-1) };
             player.PreviousEvents.AddRange(new[] { Enumerations.EventType.UsernameLanguageSelect, Enumerations.EventType.PasswordSelect, Enumerations.EventType.CampaignSelect });
             SavePlayer(service, player);
             using Game game = new Game(service.Url);
@@ -147,8 +147,9 @@ namespace BrilaRia.Tests
             Assert.Contains("Tooltip: \"1,234,567\"", tip);
             Assert.Contains("Tooltip active=False", game.Do("unhover " + Hud + "/CreditsLabel", "show " + Hud + "/Tooltip"));
 
-            // The clock moves 24 game seconds each real second.
+            // The clock moves 24 game seconds each real second, from the game's start a day ago.
             DateTime before = Clock(game);
+            Assert.InRange(before, DateTime.Now.AddDays(22.9), DateTime.Now.AddDays(23.1));
             for (int i = 0; i < 3; i++)
             {
                 Thread.Sleep(1100);

@@ -56,7 +56,6 @@ public class MainMenuController : MonoBehaviour
 
         // Start timing progress
         _CurrentGameTime = FigureOutElaspedTime();
-        _CurrentGameTime = System.DateTime.Now;
         _LastRefreshTime = System.DateTime.Now;
         TimeLabel.text = CurrentGameTime.ToString(TIMEFORMAT);
 
