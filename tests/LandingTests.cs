@@ -85,6 +85,17 @@ namespace BrilaRia.Tests
         }
 
         [Fact]
+        public void OutOfFuelTheFinsStillTurnAsTheyDoWithFuel()
+        {
+            using Service service = new Service("bob:secret1:bob@example.com");
+            using Game game = StartLanding(service);
+            Explain(game);
+            game.Do("key Space 600");
+            Assert.Equal(0.1f, Fuel(game), 2);
+            Assert.Equal(45f, Vector(game.Do("key W 1", "show " + Rocket + "/Fin1"), "rotation")[2], 0);
+        }
+
+        [Fact]
         public void TheBodyHittingTheSeaCrashesTheRocketWhichIsRemovedAndTheGameReturns()
         {
             using Service service = new Service("bob:secret1:bob@example.com");

@@ -349,7 +349,7 @@ namespace BrilaRia
                         for (int i = 0; i < 4; i++)
                         {
                             _ConvertedInputs[i] = (InputsBoolArray[i] ? 1 : 0);
-                            if (i % 2 == 0 && i != 4)
+                            if (i % 2 != 0 && i != 4)
                                 _ConvertedInputs[i] *= -1;
                             if (_MovingFins && i < 4)
                                 continue;
