@@ -106,6 +106,24 @@ namespace BrilaRia.Tests
             Assert.Contains("AnalysisResultsTitle: \"Analyzing: 0.", again);
         }
 
+        /// <summary>
+        /// Sent home behind it on its right, the rover backs toward it with its front wheels turned
+        /// left, within their limit (in this process, to read the wheels; the offline log-in stops
+        /// at its expiry check, so the player is read from local files).
+        /// </summary>
+        [Fact]
+        public void ReversingTheRoverSteersItsWheelsTheOtherWayWithinTheirLimit()
+        {
+            using Local game = new Local(null);
+            IOController.Online = false;
+            Assert.True(IOController.LoadPlayerLocal("carol", string.Empty));
+            game.Do("load LunarSurface", "wait 1", "point CollectorBot", "key Mouse0", "wait 4");
+            UnityEngine.GameObject rover = UnityEngine.GameObject.Find("CollectorBot");
+            rover.GetComponent<Rover>().ActiveBase.position = new UnityEngine.Vector3(-10f, 0f, 70f);
+            game.Do("click " + Element + "/ElementMenuReturnButton", "wait 0.1");
+            Assert.Equal(-45f, rover.transform.Find("FrontLeftSteerWheel").GetComponent<UnityEngine.WheelCollider>().steerAngle);
+        }
+
         [Fact]
         public void HopperHopsTowardTheClickedTile()
         {

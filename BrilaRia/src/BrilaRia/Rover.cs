@@ -255,7 +255,7 @@ namespace BrilaRia
                 {
                     if (lAngle > 91 || lAngle < 89)
                     {
-                        lCol.steerAngle = (lDirection == 1) ? lAngle2 : lAngle2 + 90;
+                        lCol.steerAngle = (lDirection == 1) ? lAngle2 : -lAngle2;
                     }
                 }
             }
