@@ -96,7 +96,7 @@ namespace BrilaRia
 				if (kvp.Key == RequirementType.Credits)
 				{
 					double lCredits = Convert.ToDouble(kvp.Value);
-					if (lCredits > 100.0)
+					if (lCredits > IOController.Player.Credits)
 					{
 						return false;
 					}
