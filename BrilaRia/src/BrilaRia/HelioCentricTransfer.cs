@@ -78,10 +78,12 @@ namespace BrilaRia
             // start-planet-to-craft direction, so the craft sits on the new circle.
             Vector3 _SpaceCraftInTransferOrbitPos = spacecraftpos - Vector3.Normalize(_StartToSpaceCraftNormal) * _TransferOrbitRadius;
 
-            // Returns null when the circles do not overlap by more than one unit, and the indexing
-            // below then throws.
+            // Null when the circles do not overlap by more than one unit: there is then no
+            // transfer orbit to the target.
             List<Vector3> _IntersectionList = CalculateIntersection(_SpaceCraftInTransferOrbitPos, _TransferOrbitRadius
                 , targetplanetorbit.Center.position, targetplanetorbit.Radius);
+            if (_IntersectionList == null)
+                return null;
 
             /***** calculate intersection *****/
             float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z) >= 0 ?
@@ -185,6 +187,8 @@ namespace BrilaRia
 
             List<Vector3> _IntersectionList = CalculateIntersection(_SpaceCraftInTransferOrbitPos, _TransferOrbitRadius
                 , _TargetPlanetOrbit.Center.position, _TargetPlanetOrbit.Radius);
+            if (_IntersectionList == null)
+                return null;
 
             /***** calculate Intersections *****/
             float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z) >= 0 ?
@@ -316,6 +320,8 @@ namespace BrilaRia
 
             List<Vector3> _IntersectionList = CalculateIntersection(_SpaceCraftInTransferOrbit2Pos, _Radius1
              , _TargetObjectCenter, targetobjectorbit.Radius);
+            if (_IntersectionList == null)
+                return null;
 
             /***** calculate intersection *****/
             float _AngleRad1 = Mathf.Sign(_IntersectionList[0].z - _TargetObjectCenter.z) >= 0 ?
