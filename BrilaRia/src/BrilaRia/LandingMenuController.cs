@@ -66,7 +66,8 @@ public class LandingMenuController : MonoBehaviour
 			// The prefab path is built as "<InventoryType>/Landing/<SpaceObjectType>" under
 			// Resources.
 			var path = RocketToLand.InventoryType.ToString() + "/Landing/" + RocketToLand.SpaceObjectType;
-			var obj = Instantiate (Resources.Load (path));
+			var prefab = Resources.Load (path);
+			var obj = prefab ? Instantiate (prefab) : null;
 
 			if (obj && obj is GameObject) {
 				Rocket = (obj as GameObject).GetComponent<LandingController> ();
